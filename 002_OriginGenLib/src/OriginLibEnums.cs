@@ -30,14 +30,21 @@ namespace Origin.GenLib
 		S = 2,
 		D = 3,
 		T = 4,
-		B = 5
+		B = 5,
+		Number = I,
+		Text = S,
+		Date = D,
+		Time = T,
+		Drawing = B,
+		Characters = B
 	};
 
 	public enum FieldReadResult
 	{
 		FieldReadOkay,
 		EndOfStream,
-		FieldReadError
+		FieldReadError,
+		Read = FieldReadOkay
 	};
 
     public enum CropMethod
@@ -53,7 +60,8 @@ namespace Origin.GenLib
     {
         TextQualified = 0,
         SemiTextQualified = 1,
-        NoTextQualification = 2
+        NoTextQualification = 2,
+        SingleQuotes = SemiTextQualified
     };
 
     public enum CSVInputType

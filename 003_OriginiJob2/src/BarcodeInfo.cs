@@ -15,7 +15,10 @@ namespace Origin.iJob2
 			NoScan = 0,
 			ScanFailed = 1,
 			ManualEntry = 2,
-			Scanned = 3
+			Scanned = 3,
+			Nothing = NoScan,
+			ManualRbOff = ScanFailed,
+			ManualRbOn = ManualEntry
 		}
 
 		public string barcode;

@@ -22,7 +22,11 @@ namespace Origin.iJob2
         Pending,
         Ready,
         Sent,
-        Received
+        Received,
+        NotSet = None,
+        AwaitSending = Pending,
+        Sending = Ready,
+        Outbox_Logical_Complete = Sent
     }
 
     //*******************************************************************

@@ -10,7 +10,8 @@ namespace Origin.iJob2
     /// </summary>
     public class JobHeader
     {
-        public enum JobStatus { Raised, Started, Completed, Cancelled, Aborted };
+        public enum JobStatus { Unknown = -1, Raised, Started, Completed, Cancelled, Aborted,
+            NotStarted = Raised, Complete = Completed, JobStatus_Closed = Completed };
 
         public string SourceName { get; set; }
 
@@ -21,7 +22,7 @@ namespace Origin.iJob2
         private string workType;
         private bool filledJobFlag;
         private DateTime proposedDate;
-        public enum TimeOfDay { AM, PM};
+        public enum TimeOfDay { NotSet = -1, AM, PM};
         private TimeOfDay timeOfDay;
         private string projectNo;
         private string subProjectNo;
@@ -450,9 +451,9 @@ namespace Origin.iJob2
                 JobStatus js = GetStatus();
                 TransmitStatus tms = GetTransmitStatus();
 
-                // A failed send counts as still in progress, so deleting it is blocked the same
-                // way.
-                if (tms == TransmitStatus.Sending || tms == TransmitStatus.ErrorSending)
+                // A job waiting to be sent counts as still in progress, so deleting it is blocked
+                // the same way.
+                if (tms == TransmitStatus.Sending || tms == TransmitStatus.AwaitSending)
                 {
                     resultMessage = "Job is in the process of being sent.  Only when it has been sent can it be deleted.";
                     return true;

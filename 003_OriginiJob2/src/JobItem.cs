@@ -10,7 +10,10 @@ namespace Origin.iJob2
     /// </summary>
     public class JobItem
     {
-        public enum ItemType { List, Characters, Date, Number, Barcode, Picture, Signature, Photograph, Integer, DateTime, Sublist, GPS, MultiSelectList };
+        public enum ItemType { List, Characters, Date, Number, Barcode, Picture, Signature, Photograph, Integer, DateTime, Sublist, GPS, MultiSelectList,
+            Single = List, Text = Characters, Alphanumeric = Characters, Decimal = Number, Numeric = Number, noEntry = Integer,
+            Image = Picture, AutoSignature = Picture, Line = Picture, Area = Signature, Photo = Photograph,
+            SubList = Sublist, Dynamic = Sublist, MultiList = MultiSelectList, StackedList = MultiSelectList, Multi = MultiSelectList };
 
         /// <summary>
         /// Indexed by the ItemType enum value, so it must keep the same order and length as

@@ -587,7 +587,7 @@ namespace Origin.iJob2
                 if (strDetailValue == null)
                     return true;
 
-                CSV     csv = new CSV(CSVTextType.CSV);
+                CSV     csv = new CSV(CSVTextType.TextQualified);
                 List<string>  csvFields = new List<string>();
 
                 if (!csv.ReadFieldsFromString(strDetailValue, ref csvFields))

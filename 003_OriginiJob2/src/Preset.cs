@@ -11,7 +11,9 @@ namespace Origin.iJob2
         public enum PresetCategory
         {
             NCReasons,
-            NCRequiredActions
+            NCRequiredActions,
+            ReasonForNonconformance = NCReasons,
+            CorrectiveActionRequired = NCRequiredActions
         };
 
         /// <summary>
