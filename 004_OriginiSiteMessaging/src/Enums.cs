@@ -5,7 +5,8 @@ namespace Origin.iSite.Messaging
     /// </summary>
     public enum MessageProcessType
     {
-        SINGLE, QUEUED
+        SINGLE, QUEUED,
+        IMMEDIATE = SINGLE
     }
 
 
@@ -28,7 +29,8 @@ namespace Origin.iSite.Messaging
     // Used to indicate the action to take for each node of the message template during a translate/transform
     public enum TranslateAction
     {
-        TRANSLATE, COPY, CREATE, IGNORE
+        TRANSLATE, COPY, CREATE, IGNORE,
+        Submit = COPY
     }
 
 

@@ -1206,7 +1206,7 @@ namespace Origin.iSite.Messaging
                 switch (SourceType)
                 {
                     case SDType.CSV:                    
-                        if (!GetFileListToProcess(enuFileSortOrder.FullNameAscending))
+                        if (!GetFileListToProcess(enuFileSortOrder.FileNameAsc))
                         {                            
                             ErrorMsg = "NoOfItemsWaitingProcessing(): " + ErrorMsg;
                             return false;
@@ -1214,7 +1214,7 @@ namespace Origin.iSite.Messaging
                         noOfItems = FInfoList.Length;
                         break;
                     case SDType.iSITEFILE:                                                
-                        if (!GetFileListToProcess(enuFileSortOrder.LastWriteTimeAscending))
+                        if (!GetFileListToProcess(enuFileSortOrder.LastWriteAsc))
                         {                            
                             ErrorMsg = "NoOfItemsWaitingProcessing(): " + ErrorMsg;
                             return false;
@@ -1296,7 +1296,7 @@ namespace Origin.iSite.Messaging
         
         private bool ProcessMsgsFromCSVFile(int MaxFilesToProcess)
         {
-            CSVFunc = new Origin.GenLib.CSV(CSVTextType.ASCII);
+            CSVFunc = new Origin.GenLib.CSV(CSVTextType.TextQualified);
 
             //this is only used if max files to process is > 0
             int noOfFilesToProcess = 0;
@@ -1371,7 +1371,7 @@ namespace Origin.iSite.Messaging
                         }
                     }
 
-                    if (!CSVFunc.OpenFile(SourceName, OpenMode.read))
+                    if (!CSVFunc.OpenFile(SourceName, OpenMode.Read))
                     {
                         ErrorMsg = "ProcessMsgsFromCSVFile(): Cannot open file [" + SourceName + "]";
 
@@ -2150,7 +2150,7 @@ namespace Origin.iSite.Messaging
             // This placeholder stands for field 1 (the record code) of a line that has not yet
             // been matched to a template. ReadFieldFromSource fills it in, and the value chooses
             // the template.
-            Field tempField = new Field(1, "RCODE", "Record Code", FieldType.Char, false, null, null, null, null, false);
+            Field tempField = new Field(1, "RCODE", "Record Code", FieldType.S, false, null, null, null, null, false);
             bool endOfRecordField = false;             
             
             try
@@ -2284,7 +2284,7 @@ namespace Origin.iSite.Messaging
                         recordArray.Add(tempRecord.Clone());
 
                         //read first field of next line
-                        tempField = new Field(1, "RCODE", "Record Code", FieldType.Char, false, null, null, null, null, false);
+                        tempField = new Field(1, "RCODE", "Record Code", FieldType.S, false, null, null, null, null, false);
                         // A fresh placeholder is used because tempField now points at a template
                         // field. Reading into it would overwrite that template field.
                         if (!ReadFieldFromSource(ref tempField, ref endOfRecordField))
@@ -2429,7 +2429,7 @@ namespace Origin.iSite.Messaging
                 {
                     case SDType.CSV:
                         string strFieldValue = null;
-                        FieldReadResult fieldResult = FieldReadResult.error;
+                        FieldReadResult fieldResult = FieldReadResult.FieldReadError;
                         if (!CSVFunc.ReadFieldFromStream(ref strFieldValue, ref endOfRecord, ref fieldResult))
                         {
                             ErrorMsg = "ReadFieldFromSource(): " + CSVFunc.GetLastError();
@@ -2442,13 +2442,13 @@ namespace Origin.iSite.Messaging
                                                     
                         // A null field result is passed up as a null Field. ReadFromSource treats
                         // that as the end of the source, not as an empty value.
-                        if (fieldResult == FieldReadResult.nullField)
+                        if (fieldResult == FieldReadResult.EndOfStream)
                         {
                             NewField = null;
 
                             return true;
                         }
-                        else if (fieldResult != FieldReadResult.fromFile)
+                        else if (fieldResult != FieldReadResult.FieldReadOkay)
                         {
                             ErrorMsg = "ReadFieldFromSource(): " + CSVFunc.GetLastError();
 
@@ -2573,7 +2573,7 @@ namespace Origin.iSite.Messaging
 
                 // Binary fields take bytes. They come from the loaded file when one was read, or
                 // else from the string value, converted by MiscFunc.StringToByteArray.
-                if (resultField.GetFieldType() == FieldType.Binary)
+                if (resultField.GetFieldType() == FieldType.B)
                 {
                     if (fieldValueByte == null)
                         fieldValueByte = MiscFunc.StringToByteArray(strFieldValue);

@@ -405,15 +405,15 @@ namespace Origin.iSite.Messaging
                 // A field type not listed writes nothing and still reports success.
                 switch (field.GetFieldType())
                 {
-                    case GenLib.Field.FIELD_TYPE.INT:
+                    case FieldType.I:
                         if (!field.IsNull())
                             BinWriter.Write(encoding.GetBytes(((int)field.GetFieldValue()).ToString()));
                         break;
-                    case GenLib.Field.FIELD_TYPE.DEC:
+                    case FieldType.N:
                         if (!field.IsNull())
                             BinWriter.Write(encoding.GetBytes(((decimal)field.GetFieldValue()).ToString()));
                         break;
-                    case GenLib.Field.FIELD_TYPE.TEXT:
+                    case FieldType.S:
                         if (!field.IsNull())
                         {
                             // Handle special CSV characters
@@ -436,15 +436,15 @@ namespace Origin.iSite.Messaging
                             BinWriter.Write(encoding.GetBytes(tmpText));
                         }
                         break;
-                    case GenLib.Field.FIELD_TYPE.DATE:
+                    case FieldType.D:
                         if (!field.IsNull())
                             BinWriter.Write(encoding.GetBytes(((DateTime)field.GetFieldValue()).ToString("dd/MM/yyyy")));
                         break;
-                    case GenLib.Field.FIELD_TYPE.DATETIME:
+                    case FieldType.T:
                         if (!field.IsNull())
                             BinWriter.Write(encoding.GetBytes(((DateTime)field.GetFieldValue()).ToString("dd/MM/yyyy HH:mm:ss")));
                         break;
-                    case GenLib.Field.FIELD_TYPE.BINARY:
+                    case FieldType.B:
                         // A null binary field writes an empty length then a separator, so the
                         // reader sees an empty length slot.
                         if (field.IsNull())			// if null write no length and no content
@@ -481,17 +481,17 @@ namespace Origin.iSite.Messaging
             {
                 // All text-based types share one CSV read; conversion to the target type happens
                 // in the field.
-                case Field.FIELD_TYPE.INT:
-                case Field.FIELD_TYPE.DEC:
-                case Field.FIELD_TYPE.TEXT:
-                case Field.FIELD_TYPE.DATE:
-                case Field.FIELD_TYPE.DATETIME: 
+                case FieldType.I:
+                case FieldType.N:
+                case FieldType.S:
+                case FieldType.D:
+                case FieldType.T: 
                     if (!ReadCSVField(ref NewField, ref endOfRecord))
                         return false;
                     break;
                 // Binary fields are length-prefixed because raw bytes may contain commas or line
                 // ends.
-                case Field.FIELD_TYPE.BINARY:
+                case FieldType.B:
                     // length prefixed binary data type
                     if (!ReadBinaryField(ref NewField, ref endOfRecord))
                         return false;
@@ -515,7 +515,7 @@ namespace Origin.iSite.Messaging
             {
                 int     fieldLen;
                 byte[]  fieldValue;
-                FieldReadResult readStatus = FieldReadResult.WrongType;
+                FieldReadResult readStatus = FieldReadResult.FieldReadError;
 
                 // must read out the length of the next binary field
                 if (!CSVReader.ReadFieldFromStream(ref tmpString, ref endOfRecord, ref readStatus))
@@ -591,7 +591,7 @@ namespace Origin.iSite.Messaging
             try
             {
                 string tmpString = null;
-                FieldReadResult readStatus=FieldReadResult.WrongType;
+                FieldReadResult readStatus=FieldReadResult.FieldReadError;
 
                 if (!CSVReader.ReadFieldFromStream(ref tmpString, ref endOfRecord, ref readStatus))
                 {
@@ -601,7 +601,7 @@ namespace Origin.iSite.Messaging
 
                 // A null CSV value replaces the caller's field reference with null, so callers
                 // must check the field before using it.
-                if (readStatus == FieldReadResult.Null)
+                if (readStatus == FieldReadResult.EndOfStream)
                 {
                     NewField = null;
                     return true;

@@ -121,15 +121,15 @@ namespace Origin.iJob2
                 {
                     // A DBVersionStatus value with no case here logs nothing and startup carries
                     // on.
-                    case DBVersionStatus.Created:
+                    case DBVersionStatus.DatabaseCreated:
                         AppLog.LogMessage(AppLog.LogMT.Info, "Database created at version " + Glob.BusLogic.DBVersionInfo.SupportedDBVersion.ToString());
                         break;
 
-                    case DBVersionStatus.Upgraded:
+                    case DBVersionStatus.DatabaseUpgraded:
                         AppLog.LogMessage(AppLog.LogMT.Info, "Database upgraded from version " + Glob.BusLogic.DBVersionInfo.OriginalDBVersion.ToString() + " to version " + Glob.BusLogic.DBVersionInfo.SupportedDBVersion.ToString());
                         break;
 
-                    case DBVersionStatus.UpToDate:
+                    case DBVersionStatus.DatabaseIsMostRecent:
                         AppLog.LogMessage(AppLog.LogMT.Info, "Database is at supported version " + Glob.BusLogic.DBVersionInfo.SupportedDBVersion.ToString());
                         break;
                 }

@@ -1500,7 +1500,7 @@ namespace Origin.iJob2.DataAccess
                     " INNER JOIN JTJobDetails ON " + dbTableJobAction + DBDefs.COMMON_FIELD_JOB_DETAIL_ID + " = " + dbTableJobDetail + DBDefs.COMMON_FIELD_ID +
                     " INNER JOIN JTJobItems ON " + dbTableJobDetail + DBDefs.COMMON_FIELD_JOB_ITEM_ID + " = " + dbTableJobItem + DBDefs.COMMON_FIELD_JOB_ITEM_ID +
                     // Note the following command works even if the action has no nonconformancecode
-                    " LEFT OUTER JOIN (SELECT JTBasicListItems.Code, JTBasicListItems.Value FROM JTBasicListItems INNER JOIN JTBasicListTypes ON JTBasicListItems.BasicListTypeID = JTBasicListTypes.ID WHERE JTBasicListTypes.BasicListType = '" + DBDefs.strBasicListTypes[(int)DBDefs.BasicListType.BasicListType_NCPriorities] + "') " +
+                    " LEFT OUTER JOIN (SELECT JTBasicListItems.Code, JTBasicListItems.Value FROM JTBasicListItems INNER JOIN JTBasicListTypes ON JTBasicListItems.BasicListTypeID = JTBasicListTypes.ID WHERE JTBasicListTypes.BasicListType = '" + DBDefs.strBasicListTypes[(int)Model.BasicList.BasicListType.NonConfPriority] + "') " +
                     " AS  Priority ON JTJobActions.NonConfPriorityCode = Priority.Code WHERE " + dbTableJobAction + DBDefs.COMMON_FIELD_JOB_ID + " = " + jobID.ToString() +
                     " ORDER BY " + dbTableJobDetail + DBDefs.COMMON_FIELD_ID
                     ;

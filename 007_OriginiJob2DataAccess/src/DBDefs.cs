@@ -54,6 +54,105 @@ namespace Origin.iJob2.DataAccess
             "NonConfCause",
             "NonConfResponsibility"
         };
+
+        public enum DBVersion
+        {
+            iJob2_17 = iJobDBOpenHelper.SupportedDBVersion
+        }
+
+        /// <summary>
+        /// The transmit status a closed job has once its message has gone.
+        /// </summary>
+        public enum JobTransmitStatus
+        {
+            JobTransmitStatus_NoConnection = TransmitStatus.Sent
+        }
+
+        public const string PRIVATE_DBTABLE_SQLITE_SEQUENCE = "sqlite_sequence";
+
+        /// <summary>
+        /// Table names, as DBTables holds them.
+        /// </summary>
+        public static class DBTable
+        {
+            public const string DBTableJobHeader = DBTables.JobHeader.Name;
+            public const string DBTableJobDetail = DBTables.JobDetails.Name;
+            public const string DBTableJobAction = DBTables.JobActions.Name;
+            public const string DBTableJobItems = DBTables.JobItems.Name;
+            public const string DBTableJobItemPreset = DBTables.JobItemPresets.Name;
+            public const string DBTableLists = DBTables.Lists.Name;
+            public const string DBTableListItem = DBTables.ListItems.Name;
+            public const string DBTableGroups = DBTables.Groups.Name;
+            public const string DBTableJobTemplates = DBTables.JobTemplates.Name;
+            public const string DBTableJobTemplateDetail = DBTables.JobTemplateDetails.Name;
+            public const string DBTableDocuments = DBTables.Documents.Name;
+            public const string DBTableJobDocuments = DBTables.JobDocuments.Name;
+            public const string DBTableJobTemplateDocuments = DBTables.JobTemplateDocuments.Name;
+            public const string DBTableBasicListTypes = DBTables.BasicListTypes.Name;
+            public const string DBTableBasicListItems = DBTables.BasicListItems.Name;
+            public const string DBTableCacheTypes = DBTables.CacheTypes.Name;
+            public const string DBTableCacheData = DBTables.CacheData.Name;
+            public const string DBTablePresetCategory = DBTables.PresetCategories.Name;
+            public const string DBTableJobAbortInfo = DBTables.JobAbortInfo.Name;
+            public const string DBTableJTAutoNumber = DBTables.AutoNumber.Name;
+            public const string DBTableJTActionAutoNumber = DBTables.ActionAutoNumber.Name;
+            public const string DBTableSTSettings = DBTables.Settings.Name;
+            public const string DBTablePTSettings = DBTables.PTSettings.Name;
+            public const string DBTablePortalInbox = DBTables.PTInbox.Name;
+            public const string DBTablePortalOutbox = DBTables.PTOutbox.Name;
+        }
+
+        // Column names shared by several tables, as DBTables holds them.
+        public const string COMMON_FIELD_ID = DBTables.BasicListItems.Fields.ID;
+        public const string COMMON_FIELD_CODE = DBTables.BasicListItems.Fields.Code;
+        public const string COMMON_FIELD_VALUE = DBTables.BasicListItems.Fields.Value;
+        public const string COMMON_FIELD_ORDER_NO = DBTables.BasicListItems.Fields.OrderNo;
+        public const string COMMON_FIELD_ENABLED = DBTables.BasicListItems.Fields.Enabled;
+        public const string COMMON_FIELD_IS_DEFAULT = DBTables.BasicListItems.Fields.IsDefault;
+        public const string COMMON_FIELD_BASIC_LIST_TYPE_ID = DBTables.BasicListItems.Fields.BasicListTypeID;
+        public const string COMMON_FIELD_BASIC_LIST_TYPE = DBTables.BasicListTypes.Fields.BasicListType;
+        public const string COMMON_FIELD_CACHE_TYPE_ID = DBTables.CacheData.Fields.CacheTypeID;
+        public const string COMMON_FIELD_CATEGORY_ID = DBTables.JobItemPresets.Fields.CategoryID;
+        public const string COMMON_FIELD_PRESET_LIST_ID = DBTables.JobItemPresets.Fields.PresetListID;
+        public const string COMMON_FIELD_JOB_ID = DBTables.JobHeader.Fields.ID;
+        public const string COMMON_FIELD_JOB_CODE = DBTables.JobHeader.Fields.Code;
+        public const string COMMON_FIELD_STATUS_CODE = DBTables.JobHeader.Fields.StatusCode;
+        public const string COMMON_FIELD_WORK_TYPE = DBTables.JobHeader.Fields.WorkType;
+        public const string COMMON_FIELD_PROPOSED_DATE = DBTables.JobHeader.Fields.ProposedDate;
+        public const string COMMON_FIELD_PROJECT_NO = DBTables.JobHeader.Fields.ProjectNo;
+        public const string COMMON_FIELD_FINISH_TIME = DBTables.JobHeader.Fields.FinishTime;
+        public const string COMMON_FIELD_TRANSMIT_STATUS = DBTables.JobHeader.Fields.TransmitStatus;
+        public const string COMMON_FIELD_JOB_ITEM_ID = DBTables.JobDetails.Fields.JobItemID;
+        public const string COMMON_FIELD_GROUP_ID = DBTables.JobDetails.Fields.GroupID;
+        public const string COMMON_FIELD_MANDATORY = DBTables.JobDetails.Fields.Mandatory;
+        public const string COMMON_FIELD_MIN_VALUE = DBTables.JobDetails.Fields.MinValue;
+        public const string COMMON_FIELD_MAX_VALUE = DBTables.JobDetails.Fields.MaxValue;
+        public const string COMMON_FIELD_DETAIL_DEPENDANCY = DBTables.JobDetails.Fields.DetailDependancy;
+        public const string COMMON_FIELD_DEPENDANCY_VALUE = DBTables.JobDetails.Fields.DependancyValue;
+        public const string COMMON_FIELD_ITEM_VALUE = DBTables.JobDetails.Fields.ItemValue;
+        public const string COMMON_FIELD_NOTES = DBTables.JobDetails.Fields.Notes;
+        public const string COMMON_FIELD_MIN_LENGTH = DBTables.JobDetails.Fields.MinLength;
+        public const string COMMON_FIELD_MAX_LENGTH = DBTables.JobDetails.Fields.MaxLength;
+        public const string COMMON_FIELD_FORMAT_EXPRESSION = DBTables.JobDetails.Fields.FormatExpression;
+        public const string COMMON_FIELD_FORMAT_HELPER = DBTables.JobDetails.Fields.FormatHelper;
+        public const string COMMON_FIELD_VALUE_LAST_CHANGED = DBTables.JobDetails.Fields.ValueLastChanged;
+        public const string COMMON_FIELD_DATA_INPUT_SOURCE = DBTables.JobDetails.Fields.DataInputSource;
+        public const string COMMON_FIELD_JOB_ITEM_CODE = DBTables.JobItems.Fields.Code;
+        public const string COMMON_FIELD_TYPE = DBTables.JobItems.Fields.Type;
+        public const string COMMON_FIELD_DESCRIPTION = DBTables.JobItems.Fields.Description;
+        public const string COMMON_FIELD_LIST_ID = DBTables.JobItems.Fields.ListID;
+        public const string COMMON_FIELD_LIST_ITEM_CODE = DBTables.ListItems.Fields.Code;
+        public const string COMMON_FIELD_JOB_TEMPLATE_ID = DBTables.JobTemplateDetails.Fields.JobTemplateID;
+        public const string COMMON_FIELD_ACTION_REFERENCE = DBTables.JobActions.Fields.ActionReference;
+        public const string COMMON_FIELD_JOB_DETAIL_ID = DBTables.JobActions.Fields.JobDetailID;
+        public const string COMMON_FIELD_DATE_RAISED = DBTables.JobActions.Fields.DateRaised;
+        public const string COMMON_FIELD_STATUS = DBTables.JobActions.Fields.Status;
+        public const string COMMON_FIELD_RAISED_TRANSMIT_STATUS = DBTables.JobActions.Fields.RaisedTransmitStatus;
+        public const string COMMON_FIELD_CLOSED_TRANSMIT_STATUS = DBTables.JobActions.Fields.ClosedTransmitStatus;
+        public const string COMMON_FIELD_MESSAGE_ID = DBTables.PTInbox.Fields.MessageID;
+        public const string COMMON_FIELD_SEND_REFERENCE = DBTables.PTOutbox.Fields.SendReference;
+        public const string COMMON_FIELD_OBJECT_ID = DBTables.ObjectWorkflowEvents.Fields.ObjectID;
+        public const string COMMON_FIELD_STREAM = DBTables.ObjectWorkflowEvents.Fields.Stream;
         #endregion Members
 
         #region Constructor
@@ -546,9 +645,9 @@ namespace Origin.iJob2.DataAccess
         {
             try
             {
-                queryList.Add(string.Format(@"INSERT INTO {0} ({1},{2}) VALUES ('{3}','{4}')", "JTPresetCategories", "Code", "Value", Preset.StrPresetDBCategoryCodes[(int)Preset.PresetDBCategory.General], Preset.StrPresetDBCategoryValues[(int)Preset.PresetDBCategory.General]));
+                queryList.Add(string.Format(@"INSERT INTO {0} ({1},{2}) VALUES ('{3}','{4}')", "JTPresetCategories", "Code", "Value", Preset.StrPresetDBCategoryCodes[(int)Preset.PresetCategory.NCReasons], Preset.StrPresetDBCategoryValues[(int)Preset.PresetCategory.NCReasons]));
 
-                queryList.Add(string.Format(@"INSERT INTO {0} ({1},{2}) VALUES ('{3}','{4}')", "JTPresetCategories", "Code", "Value", Preset.StrPresetDBCategoryCodes[(int)Preset.PresetDBCategory.Job], Preset.StrPresetDBCategoryValues[(int)Preset.PresetDBCategory.Job]));
+                queryList.Add(string.Format(@"INSERT INTO {0} ({1},{2}) VALUES ('{3}','{4}')", "JTPresetCategories", "Code", "Value", Preset.StrPresetDBCategoryCodes[(int)Preset.PresetCategory.NCRequiredActions], Preset.StrPresetDBCategoryValues[(int)Preset.PresetCategory.NCRequiredActions]));
                 return true;
             }
             catch (Exception ev)
@@ -580,7 +679,7 @@ namespace Origin.iJob2.DataAccess
                     count++;
                     // Matching is by string value against the entry at the BasicListType.Priority
                     // index, so a reordered array moves the returned ID along with it.
-                    if (basicListType == strBasicListTypes[(int)BasicListType.Priority])
+                    if (basicListType == strBasicListTypes[(int)Model.BasicList.BasicListType.NonConfPriority])
                         {
                             priorityListTypeID = count;
                         }

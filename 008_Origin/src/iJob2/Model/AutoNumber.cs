@@ -1,6 +1,4 @@
 using System;
-using Origin.Applications;
-using Origin.CoreDomain;
 
 namespace Origin.iJob2.Model
 {

@@ -12,7 +12,6 @@ using OriginFileSystem = System.IO.File;
 
 using Origin.GenLib;
 using Origin.iJob2.DataAccess;
-using Origin.NRT8.Message;
 
 using Origin.iSite.Portal;
 
@@ -928,11 +927,11 @@ namespace Origin.iJob2.Model
 
 					switch (dependancyType)
 					{
-					case JobDetail.DependancyType.NoDependancy:
+					case JobDetail.DependancyType.None:
 						break;
-                    case JobDetail.DependancyType.DetailBasedSequential:
+                    case JobDetail.DependancyType.Multiple:
 						break;
-					case JobDetail.DependancyType.DetailBasedSpecified:
+					case JobDetail.DependancyType.Single:
 						int dependantOnJobDetailIndex = jobDetail.GetDependancyInfo().DetailIndex;
 						if (dependantOnJobDetailIndex < 0 || dependantOnJobDetailIndex >= resultjobDetails.Count)
 							return Failure("LoadJobDetails", "DetailDependancyIndex " + dependantOnJobDetailIndex + " out of range for detail[" + jobDetailIndex + "]");
@@ -3022,7 +3021,7 @@ namespace Origin.iJob2.Model
 				for (int i = 0; i < jobActions.Count; ++i)
 				{
 					JobAction jobAction = jobActions[i];
-					if (jobAction.GetWhenToClose() == JobAction.SLAType.Raised)
+					if (jobAction.GetWhenToClose() == JobAction.WhenToClose.CloseNow)
 					{
 						//Set the sla
 						if (!SetJobActionClosureInfo(ref jobAction))
@@ -3345,7 +3344,7 @@ namespace Origin.iJob2.Model
 					}
 
 					//Check where when to close is one, that closure components are present
-					if (theAction.GetWhenToClose() == JobAction.SLAType.Raised)
+					if (theAction.GetWhenToClose() == JobAction.WhenToClose.CloseNow)
 					{
 						//Check the action is fine
 						if (!theAction.DoChecksForClosure(false, ref checksDone, ref resultMessage, ref detailWithError))
@@ -4036,7 +4035,7 @@ namespace Origin.iJob2.Model
 						//Special barcode job detail state handling
 						if (testJobItem.GetItemType() == JobItem.ItemType.Barcode)
 						{
-							jobDetail.SetDataInputSource(BarcodeInfo.GetStateString(BarcodeInfo.BarcodeJobDetailState.Cancelled));
+							jobDetail.SetDataInputSource(BarcodeInfo.GetStateString(BarcodeInfo.BarcodeJobDetailState.ScanFailed));
 						}
 
 						if (!UpdateJobDetailValue(jobDetail))
@@ -4468,7 +4467,7 @@ namespace Origin.iJob2.Model
 			{
 				//Port of AraColmInfoIsEditable
 				JobHeader.JobStatus jobStatus = jobHeader.GetStatus();
-				if (jobAction.GetStatus() == JobAction.RaisedStatus.Unraised)
+				if (jobAction.GetStatus() == JobAction.RaisedStatus.Created)
 				{
 					if (jobStatus == JobHeader.JobStatus.NotStarted ||
 						jobStatus == JobHeader.JobStatus.Started)
@@ -4499,7 +4498,7 @@ namespace Origin.iJob2.Model
 				//Port of AraColmInfoIsEditable
 				JobHeader.JobStatus	jobStatus	= jobHeader.GetStatus();
 				JobAction.RaisedStatus actionStatus = jobAction.GetStatus();
-				if (actionStatus == JobAction.RaisedStatus.Unraised || 
+				if (actionStatus == JobAction.RaisedStatus.Created || 
 					actionStatus == JobAction.RaisedStatus.Raised)
 				{
 					if (jobStatus == JobHeader.JobStatus.NotStarted ||
@@ -4609,7 +4608,7 @@ namespace Origin.iJob2.Model
 		{
 			try
 			{
-				Origin.GenLib.CSV csv = new Origin.GenLib.CSV(CSVTextType.MultiString);
+				Origin.GenLib.CSV csv = new Origin.GenLib.CSV(CSVTextType.TextQualified);
 				if (!csv.ReadFieldsFromString(listItemCodesAsString, ref listItemCodes))
 					return Failure("GetListItemValuesFromListIDAndCode", "Failed to parse CSV string '" + listItemCodesAsString + "' with error: " + csv.GetLastError());
 
@@ -5546,7 +5545,7 @@ namespace Origin.iJob2.Model
 
 			switch (e.TypeOfDataChanged)
 			{
-			case IMSDataChangedEventArgs.DataChangedTypes.List:
+			case TypeOfDataChanged.NewJobsInserted:
 				ReloadJobSpace();
 				break;
 			default:

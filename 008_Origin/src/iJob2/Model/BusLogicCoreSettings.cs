@@ -1,4 +1,3 @@
-using Origin.Core;
 
 namespace Origin.iJob2.Model
 {

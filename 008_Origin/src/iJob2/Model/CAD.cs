@@ -290,7 +290,7 @@ namespace Origin.iJob2.Model
 
                 // None is the only return value treated as success. Any other defined value is
                 // passed to the progress handler as the failure's extra data.
-                if (connectDeviceResult != ConnectDeviceReturnValue.None)
+                if (connectDeviceResult != ConnectDeviceReturnValue.Success)
                 {
                     ReportCADProgressUpdate(CADProgressStatus.Failed, new CADFailureInfo(CADFailureReason.ConnectDeviceWSFailed, connectDeviceResult));
                     return Failure("PerformConnect", "The DeviceService's ConnectDevice function returned error value: " + connectDeviceResult.ToString());

@@ -1,5 +1,3 @@
-using Origin.CoreDomain;
-using Origin.Applications;
 
 namespace Origin.iJob2.Model
 {

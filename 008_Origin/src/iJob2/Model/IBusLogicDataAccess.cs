@@ -5,10 +5,7 @@ namespace Origin.iJob2.Model
     using Android.Database;
     using Android.Content;
     using Origin.GenLib;
-    using Origin.iSite.Portal.Data;
     using Origin.iSite.Messaging.DataAccess;
-    using Origin.iSite.Portal.Messaging;
-    using Origin.iJob2.Android.Model;
 
     // data access interface
     public interface IBusLogicDataAccess : IWP7PortalAccess

@@ -521,7 +521,7 @@ namespace Origin.iJob2.Model
                 outgoingMessageCreated = false;
 
                 List<JobHeader> jobHeaderList = null;
-                if (_busLogic.LoadJobHeadersForStatus(jobStatus, TransmitStatus.Outbox_Incomplete, ref jobHeaderList) == false)
+                if (_busLogic.LoadJobHeadersForStatus(jobStatus, TransmitStatus.AwaitSending, ref jobHeaderList) == false)
                 {
                     return Failure("ProcessNewOutgoingJobs", _busLogic.GetLastError());
                 }
@@ -641,7 +641,7 @@ namespace Origin.iJob2.Model
             {
                 // Reads closed actions through _blda directly, but failures are reported from
                 // _busLogic's last error.
-                if (_blda.LoadClosedActionsByTransmitStatus(ref closedActionList, TransmitStatus.Outbox_Incomplete) == false)
+                if (_blda.LoadClosedActionsByTransmitStatus(ref closedActionList, TransmitStatus.AwaitSending) == false)
                 {
                     return Failure("ProcessClosedJobActions", _busLogic.GetLastError());
                 }
@@ -756,7 +756,7 @@ namespace Origin.iJob2.Model
                 Int32 noUnsentJobs = 0;
                 // The count is taken at Outbox_Sent, and a non-zero count triggers a Send-only
                 // Portal run.
-                if (_busLogic.GetNumberOfJobsAtTransmitStatus(TransmitStatus.Outbox_Sent, ref noUnsentJobs) == false)
+                if (_busLogic.GetNumberOfJobsAtTransmitStatus(TransmitStatus.Sending, ref noUnsentJobs) == false)
                 {
                     return Failure("CheckForUnsentJobs", _busLogic.GetLastError());
                 }
@@ -1150,7 +1150,7 @@ namespace Origin.iJob2.Model
                                         // a Get success for this cycle; if all retries of a
                                         // retryable failure are used up, this value stays in
                                         // place.
-                                        getResult = GetSendResult.EMA_FATAL;
+                                        getResult = GetSendResult.GetMideZoSettingsFailed;
 
                                         // GatewayWSReturnedFailure || iJobBPLCWSReturnedFailure
                                         if (webServiceOperationResult == ConnectDeviceReturnValue.GatewayWSReturnedFailure ||
@@ -1384,7 +1384,7 @@ namespace Origin.iJob2.Model
             {
                 bool recordExists;
 
-                if (_busLogic.LoadClosedActionsByTransmitStatus(ref jobActionList, TransmitStatus.Outbox_Sent) == false)
+                if (_busLogic.LoadClosedActionsByTransmitStatus(ref jobActionList, TransmitStatus.Sending) == false)
                 {
                     return Failure("CheckSentClosedActions", _busLogic.GetLastError());
                 }

@@ -1,8 +1,6 @@
 namespace Origin.iJob2.Model
 {
     using System;
-    using Origin.iSite.Portal.Data;
-    using Origin.iSite.Portal.Messaging;
     using Origin.GenLib;
 
     /// <summary>

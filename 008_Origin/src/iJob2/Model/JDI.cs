@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
 using Origin.GenLib;
-using Origin.GenLib.HTTP;
-using Origin.iJob2.Logic;
 
 namespace Origin.iJob2.Model
 {
@@ -305,18 +303,18 @@ namespace Origin.iJob2.Model
 					textEntryDetailInfo.InitialTextValue = MiscFunc.ByteArrayToString(currentFieldVal);
 
 				//check field type
-				fieldType = FieldType.IntegerFld;
+				fieldType = FieldType.I;
 
 				switch (_commonInfo.jobItemType)
 				{
                         case JobItem.ItemType.Decimal:
-	                        fieldType = FieldType.DoubleFld;
+	                        fieldType = FieldType.N;
 	                        break;
                         case JobItem.ItemType.Integer:
-	                        fieldType = FieldType.IntegerFld;
+	                        fieldType = FieldType.I;
 	                        break;
                         case JobItem.ItemType.Text:
-	                        fieldType = FieldType.TextFld;
+	                        fieldType = FieldType.S;
 	                        break;
 				}
 				
@@ -327,7 +325,7 @@ namespace Origin.iJob2.Model
 															fieldType,
 															true,
 															textEntryDetailInfo.FormatInfo.MinValue,
-															textEntryDetailInfo.FormatInfo.MaxValue);
+															textEntryDetailInfo.FormatInfo.MaxValue, null, null, false);
 
 				// The stored value is run through the same check on load. A value saved earlier
 				// that no longer fits the field stops the detail from loading at all.
@@ -428,10 +426,10 @@ namespace Origin.iJob2.Model
 				barcodeEntryDetailInfo.FieldValue = new Field(	1,
 																"fldValue",
 																"Field Value",
-																FieldType.TextFld,
+																FieldType.S,
 																true,
 																barcodeEntryDetailInfo.FormatInfo.MinValue,
-																barcodeEntryDetailInfo.FormatInfo.MaxValue);
+																barcodeEntryDetailInfo.FormatInfo.MaxValue, null, null, false);
 
 				// With no stored value this validates the default barcode of a fresh BarcodeInfo.
 				if (barcodeEntryDetailInfo.FieldValue.SetFieldValueFromString(barcodeEntryDetailInfo.BarcodeInitialInfo.barcode, ref setFieldValueOk, ref invalidMsg) == false)
@@ -460,7 +458,7 @@ namespace Origin.iJob2.Model
 				// The info object is reused, not recreated, so any field not set here keeps its
 				// value from the previous detail.
 				if (_commonInfo.jobItemType == JobItem.ItemType.AutoSignature)
-					signatureDetailInfo.SketchType = SketchType.AutoSignature;
+					signatureDetailInfo.SketchType = SketchType.Sketch;
 				else
 					signatureDetailInfo.SketchType = SketchType.Signature;
 
@@ -2918,7 +2916,7 @@ namespace Origin.iJob2.Model
         public bool IsCurrentDetailReadOnly()
         {
 	        // if the detail is readonly for any reason return true.
-	        if(_commonInfo.readOnlyMode == true || _commonInfo.mandatoryState == MandatoryState.ReadOnlyMandatory)
+	        if(_commonInfo.readOnlyMode == true || _commonInfo.mandatoryState == MandatoryState.ReadOnly)
 		        return true;
 	
 	        return false;

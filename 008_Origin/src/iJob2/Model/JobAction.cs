@@ -245,7 +245,7 @@ namespace Origin.iJob2.Model
     {
       // An out-of-range transmit type reads as NotSent, so to the deletion checks it looks
       // untransmitted.
-      if ((int)transmitType >= noOfTransmitStatusTypes || (int)transmitType < 0) return TransmitStatus.NotSent;
+      if ((int)transmitType >= noOfTransmitStatusTypes || (int)transmitType < 0) return TransmitStatus.None;
       return transmitStatus[(int)transmitType];
     }
 

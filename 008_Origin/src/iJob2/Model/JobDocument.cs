@@ -233,7 +233,7 @@ namespace Origin.iJob2.Model
       try
       {
         List<string> strFieldList = new List<string>();
-        CSV fileCSV = new CSV(CSVTextType.Default);
+        CSV fileCSV = new CSV(CSVTextType.TextQualified);
 
         if (fileCSV.ReadFieldsFromString(strCSV, ref strFieldList)==false)
         { // something wrong with the format of the line

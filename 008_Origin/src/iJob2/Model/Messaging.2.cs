@@ -242,7 +242,7 @@ namespace Origin.iJob2.Model
                 _clientList[clientID].AddMessageTemplate(new Message(GetMessageNoFromMessageType(OMNumbers.AbortJob),rajMsgTypeStr,"iSite Abort Job",1,1,ra.Clone()));
                 // This value feeds the STARTTIME and FINISHTIME fields of the four Complete Job
                 // templates that follow, so it has to stay ahead of them.
-                ttStr = Function.GetFunctionName(Function.FunctionType.GenConvertUTCTimeToSpecTime);
+                ttStr = Function.GetFunctionName(Function.FunctionType.CurrentDate);
 
                 // The arrays are cleared after ttStr is set, and ttStr itself is untouched by the
                 // clears.

@@ -140,7 +140,7 @@ namespace Origin.iJob2.Model
         private void AddOutboundTranslation(Client client, int messageNo, string description)
         {
             //Outbound messages keep the same message number
-            client.AddTemplateTranslation(new TemplateTranslation(messageNo, description, messageNo, 0, TranslateAction.PassThrough));
+            client.AddTemplateTranslation(new TemplateTranslation(messageNo, description, messageNo, 0, TranslateAction.COPY));
         }//_________________________________________________________________________________
 
         //----------------------------------------------------------------------------------------------

@@ -1,6 +1,6 @@
 using System;
 using Origin.iSite.Messaging;
-using iJob2Settings;
+using static Origin.iJob2.Model.iJob2Settings;
 using Origin.GenLib;
 
 namespace Origin.iJob2.Model

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Net.Sockets;
 using Origin.GenLib;
-using Origin.PortalCore;
-using Origin.Messaging;
-using Origin.iJob2.BLL;
 
 namespace Origin.iJob2.Model
 {
@@ -265,7 +262,7 @@ namespace Origin.iJob2.Model
 
                     // A null list code means the item is not tied to a list and keeps list ID 0.
                     if (itemListCode != null)
-                        if (!_busLogic.GetListIDFromCode(itemListCode, out itemListID))
+                        if (!_busLogic.GetListIDFromCode(itemListCode, ref itemListID))
                             return Failure("ProcessJobItemMessage", "Failed to retrieve list ID from list code '" +
                                 itemListCode + "' for job item with code '" + itemCode + "' with error: " + _busLogic.GetLastError());
 
@@ -289,7 +286,7 @@ namespace Origin.iJob2.Model
                     jobItem = new JobItem(itemCode,
                         itemDescField.GetFieldValue().ToString(), itemTypeField.GetFieldValue().ToString(),
                         itemListID);
-                    if (!_busLogic.GetJobItemIDOrMinus1FromCode(itemCode, out currJobItemID))
+                    if (!_busLogic.GetJobItemIDOrMinus1FromCode(itemCode, ref currJobItemID))
                         return Failure("ProcessJobItemMessage", "Failed to retrieve job Item ID from code '" + itemCode +
                             "' with error: " + _busLogic.GetLastError());
 
@@ -334,7 +331,7 @@ namespace Origin.iJob2.Model
 
             try
             {
-                codeReader = new CSV(CSVTextType.DoubleQuoted);
+                codeReader = new CSV(CSVTextType.TextQualified);
                 parsedCodes = new List<string>();
                 if (!codeReader.ReadFieldsFromString(csvPresetCodes, ref parsedCodes))
                     return Failure("ParsePresetCodes", codeReader.GetLastError());
@@ -350,7 +347,7 @@ namespace Origin.iJob2.Model
                 for (i = 0; i < parsedCodes.Count; i = i + 2)
                 {
                     categoryID = 0;
-                    if (!_busLogic.GetPresetCategoryIDFromCode(parsedCodes[i], out categoryID))
+                    if (!_busLogic.GetPresetCategoryIDFromCode(parsedCodes[i], ref categoryID))
                         return Failure("ParsePresetCodes", "Failed to get CategoryID From Category Code '" +
                             parsedCodes[i] + "' with error: " + _busLogic.GetLastError());
                     // A missing category is reported as -1 rather than as a failed lookup, so both
@@ -360,7 +357,7 @@ namespace Origin.iJob2.Model
                             parsedCodes[i] + "' does not exist");
 
                     listID = 0;
-                    if (!_busLogic.GetListIDOrMinus1FromCode(parsedCodes[i + 1], out listID))
+                    if (!_busLogic.GetListIDOrMinus1FromCode(parsedCodes[i + 1], ref listID))
                         return Failure("ParsePresetCodes", "Failed to get ListID From List Code '" +
                             parsedCodes[i + 1] + "' with error: " + _busLogic.GetLastError());
                     if (listID == -1)
@@ -417,7 +414,7 @@ namespace Origin.iJob2.Model
                 listID = 0;
                 // -1 from this lookup means the list is new and decides between insert and update
                 // after the items are built.
-                if (!_busLogic.GetListIDOrMinus1FromCode(listDesc, out listID))
+                if (!_busLogic.GetListIDOrMinus1FromCode(listDesc, ref listID))
                     return Failure("ProcessListMessage", string.Format(
                         "{0} Failed to get List ID from List Code with error: {1}", tag, _busLogic.GetLastError())); 
 
@@ -475,7 +472,7 @@ namespace Origin.iJob2.Model
                     {
                         sublistCode = subListField.GetFieldValueAsString();
                         // A null sublist code leaves sublistID at 0, meaning no sublist.
-                        if ((sublistCode != null) && !_busLogic.GetListIDFromCode(sublistCode, out sublistID))
+                        if ((sublistCode != null) && !_busLogic.GetListIDFromCode(sublistCode, ref sublistID))
                             return Failure("ProcessListMessage", string.Format(
                                 "{0} Failed to get List ID From Sublist Code '{1}' for list item #{2} with error: {3}", tag, sublistCode, (i - 2).ToString(), _busLogic.GetLastError()));
                     }
@@ -618,7 +615,7 @@ namespace Origin.iJob2.Model
 
                 // Only Update and CancelJob are accepted; any other known status is rejected after
                 // the header is built.
-                if (jobStatus == JobHeader.JobStatus.Update)
+                if (jobStatus == JobHeader.JobStatus.Raised)
                 {
                     // Check that the 'E' record is present and the number of details is correct
                     if (noOfRecords < 3)
@@ -668,7 +665,7 @@ namespace Origin.iJob2.Model
                     if (noOfDetails != jobDetails.Count)
                         return Failure("ProcessJobMessage", jobDetails.Count.ToString() + " job detail records found.  Expected " + noOfDetails.ToString());
                 }
-                else if (jobStatus == JobHeader.JobStatus.CancelJob)
+                else if (jobStatus == JobHeader.JobStatus.Cancelled)
                 {
                     // A cancel carries only the message header and job header, with no 'E' record
                     // or details.
@@ -679,11 +676,11 @@ namespace Origin.iJob2.Model
                     return Failure("ProcessJobMessage", "Unsupported job status code '" + jobStatusStr + "'");
 
                 // CancelJob reaches here with an empty details list and no documents.
-                if (!_busLogic.CreateJobFromHeaderAndDetails(jobHeader, jobDetails, out newJob))
+                if (!_busLogic.CreateJobFromHeaderAndDetails(jobHeader, jobDetails, ref newJob))
                     return Failure("ProcessJobMessage", _busLogic.GetLastError());
                 // requestCarriedOut and resultMessage come from this call and are passed back for
                 // the acknowledgement; they stay false and empty on any earlier failure.
-                if (!_busLogic.InsertOrUpdateJob(newJob, jobDocuments, documentLinkArray, out requestCarriedOut, out resultMessage))
+                if (!_busLogic.InsertOrUpdateJob(newJob, jobDocuments, documentLinkArray, ref requestCarriedOut, ref resultMessage))
                     return Failure("ProcessJobMessage", _busLogic.GetLastError());
                 return true;
             }
@@ -766,8 +763,8 @@ namespace Origin.iJob2.Model
 
                 mandState = mandStateField.GetFieldValue().ToString();
 
-                mandStateEnum = MandatoryState.None;
-                if (!(JobDetail.GetMandatoryStateFromString(mandState, out mandStateEnum)))
+                mandStateEnum = MandatoryState.Optional;
+                if (!(JobDetail.GetMandatoryStateFromString(mandState, ref mandStateEnum)))
                     return Failure("ProcessJobDetailRecord", err + "The mandatory state '" + mandState + "' is unrecognised. Cannot update job");
 
                 //
@@ -791,7 +788,7 @@ namespace Origin.iJob2.Model
                     // Determine what type of dependancy this is...
                     if (detailDependancy == 0)
                     {
-                        depInfo = new JobDetail.DependancyInfo(JobDetail.DependancyType.Group,
+                        depInfo = new JobDetail.DependancyInfo(JobDetail.DependancyType.Multiple,
                             dependancyValueField.GetFieldValueAsString());
                     }
                     else
@@ -803,7 +800,7 @@ namespace Origin.iJob2.Model
                 if (strJobCode != jobCode)
                     return Failure("ProcessJobDetailRecord", err + "Header job code '" + strJobCode + "' different from Details job code '" + jobCode + "'");
                 jobItem = null;
-                if (!_busLogic.LoadJobItem(jobItemCode, out jobItem))
+                if (!_busLogic.LoadJobItem(jobItemCode, ref jobItem))
                     return Failure("ProcessJobDetailRecord", err + "Failed to retrieve job item with code '" + jobItemCode + "' with error " + _busLogic.GetLastError());
                 detailItemID = jobItem.GetID();
                 // A SubList item needs both a dependency index and a value.
@@ -818,7 +815,7 @@ namespace Origin.iJob2.Model
                 // A null group code leaves the group ID at 0; a code that is given must exist.
                 if (!groupCodeField.IsNull())
                 {
-                    if (!_busLogic.GetGroupIDOrMinus1FromCode(groupCode, out detailGroupID))
+                    if (!_busLogic.GetGroupIDOrMinus1FromCode(groupCode, ref detailGroupID))
                         return Failure("ProcessJobDetailRecord", err + "Failed to get GroupID From Group Code '" +
                             groupCode + "' with error :" + _busLogic.GetLastError());
                     if (detailGroupID == -1)
@@ -832,7 +829,7 @@ namespace Origin.iJob2.Model
                 {
                     // The detail data is read with the DoubleQuotedBlank text type, unlike the
                     // DoubleQuoted reader used for preset codes and document links.
-                    CSV itemDataFields = new CSV(CSVTextType.DoubleQuotedBlank);
+                    CSV itemDataFields = new CSV(CSVTextType.TextQualified);
                     if (!itemDataFields.ReadFieldsFromString(jobDetailDataField.GetFieldValueAsString(), ref itemDetailData))
                         return Failure("ProcessJobDetailRecord", err + itemDataFields.GetLastError());
                 }
@@ -890,7 +887,7 @@ namespace Origin.iJob2.Model
         {
             try
             {
-                CSV docLinkReader = new CSV(CSVTextType.DoubleQuoted);
+                CSV docLinkReader = new CSV(CSVTextType.TextQualified);
                 List<string> docLinkInfoArray = new List<string>();
                 if (!docLinkReader.ReadFieldsFromString(csvDocumentLink, ref docLinkInfoArray))
                     return Failure("ParseDocumentLinkInfo", docLinkReader.GetLastError());

@@ -6,10 +6,7 @@ using System.Linq;
 using System.Reflection;
 
 using Origin.GenLib;
-using Origin.GenLibAndroid;
 using Origin.iSite.Messaging;
-using Origin.iSite.Messaging.Transport;
-using Origin.iJob2.Logic;
 
 #endregion //Using directives
 
@@ -839,7 +836,7 @@ namespace Origin.iJob2.Model
                if (detailDependancy == 0)
                {
                   dependancyInfo = new JobDetail.DependancyInfo(
-                     JobDetail.DependancyType.Step,
+                     JobDetail.DependancyType.Multiple,
                      fldDependancyValue.GetFieldValueAsString());
                }
                else
@@ -916,7 +913,7 @@ namespace Origin.iJob2.Model
             if (!fldJobActionValues.IsNull())
             {
                CSV
-                  csv = new CSV(CSVTextType.CSVBasic);
+                  csv = new CSV(CSVTextType.TextQualified);
                if (!csv.ReadFieldsFromString(fldJobActionValues.GetFieldValueAsString(), ref jobActionValuesArray))
                {
                   return Failure("ProcessJobTemplateDetailRecord", strErrHead + csv.GetLastError());

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Origin.iJob2.PortalControl;
-using GenLibAndroid;
 
 namespace Origin.iJob2.Model
 {

@@ -1,10 +1,6 @@
 using System;
-using GenLibAndroid;
 using Origin.iJob2.DataAccess;
-using Origin.iJob2.Messaging;
 using Origin.iJob2.ModelAndroid;
-using Origin.iJob2.Portal;
-using Origin.iJob2.Reporting;
 using PortalAndroidSQLite;
 
 namespace Origin.iJob2.Model

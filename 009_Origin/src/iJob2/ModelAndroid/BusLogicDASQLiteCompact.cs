@@ -416,7 +416,7 @@ namespace Origin.iJob2.ModelAndroid
 
                 if (!_iJob2DB.GetTableCount())
                 {
-                    if (DBHelper.DBVersionStatus != DataAccess.DBVersionStatus.Unknown)
+                    if (DBHelper.DBVersionStatus != DataAccess.DBVersionStatus.DatabaseIsMostRecent)
                     {
                         return Failure("GetDatabaseVersion", "Failure during OnCreate() or OnUpgrade(): " + _iJob2DB.GetLastError());
 
@@ -425,7 +425,7 @@ namespace Origin.iJob2.ModelAndroid
 
                 int supportedDBVersion, originalDBVersion;
                 supportedDBVersion = originalDBVersion = 0;
-                Origin.iJob2.DataAccess.DBVersionStatus dbVersionStatus = DataAccess.DBVersionStatus.CreatedAndUpgraded;
+                Origin.iJob2.DataAccess.DBVersionStatus dbVersionStatus = DataAccess.DBVersionStatus.DatabaseIsMostRecent;
 
 
                 if (!_iJob2DB.GetDatabaseVersionInfo(ref supportedDBVersion, ref originalDBVersion, ref dbVersionStatus))
@@ -439,17 +439,17 @@ namespace Origin.iJob2.ModelAndroid
                 // Convert database status enum...
                 switch (dbVersionStatus)
                 {
-                    case DataAccess.DBVersionStatus.Upgraded:
-                        dbVersionInfo.VersionStatus = Model.DBVersionStatus.Upgraded;
+                    case DataAccess.DBVersionStatus.DatabaseUpgraded:
+                        dbVersionInfo.VersionStatus = Model.DBVersionStatus.DatabaseUpgraded;
                         break;
-                    case DataAccess.DBVersionStatus.Created:
-                        dbVersionInfo.VersionStatus = Model.DBVersionStatus.Created;
+                    case DataAccess.DBVersionStatus.DatabaseCreated:
+                        dbVersionInfo.VersionStatus = Model.DBVersionStatus.DatabaseCreated;
                         break;
-                    case DataAccess.DBVersionStatus.CreatedAndUpgraded:
-                        dbVersionInfo.VersionStatus = Model.DBVersionStatus.CreatedAndUpgraded;
+                    case DataAccess.DBVersionStatus.DatabaseIsMostRecent:
+                        dbVersionInfo.VersionStatus = Model.DBVersionStatus.DatabaseIsMostRecent;
                         break;
-                    case DataAccess.DBVersionStatus.Unknown:
-                        dbVersionInfo.VersionStatus = Model.DBVersionStatus.Unknown;
+                    case DataAccess.DBVersionStatus.DatabaseIsNewer:
+                        dbVersionInfo.VersionStatus = Model.DBVersionStatus.DatabaseIsNewer;
                         break;
                     default:
                         return Failure("GetDatabaseVersion", "Unhandled case '" + dbVersionStatus.ToString() + "'");
@@ -3013,7 +3013,7 @@ namespace Origin.iJob2.ModelAndroid
 
                     // One failing setting stops the whole load, and the settings object keeps only
                     // what was added before it.
-                    if (!iJob2Settings.DoSettingAction(iJob2Settings.SettingAction.Add, settingName, settingValue, cult, ref found, ref errStr))
+                    if (!iJob2Settings.DoSettingAction(iJob2Settings.SettingAction.UpdateValue, settingName, settingValue, cult, ref found, ref errStr))
                     {
                         CloseRowCursor(multiRowCursor);
                         return Failure("LoadMainSettings", "Failed to update setting '" + settingName + "' with value '" + settingValue + "' with error: " + iJob2Settings.GetLastError());
@@ -5096,7 +5096,7 @@ namespace Origin.iJob2.ModelAndroid
                     string cacheEntryData = sublistCacheEntry.SearchCriteria + "," + sublistCacheEntry.SublistID.ToString();
 
                     // Persist the sublist mapping cache entry as a comma-separated string
-                    if (!InsertCacheEntry(CacheType.SublistCache, cacheEntryData, sublistCacheEntry.TimeOfLookup))
+                    if (!InsertCacheEntry(CacheType.SublistDBLookup, cacheEntryData, sublistCacheEntry.TimeOfLookup))
                     {
                         return Failure("InsertSublistCacheData", "Failed to insert cache entry #" + (i + 1).ToString() + " ('" + cacheEntryData + "') with error: " + GetLastError());
                     }
@@ -5433,12 +5433,12 @@ namespace Origin.iJob2.ModelAndroid
 
                     switch (_ppiReferences[_ppiReferenceIndex].Type)
                     {
-                        case PPIType.JobHeader:
-                            if (!UpdateJobTransmitStatus(_ppiReferences[_ppiReferenceIndex].Reference, TransmitStatus.Sent))
+                        case PPIType.JobComplete:
+                            if (!UpdateJobTransmitStatus(_ppiReferences[_ppiReferenceIndex].Reference, TransmitStatus.Sending))
                             {
                                 return Failure("InsertOutgoingPortalData", GetLastError());
                             }
-                            // Also update Action Job Headers too (but only if they are not already flagged as sent)
+                            // Also update Action Job Headers too (but only if they are not already flagged as sending)
                             jobActions = new List<JobAction>();
                             if (!GetJobIDFromCode(_ppiReferences[_ppiReferenceIndex].Reference, ref jobID))
                             {
@@ -5452,11 +5452,11 @@ namespace Origin.iJob2.ModelAndroid
 
                             foreach (JobAction jobAction in jobActions)
                             {
-                                // The raised status is only raised to Sent, never lowered. Actions
-                                // already at Sent or beyond keep their status.
-                                if (jobAction.GetTransmitStatus(JobAction.TransmitStatusType.Raised) < TransmitStatus.Sent)
+                                // The raised status is only raised to Sending, never lowered.
+                                // Actions already at Sending or beyond keep their status.
+                                if (jobAction.GetTransmitStatus(JobAction.TransmitStatusType.Raised) < TransmitStatus.Sending)
                                 {
-                                    if (!UpdateActionTransmitStatus(jobAction.GetID(), TransmitStatus.Sent, JobAction.TransmitStatusType.Raised))
+                                    if (!UpdateActionTransmitStatus(jobAction.GetID(), TransmitStatus.Sending, JobAction.TransmitStatusType.Raised))
                                     {
                                         return Failure("InsertOutgoingPortalData", GetLastError());
                                     }
@@ -5464,32 +5464,32 @@ namespace Origin.iJob2.ModelAndroid
                             }
                             break;
 
-                        case PPIType.ClosureHeader:
-                            if (!UpdateJobTransmitStatus(_ppiReferences[_ppiReferenceIndex].Reference, TransmitStatus.Sent))
+                        case PPIType.JobAbort:
+                            if (!UpdateJobTransmitStatus(_ppiReferences[_ppiReferenceIndex].Reference, TransmitStatus.Sending))
                             {
                                 return Failure("InsertOutgoingPortalData", GetLastError());
                             }
                             break;
 
-                        case PPIType.ActionHeaderCreated:
+                        case PPIType.JobActionRaised:
                             if (!GetActionIDFromRef(_ppiReferences[_ppiReferenceIndex].Reference, ref actionID))
                             {
                                 return Failure("InsertOutgoingPortalData", GetLastError());
                             }
 
-                            if (!UpdateActionTransmitStatus(actionID, TransmitStatus.Sent, JobAction.TransmitStatusType.Raised))
+                            if (!UpdateActionTransmitStatus(actionID, TransmitStatus.Sending, JobAction.TransmitStatusType.Raised))
                             {
                                 return Failure("InsertOutgoingPortalData", GetLastError());
                             }
                             break;
 
-                        case PPIType.ActionHeaderClosed:
+                        case PPIType.JobActionClosed:
                             if (!GetActionIDFromRef(_ppiReferences[_ppiReferenceIndex].Reference, ref actionID))
                             {
                                 return Failure("InsertOutgoingPortalData", GetLastError());
                             }
 
-                            if (!UpdateActionTransmitStatus(actionID, TransmitStatus.Sent, JobAction.TransmitStatusType.Closed))
+                            if (!UpdateActionTransmitStatus(actionID, TransmitStatus.Sending, JobAction.TransmitStatusType.Closed))
                             {
                                 return Failure("InsertOutgoingPortalData", GetLastError());
                             }
@@ -6177,7 +6177,7 @@ namespace Origin.iJob2.ModelAndroid
 
         public DateTime RetrieveDateTimeValue(ICursor rowCursor, int columnIndex)
         {
-            return DBDefs.LongToDateTime(rowCursor.GetLong(columnIndex));
+            return DataAccess.DBDefs.LongToDateTime(rowCursor.GetLong(columnIndex));
         }
 
         /// <summary>
@@ -6286,7 +6286,7 @@ namespace Origin.iJob2.ModelAndroid
             }
 
 
-            contentValues.Put(columnName, DBDefs.DateTimeToLong(dtValue));
+            contentValues.Put(columnName, DataAccess.DBDefs.DateTimeToLong(dtValue));
         }
 
 
@@ -6886,7 +6886,7 @@ namespace Origin.iJob2.ModelAndroid
             AddStringContentValue("ActionReason", jobAction.GetNonConformanceDetails(), ref cv);
             AddDateTimeContentValue("DateRaised", jobAction.GetRaisedDate(), ref cv);
             AddStringContentValue("ActionRequired", jobAction.GetCorrectiveActionDetails(), ref cv);
-            AddBlobContentValue("Photograph", jobAction.GetPhotograph(JobAction.PhotoType.Raised), ref cv);
+            AddBlobContentValue("Photograph", jobAction.GetPhotograph(JobAction.PhotoType.Reason), ref cv);
             AddStringContentValue("ClosureDetails", jobAction.GetClosureDetails(), ref cv);
             AddDateTimeContentValue("DateClosed", jobAction.GetClosureDate(), ref cv);
 
@@ -6902,7 +6902,7 @@ namespace Origin.iJob2.ModelAndroid
             }
 
 
-            AddBlobContentValue("ClosurePhotograph", jobAction.GetPhotograph(JobAction.PhotoType.Closed), ref cv);
+            AddBlobContentValue("ClosurePhotograph", jobAction.GetPhotograph(JobAction.PhotoType.Closure), ref cv);
             AddIntContentValue("Status", (int)jobAction.GetStatus(), ref cv);
             AddIntContentValue("RaisedTransmitStatus", (int)jobAction.GetTransmitStatus(JobAction.TransmitStatusType.Raised), ref cv);
             AddIntContentValue("ClosedTransmitStatus", (int)jobAction.GetTransmitStatus(JobAction.TransmitStatusType.Closed), ref cv);
@@ -6950,8 +6950,8 @@ namespace Origin.iJob2.ModelAndroid
         {
             // Need to duplicate status calulation that was originally undertaken at SQL level...
             int transmitStatus = 0;
-            JobActionSummary.JobActionStatus jobActionStatus = JobActionSummary.JobActionStatus.Raised;
-            JobActionSummary.TransmitStatus jobActionTransmitStatus = JobActionSummary.TransmitStatus.Unknown;
+            JobActionSummary.JobActionStatus jobActionStatus = JobActionSummary.JobActionStatus.Open;
+            JobActionSummary.TransmitStatus jobActionTransmitStatus = JobActionSummary.TransmitStatus.NotSent;
 
             transmitStatus = RetrieveIntValue(rowCursor, "RaisedTransmitStatus");
 
@@ -6967,7 +6967,7 @@ namespace Origin.iJob2.ModelAndroid
             // other value, such as 0, stays Unknown.
             if (transmitStatus == 1 || transmitStatus == 2)   // N.B. db value 1 is used for (RESENDING) and db value 2 is used for (RESUBMITTING) - both tehse values means this action is not transmitted/delivered
             {
-                jobActionTransmitStatus = JobActionSummary.TransmitStatus.ToBeSent;
+                jobActionTransmitStatus = JobActionSummary.TransmitStatus.Sending;
             }
             else  if (transmitStatus >= 3)   // Delivered (received by back office) counts as transmitted/delivered for our purposes
             {
@@ -7292,12 +7292,12 @@ namespace Origin.iJob2.ModelAndroid
 
             if (inDetailDependency == -1)
             {
-                retVal = new JobDetail.DependancyInfo(JobDetail.DependancyType.Disabled, inDependancyValue);
+                retVal = new JobDetail.DependancyInfo(JobDetail.DependancyType.None, inDependancyValue);
 
             }
             else if (inDetailDependency == 0)
             {
-                retVal = new JobDetail.DependancyInfo(JobDetail.DependancyType.PreviousField, inDependancyValue);
+                retVal = new JobDetail.DependancyInfo(JobDetail.DependancyType.Multiple, inDependancyValue);
 
             }
             else
@@ -7352,17 +7352,17 @@ namespace Origin.iJob2.ModelAndroid
         // Boilerplate error handling code...
         protected bool Failure(string funcName, string message)
         {
-            return ErrorMessage.Failure(funcName, message);
+            return Model.ErrorMessage.Failure(funcName, message);
         }
 
         protected bool Failure(string funcName, Exception ev)
         {
-            return ErrorMessage.Failure(funcName, ev);
+            return Model.ErrorMessage.Failure(funcName, ev);
         }
 
         protected bool Failure(string funcName, string preamble, Exception ev)
         {
-            return ErrorMessage.Failure(funcName, preamble, ev);
+            return Model.ErrorMessage.Failure(funcName, preamble, ev);
         }
 
 
@@ -7380,7 +7380,7 @@ namespace Origin.iJob2.ModelAndroid
 
         public string GetLastError()
         {
-            return ErrorMessage.GetLastError();
+            return Model.ErrorMessage.GetLastError();
         }
 
 

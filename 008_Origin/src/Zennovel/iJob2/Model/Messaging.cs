@@ -1,7 +1,6 @@
-namespace Zennovel.iJob2.Model
+namespace Origin.iJob2.Model
 {
-    using Zennovel.iJob2.Logging;
-    using Zennovel.iSite.Messaging;
+    using Origin.iSite.Messaging;
     using System;
     using System.Collections.Generic;
 
@@ -25,7 +24,7 @@ namespace Zennovel.iJob2.Model
         const string iJob2ClientModuleID = "CJ2";
         const int maxAcknowledgeNotesLength = 2048;
 
-        private Zennovel.iSite.Messaging.ClientArray _clientList;
+        private Origin.iSite.Messaging.ClientArray _clientList;
         private BusLogicCore _busLogic;
 
         private MessagingErrorEventHandler _messagingErrorHandler;
@@ -33,7 +32,7 @@ namespace Zennovel.iJob2.Model
 
         public bool OutboundMessageHandlingEnabled;
 
-        bool CreateInboundClient(string SourceFullPath, string ProcessedFilesFullPath, Zennovel.iSite.Messaging.DataAccess.IWP7PortalAccess portalAccess)
+        bool CreateInboundClient(string SourceFullPath, string ProcessedFilesFullPath, Origin.iSite.Messaging.DataAccess.IWP7PortalAccess portalAccess)
         {
             try
             {
@@ -47,8 +46,8 @@ namespace Zennovel.iJob2.Model
                 if (ProcessedFilesFullPath != null) GDocFormNames.Add(ProcessedFilesFullPath);
 
                 Client InboundClient = new Client(1, "iJob2-In",
-                            "iJob2 Inbound Messages", SDType.ditFile,
-                            MessageProcessType.Cyclic, 0, SourceFullPath, GDocFormNames, SDType.ogdiDatabase,
+                            "iJob2 Inbound Messages", SDType.PORTAL,
+                            MessageProcessType.QUEUED, 0, SourceFullPath, GDocFormNames, SDType.CALLER,
                             0, null, null);
                 InboundClient.PortalAccess = portalAccess;
                 _clientList.Add(InboundClient);
@@ -72,7 +71,7 @@ namespace Zennovel.iJob2.Model
             }
         }
 
-        bool CreateOutboundClient(Zennovel.iSite.Messaging.DataAccess.IWP7PortalAccess portalAccess)
+        bool CreateOutboundClient(Origin.iSite.Messaging.DataAccess.IWP7PortalAccess portalAccess)
         {
             try
             {
@@ -80,10 +79,10 @@ namespace Zennovel.iJob2.Model
                 // with an empty destination path and no form names.
                 Client OutboundHoldingAreaClient = new Client(2, "iJob2-OUTHA",
                             "Connect iJob2 Outbound Holding Area Messages",
-                            SDType.ogdiDatabase,
-                            MessageProcessType.Cyclic,
+                            SDType.CALLER,
+                            MessageProcessType.QUEUED,
                             0, null,
-                            null, SDType.ditFile, 0, "", new List<string>());
+                            null, SDType.PORTAL, 0, "", new List<string>());
                 OutboundHoldingAreaClient.PortalAccess = portalAccess;
                 _clientList.Add(OutboundHoldingAreaClient);
                 // Recorded immediately after Add so it indexes this client even if an inbound

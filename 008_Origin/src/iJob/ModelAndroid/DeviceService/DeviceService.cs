@@ -131,7 +131,7 @@ namespace Origin.iJob.ModelAndroid.DeviceService
         }
         
         public DeviceServiceSoapClient(DeviceServiceSoapClient.EndpointConfiguration endpointConfiguration, string remoteAddress) : 
-                base(DeviceServiceSoapClient.GetBindingForEndpoint(endpointConfiguration), new System.ServiceModel.EndpointAddress(remoteAddress))
+                base(DeviceServiceSoapClient.GetBindingForEndpoint(endpointConfiguration, remoteAddress), new System.ServiceModel.EndpointAddress(remoteAddress))
         {
             this.Endpoint.Name = endpointConfiguration.ToString();
         }
@@ -267,7 +267,7 @@ namespace Origin.iJob.ModelAndroid.DeviceService
             return System.Threading.Tasks.Task.Factory.FromAsync(((System.ServiceModel.ICommunicationObject)(this)).BeginOpen(null, null), new System.Action<System.IAsyncResult>(((System.ServiceModel.ICommunicationObject)(this)).EndOpen));
         }
         
-        private static System.ServiceModel.Channels.Binding GetBindingForEndpoint(EndpointConfiguration endpointConfiguration)
+        private static System.ServiceModel.Channels.Binding GetBindingForEndpoint(EndpointConfiguration endpointConfiguration, string remoteAddress = null)
         {
             if ((endpointConfiguration == EndpointConfiguration.DeviceServiceSoap))
             {
@@ -285,7 +285,8 @@ namespace Origin.iJob.ModelAndroid.DeviceService
                 System.ServiceModel.Channels.TextMessageEncodingBindingElement textBindingElement = new System.ServiceModel.Channels.TextMessageEncodingBindingElement();
                 textBindingElement.MessageVersion = System.ServiceModel.Channels.MessageVersion.CreateVersion(System.ServiceModel.EnvelopeVersion.Soap12, System.ServiceModel.Channels.AddressingVersion.None);
                 result.Elements.Add(textBindingElement);
-                System.ServiceModel.Channels.HttpsTransportBindingElement httpsBindingElement = new System.ServiceModel.Channels.HttpsTransportBindingElement();
+                // Plain HTTP for an http address (a back office on this machine), HTTPS otherwise.
+                System.ServiceModel.Channels.HttpTransportBindingElement httpsBindingElement = (remoteAddress != null && new System.Uri(remoteAddress).Scheme == System.Uri.UriSchemeHttp) ? new System.ServiceModel.Channels.HttpTransportBindingElement() : new System.ServiceModel.Channels.HttpsTransportBindingElement();
                 httpsBindingElement.AllowCookies = true;
                 httpsBindingElement.MaxBufferSize = int.MaxValue;
                 httpsBindingElement.MaxReceivedMessageSize = 2147483647;

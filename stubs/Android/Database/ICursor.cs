@@ -1,0 +1,43 @@
+// Stand-in for Android.Database.ICursor: the rows a query returned, read one at a time.
+using System;
+
+namespace Android.Database
+{
+	public interface ICursor : IDisposable
+	{
+		int Count { get; }
+		bool IsClosed { get; }
+
+		bool MoveToFirst();
+		bool MoveToNext();
+		void Close();
+
+		/// <summary>
+		/// The index of a column, by its exact name after dropping any "table." prefix; throws
+		/// when the cursor has no such column.
+		/// </summary>
+		int GetColumnIndexOrThrow(string columnName);
+
+		/// <summary>
+		/// NULL reads as 0.
+		/// </summary>
+		int GetInt(int columnIndex);
+
+		/// <summary>
+		/// NULL reads as 0.
+		/// </summary>
+		long GetLong(int columnIndex);
+
+		/// <summary>
+		/// NULL reads as null.
+		/// </summary>
+		string GetString(int columnIndex);
+
+		/// <summary>
+		/// NULL reads as null.
+		/// </summary>
+		byte[] GetBlob(int columnIndex);
+
+		bool IsNull(int columnIndex);
+	}
+}
