@@ -52,7 +52,9 @@ namespace Origin.iSite.Portal
 		/// <summary>
 		/// Kept apart from the contiguous range so new codes can be added without colliding.
 		/// </summary>
-		UnknownError						= 999
+		UnknownError						= 999,
+
+		SUCCESS								= Success
 	}
 
 	/// <summary>

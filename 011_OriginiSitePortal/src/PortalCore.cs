@@ -1,4 +1,3 @@
-using Origin.iSite.Origin.iSite.Portal.Interface;
 using System;
 using System.Collections.Generic;
 using System.Security;
