@@ -1,5 +1,9 @@
 using System.Globalization;
 using System.Runtime.CompilerServices;
+using Xunit;
+
+// The app keeps one phone's state in statics (data folder, last errors, the UI thread): tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace App.Tests
 {
