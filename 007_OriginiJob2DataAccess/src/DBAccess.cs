@@ -1907,8 +1907,9 @@ namespace Origin.iJob2.DataAccess
             {
                 ReconnectInternal();
 
-                // All inbox rows and columns are returned in no particular order.
-                rowCursor = _iJobHelper.ReadableDatabase.Query(DBDefs.DBTable.DBTablePortalInbox, null, null, null, null, null, null);
+                // All inbox rows and columns, oldest first: the messaging client processes the first
+                // row and, when that row cannot be read, deletes the first row.
+                rowCursor = _iJobHelper.ReadableDatabase.Query(DBDefs.DBTable.DBTablePortalInbox, null, null, null, null, null, DBDefs.COMMON_FIELD_ID);
 
                 return true;
             }

@@ -334,9 +334,9 @@ namespace Origin.iJob2.Model
                     if (!record.SetFieldValueFromString(21, finishGPS)) return Failure(methodName, record.GetLastError());
                 }
 
-                // Field 22 is only written for versions after V03; this relies on the version enum
+                // Field 22 is only written from V03 on; this relies on the version enum
                 // being ordered from oldest to newest.
-                if (completeJobMessageVersion > iJob2Settings.CompleteJobMessageVersion.V03
+                if (completeJobMessageVersion >= iJob2Settings.CompleteJobMessageVersion.V03
                     && !record.SetFieldValueFromString(22, "NoLogin"))
                 {
                     return Failure(methodName, record.GetLastError());
@@ -405,9 +405,9 @@ namespace Origin.iJob2.Model
                     if (!valueField.SetFieldValueFromByte(valueBytes)) return Failure(methodName, valueField.GetLastError());
                     if (!record.SetFieldValueFromString(8, detail.GetNotes())) return Failure(methodName, record.GetLastError());
 
-                    if (completeJobMessageVersion > iJob2Settings.CompleteJobMessageVersion.V03 && !detail.ValueLastChangedIsNull())
+                    if (completeJobMessageVersion >= iJob2Settings.CompleteJobMessageVersion.V03 && !detail.ValueLastChangedIsNull())
                     {
-                        // The change time is only sent for versions after V03 and only when a
+                        // The change time is only sent from V03 on and only when a
                         // change time is recorded; otherwise field 9 keeps whatever value the
                         // cloned template record holds.
                         if (!record.SetFieldValueFromString(9, detail.GetValueLastChanged().ToString("dd/MM/yyyy HH:mm:ss"))) return Failure(methodName, record.GetLastError());
