@@ -4,7 +4,7 @@ using System;
 
 namespace Java.Lang
 {
-	public class Object : IDisposable
+	public class Object : Android.Runtime.IJavaObject
 	{
 		private readonly object _value;
 
@@ -16,7 +16,10 @@ namespace Java.Lang
 		{
 		}
 
-		private Object(object value)
+		/// <summary>
+		/// Wraps a plain value, as the binding does for a boxed Java value.
+		/// </summary>
+		internal Object(object value)
 		{
 			_value = value;
 		}

@@ -1,0 +1,28 @@
+// Stand-in for Android.Views.InputMethods.InputMethodManager: there is no soft keyboard, so
+// showing or hiding it does nothing.
+using Android.OS;
+
+namespace Android.Views.InputMethods
+{
+	public enum HideSoftInputFlags
+	{
+		None = 0,
+		ImplicitOnly = 1,
+		NotAlways = 2
+	}
+
+	public enum ShowFlags
+	{
+		Implicit = 1,
+		Forced = 2
+	}
+
+	public class InputMethodManager : Java.Lang.Object
+	{
+		internal static readonly InputMethodManager Instance = new InputMethodManager();
+
+		public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags) => windowToken != null;
+
+		public bool ShowSoftInput(View view, ShowFlags flags) => view.WindowToken != null;
+	}
+}
