@@ -164,7 +164,7 @@ namespace Origin.iJob2
 				_tvReference.Text = _pageState.JobCode;
 
 
-				if (!PopulateListPopup(BasicList.BasicListType.Reasons_Abort, 
+				if (!PopulateListPopup(BasicList.BasicListType.AbortReason, 
 					new SelectedAdapter.ListItemClickHandler(AbortReasonListView_ItemClick), 
 					ref _lpAbortReason, ref _abortReasonListItems))
 						return Failure("RefreshContents", GetLastError());
@@ -210,7 +210,7 @@ namespace Origin.iJob2
                 {
 					switch (listType)
                     {
-						case BasicList.BasicListType.Reasons_Abort:
+						case BasicList.BasicListType.AbortReason:
 							_tvAbortReasonBorder.Text = listItems[selectedIndex].ItemValue;
 							_selectedAbortReasonIndex = selectedIndex;
 							break;

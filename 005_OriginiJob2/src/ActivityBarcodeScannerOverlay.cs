@@ -12,7 +12,6 @@ using Android.OS;
 using Android.Util;
 using Android.Widget;
 using System.Linq;
-using GenLib;
 
 namespace Origin.iJob2
 {
@@ -59,7 +58,7 @@ namespace Origin.iJob2
         private LinearLayout.LayoutParams layoutParams = null;
         private View zbarOverlay = null;
         private MyGlobalLayoutListener _globalLayoutListener = null;
-        private ZXing.BarcodeReader _zxingReader = null;
+        private ZXing.BarcodeReaderGeneric _zxingReader = null;
         /// <summary>
         /// Intent extra keys. SCAN_MODES is an int array of ZBar symbol ids; SCAN_RESULT carries
         /// the decoded text back to the caller.
@@ -570,7 +569,7 @@ namespace Origin.iJob2
 				//
 				// Supporting ZXing DataMatrix scanner
 				//
-				_zxingReader = new ZXing.BarcodeReader ();
+				_zxingReader = new ZXing.BarcodeReaderGeneric ();
 				_zxingReader.Options.PossibleFormats = new List<ZXing.BarcodeFormat> {
 					ZXing.BarcodeFormat.DATA_MATRIX
 				};

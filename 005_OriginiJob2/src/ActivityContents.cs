@@ -345,11 +345,11 @@ namespace Origin.iJob2
                     return Failure("CreateNewJobDetailContentsEntry", Glob.BusLogic.GetLastError());
                 }
 
-                // Summary details always get the info icon whether answered or not. Answered
-                // details of other states keep the question-mark icon.
+                // Read-only (summary) details always get the info icon whether answered or not.
+                // Answered details of other states keep the question-mark icon.
                 ms = jobDetail.GetMandatoryState();
                 int imageIndex = Resource.Drawable.question_mark;
-                if (ms == MandatoryState.Summary)
+                if (ms == MandatoryState.ReadOnly)
                 {
                     imageIndex = Resource.Drawable.info;
                 }
@@ -800,21 +800,21 @@ namespace Origin.iJob2
 
                 switch (_mdr.Result)
                 {
-                    case Model.MakeDefaultResult.DefaultSetOk:
+                    case Model.MakeDefaultResult.Success:
                         {
                             break;
                         }
-                    case Model.MakeDefaultResult.NoDefaultSet:
+                    case Model.MakeDefaultResult.NoDefaultValue:
                         {
                             UI.ShowMessageBox(this, UI.MessageBoxTitle.Information, Resources.GetString(Resource.String.NoDefaultSet));
                             return true;
                         }
-                    case Model.MakeDefaultResult.ActionsInvalid:
+                    case Model.MakeDefaultResult.ReadOnlyJobDetail:
                         {
                             UI.ShowMessageBox(this, UI.MessageBoxTitle.Information, string.Format(Resources.GetString(Resource.String.DefaultSetActionsInvalid), _mdr.DefaultValue, _mdr.QuestionText));
                             return true;
                         }
-                    case Model.MakeDefaultResult.ActionsValid:
+                    case Model.MakeDefaultResult.AutoDeleteWarning:
                         {
                             pendingQuestion = true;
 
@@ -826,7 +826,7 @@ namespace Origin.iJob2
                             
                             return true;
                         }
-                    case Model.MakeDefaultResult.ErrorOccurred:
+                    case Model.MakeDefaultResult.InvalidDefaultValueForType:
                         {
                             UI.ShowMessageBox(this, UI.MessageBoxTitle.Information, string.Format(Resources.GetString(Resource.String.ErrorDefaultValueSetting), _mdr.DefaultValue, _mdr.QuestionText, _mdr.ReasonForFailure));
 
@@ -862,11 +862,11 @@ namespace Origin.iJob2
                     return Failure("MakeDefaultForReal", Glob.BusLogic.GetLastError());
                 }
 
-                if (_mdr.Result != Model.MakeDefaultResult.DefaultSetOk)
+                if (_mdr.Result != Model.MakeDefaultResult.Success)
                 {
                     string reason = $"Failed to apply Default Value '{_mdr.DefaultValue}' to question '{_mdr.QuestionText}'.  MDResult is {_mdr.Result.ToString()}";
 
-                    if (_mdr.Result == Model.MakeDefaultResult.ErrorOccurred)
+                    if (_mdr.Result == Model.MakeDefaultResult.InvalidDefaultValueForType)
                     {
                         reason += $", Error is: {_mdr.ReasonForFailure}";
                     }
@@ -952,7 +952,7 @@ namespace Origin.iJob2
                 //Get activity job action list to view the actions for this job
                 Android.Content.Intent actIntent = new Android.Content.Intent(this, typeof(ActivityJobActionList));
                 actIntent.PutExtra("JobCode", _pageState.JobCode);
-                actIntent.PutExtra("PreviousActivity", (int)ActivityJobActionList.ePreviousActivity.eContentsActivity);
+                actIntent.PutExtra("PreviousActivity", (int)UI.AppActivity.Contents);
                 actIntent.PutExtra("JobActionSummaryMode", false);
                 // -1 is passed as the JobDetailIndex extra, meaning no single detail.
                 actIntent.PutExtra("JobDetailIndex", -1);
@@ -1071,7 +1071,7 @@ namespace Origin.iJob2
         {
             // Pressing No leaves the answers as they were. The dry run made no changes, so nothing
             // needs undoing.
-            if (args.Which == (int)UI.ButtonPressed.No)
+            if (args.Which == (int)UI.DialogResult.No)
             {
                 return;
             }

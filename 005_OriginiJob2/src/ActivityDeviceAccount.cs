@@ -4,6 +4,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Android.Content.PM;
+using Origin.iJob2.Model;
 
 namespace Origin.iJob2
 {
@@ -95,7 +96,7 @@ namespace Origin.iJob2
 
                 // Once a device is connected, its credentials are shown read only and connect is
                 // hidden and never wired, so a second connect cannot start from this screen.
-                if (Glob.GData.BusLogic.iJob2Settings.deviceConnectStatus == iJob2Settings.DeviceConnectStatus.deviceConnected)
+                if (Glob.GData.BusLogic.iJob2Settings.deviceConnectStatus == iJob2Settings.DeviceConnectStatus.Connected)
                 {
                     UI.MakeEditTextReadOnly(this, _etCompany);
                     UI.MakeEditTextReadOnly(this, _etUsername);
@@ -266,12 +267,12 @@ namespace Origin.iJob2
                 // through a FromThread helper or RunOnUiThread.
                 switch (e.ProgressStatus)
                 {
-                    case CADProgressStatus.Started:
+                    case CADProgressStatus.Connecting:
                         AppLog.LogMessage(AppLog.LogMT.Info, "Connecting as device '" + _userName + "', Company '" + _company + "'.");
                         UpdateGeneralProgressDialogFromThread(this.Resources.GetString(Resource.String.Info), this.Resources.GetString(Resource.String.Connecting));
                         ShowOrHideGeneralProgressDialogFromThread(true);
                         break;
-                    case CADProgressStatus.ConnectSuccessful:
+                    case CADProgressStatus.DownloadingMessages:
                         AppLog.LogMessage(AppLog.LogMT.Info, "Connect successful.  Downloading messages.");
                         UpdateGeneralProgressDialogFromThread(this.Resources.GetString(Resource.String.DownloadingMessages));
                         break;
@@ -297,7 +298,7 @@ namespace Origin.iJob2
                             return Failure("HandleCADProgressUpdate", GetLastError());
                         }
                         break;
-                    case CADProgressStatus.Completed:
+                    case CADProgressStatus.Succeeded:
                         AppLog.LogMessage(AppLog.LogMT.Info, "Message download successful.");
 
                         // The handlers are unhooked before moving to the dashboard, so later CAD
@@ -333,43 +334,44 @@ namespace Origin.iJob2
                 CADFailureInfo cadFailureInfo = (CADFailureInfo)e.ProgressData;
                 switch (cadFailureInfo.FailureReason)
                 {
-                    case CADFailureReason.NoPortalSettings:
+                    case CADFailureReason.XMLDeserializeFailed:
                         failureMessage = this.Resources.GetString(Resource.String.NoPortalSettings);
                         break;
 
-                    case CADFailureReason.ConnectResult:
+                    case CADFailureReason.ConnectDeviceWSFailed:
                         // For a connect result failure, the extra data carries the
                         // ConnectDeviceReturnValue given back by the portal.
                         failureMessage = GetConnectDeviceResultFriendlyText((ConnectDeviceReturnValue)cadFailureInfo.FailureExtraData);
                         break;
 
-                    case CADFailureReason.DownloadError:
+                    case CADFailureReason.StartIMSFailed:
+                    case CADFailureReason.DoRefreshFailed:
                         failureMessage = this.Resources.GetString(Resource.String.DownloadError);
                         break;
 
-                    case CADFailureReason.CannotPutDeviceInSync:
+                    case CADFailureReason.SetPortalMessageIDFailed:
                         failureMessage = this.Resources.GetString(Resource.String.CannotPutDeviceInSync);
                         break;
 
-                    case CADFailureReason.NoMessages:
+                    case CADFailureReason.ConnectDeviceWSConnectionFailure:
                         failureMessage = this.Resources.GetString(Resource.String.UnableToConnect);
                         break;
 
-                    case CADFailureReason.ConnectException:
+                    case CADFailureReason.ConnectDeviceWSGeneralWebException:
+                    case CADFailureReason.Exception:
                         failureMessage = this.Resources.GetString(Resource.String.ConnectException);
                         break;
 
-                    case CADFailureReason.MessageProcessingException:
+                    case CADFailureReason.IMSEnableMessageProcessingFailed:
                         failureMessage = this.Resources.GetString(Resource.String.MessageProcessingError);
                         break;
 
-                    case CADFailureReason.JobHeaderMessageProcessingException:
-                    case CADFailureReason.EquipmentHeaderMessageProcessingException:
-                    case CADFailureReason.DatabaseSetupException:
+                    case CADFailureReason.UndefinedConnectDeviceWSReturnValue:
+                    case CADFailureReason.SaveSettingsFailed:
                         failureMessage = this.Resources.GetString(Resource.String.ServerCommsErrorHasOccurred);
                         break;
 
-                    case CADFailureReason.LimitDevicesReached:
+                    case CADFailureReason.ConnectDeviceWSTimeout:
                         failureMessage = this.Resources.GetString(Resource.String.UnableToConnect);
                         break;
                 }
@@ -525,49 +527,46 @@ namespace Origin.iJob2
             string returnString = string.Empty;
             switch (value)
             {
-                case ConnectDeviceReturnValue.InvalidDeviceNumber:
-                // A Success or InvalidDeviceNumber value reaching this failure path is shown as an
-                // unknown error.
+                case ConnectDeviceReturnValue.DeviceIDMismatch:
+                // A Success or DeviceIDMismatch value reaching this failure path is shown as an
+                // unknown error, as are the back office's own failures.
                 case ConnectDeviceReturnValue.Success:
+                case ConnectDeviceReturnValue.Exception:
+                case ConnectDeviceReturnValue.GatewayWSReturnedFailure:
+                case ConnectDeviceReturnValue.iJobBPLCWSReturnedFailure:
                     returnString = this.Resources.GetString(Resource.String.UnknownErrorContactServer);
                     break;
 
-                case ConnectDeviceReturnValue.InvalidUsername:
+                case ConnectDeviceReturnValue.UsernameDoesNotExist:
                     returnString = string.Format(this.Resources.GetString(Resource.String.DevConnUnsuccessfulInvalidField), this.Resources.GetString(Resource.String.UsernameHintText));
                     break;
 
-                case ConnectDeviceReturnValue.InvalidCompany:
+                case ConnectDeviceReturnValue.CompanyDoesNotExist:
                     returnString = string.Format(this.Resources.GetString(Resource.String.DevConnUnsuccessfulInvalidCompany), this.Resources.GetString(Resource.String.CompanyHintText));
                     break;
 
-                case ConnectDeviceReturnValue.InvalidPassword:
+                case ConnectDeviceReturnValue.PasswordIncorrect:
                     returnString = string.Format(this.Resources.GetString(Resource.String.DevConnUnsuccessfulInvalidPassword), this.Resources.GetString(Resource.String.PasswordHintText));
                     break;
 
-                case ConnectDeviceReturnValue.BlankUsername:
+                case ConnectDeviceReturnValue.UsernameNullOrEmpty:
                     returnString = string.Format(this.Resources.GetString(Resource.String.DevConnUnsuccessfulBlankUsername), this.Resources.GetString(Resource.String.UsernameHintText));
                     break;
 
-                case ConnectDeviceReturnValue.BlankCompany:
+                case ConnectDeviceReturnValue.CompanyNullOrEmpty:
                     returnString = string.Format(this.Resources.GetString(Resource.String.DevConnUnsuccessfulBlankField), this.Resources.GetString(Resource.String.CompanyHintText));
                     break;
 
-                case ConnectDeviceReturnValue.BlankPassword:
+                case ConnectDeviceReturnValue.PasswordNullOrEmpty:
                     returnString = string.Format(this.Resources.GetString(Resource.String.DevConnUnsuccessfulBlankField), this.Resources.GetString(Resource.String.PasswordHintText));
                     break;
 
-                case ConnectDeviceReturnValue.BlankUsernameCompanyPassword:
-                    // When all three fields are blank, only the user name field is named in the
-                    // message.
-                    returnString = string.Format(this.Resources.GetString(Resource.String.DevConnUnsuccessfulBlankField), this.Resources.GetString(Resource.String.UsernameHintText));
-                    break;
-
-                case ConnectDeviceReturnValue.NoDevicesUnderAccount:
-                case ConnectDeviceReturnValue.UnableToConnectNetworkConnectionExpired:
+                case ConnectDeviceReturnValue.DeviceAccountIsDisconnected:
                     returnString = this.Resources.GetString(Resource.String.UnableToConnect);
                     break;
 
-                case ConnectDeviceReturnValue.ConnectDeviceDisabled:
+                case ConnectDeviceReturnValue.DeviceAccountDisabled:
+                case ConnectDeviceReturnValue.UserIsDisabled:
                     returnString = this.Resources.GetString(Resource.String.DevConnUnsuccessfulDeviceDisabled);
                     break;
 

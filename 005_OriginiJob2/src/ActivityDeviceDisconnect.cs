@@ -5,6 +5,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Android.Content.PM;
+using Origin.iJob2.Model;
 
 namespace Origin.iJob2
 {
@@ -241,7 +242,7 @@ namespace Origin.iJob2
                 // The output is reset first, so a failed lookup leaves zero, not a stale count.
                 noOfUnsentJobs = 0;
 
-                if (!Glob.BusLogic.GetNumberOfJobsAtTransmitStatus(TransmitStatus.New, ref noOfNewJobs))
+                if (!Glob.BusLogic.GetNumberOfJobsAtTransmitStatus(TransmitStatus.None, ref noOfNewJobs))
                 {
                     return Failure("GetUnsentJobCount", Glob.BusLogic.GetLastError());
                 }

@@ -443,7 +443,7 @@ namespace Origin.iJob2
 				bool addListEntryAnyway = true;
 				List<JobHeader> jobHeaders = null;
 				//
-				if (!Glob.BusLogic.LoadJobHeaders(GetIncludeClosedJobsDateFromSetting(), out jobHeaders))
+				if (!Glob.BusLogic.LoadJobHeaders(GetIncludeClosedJobsDateFromSetting(), ref jobHeaders))
 				{
 					return Failure("GetDE_TopLevelDates", "Failed to load job headers with error: " + Glob.BusLogic.GetLastError());
 				}
@@ -477,7 +477,7 @@ namespace Origin.iJob2
 			{
 				List<JobHeader> jobHeaders = null;
 				//
-				if (!Glob.BusLogic.LoadJobHeadersForDate(forDate, GetIncludeClosedJobsDateFromSetting(), out jobHeaders))
+				if (!Glob.BusLogic.LoadJobHeadersForDate(forDate, GetIncludeClosedJobsDateFromSetting(), ref jobHeaders))
 				{
 					return Failure("GetDE_JobsForDate", Glob.BusLogic.GetLastError());
 				}
@@ -503,7 +503,7 @@ namespace Origin.iJob2
 			{
 				List<JobHeader> jobHeaders = null;
 				//
-				if (!Glob.BusLogic.LoadJobHeadersForPN(forProjectNo, GetIncludeClosedJobsDateFromSetting(), out jobHeaders))
+				if (!Glob.BusLogic.LoadJobHeadersForPN(forProjectNo, GetIncludeClosedJobsDateFromSetting(), ref jobHeaders))
 				{
 					return Failure("GetDE_JobsForPN", Glob.BusLogic.GetLastError());
 				}
@@ -532,7 +532,7 @@ namespace Origin.iJob2
 				string thisJobHeaderProjectNo;
 				bool addListEntryAnyway = true;
 				//
-				if (!Glob.BusLogic.LoadJobHeadersByPN(GetIncludeClosedJobsDateFromSetting(), out jobHeaders))
+				if (!Glob.BusLogic.LoadJobHeadersByPN(GetIncludeClosedJobsDateFromSetting(), ref jobHeaders))
 				{
 					return Failure("GetDE_TopLevelProjectNos", Glob.BusLogic.GetLastError());
 				}
@@ -569,7 +569,7 @@ namespace Origin.iJob2
 				string thisJobHeaderProjectNo;
 				bool addListEntryAnyway = true;
 				//
-				if (!Glob.BusLogic.LoadJobHeadersForDateByPN(forDate, GetIncludeClosedJobsDateFromSetting(), out jobHeaders))
+				if (!Glob.BusLogic.LoadJobHeadersForDateByPN(forDate, GetIncludeClosedJobsDateFromSetting(), ref jobHeaders))
 				{
 					return Failure("GetDE_PNsForDate", Glob.BusLogic.GetLastError());
 				}
@@ -606,7 +606,7 @@ namespace Origin.iJob2
 				string thisJobHeaderDesc;
 				bool addListEntryAnyway = true;
 				//
-				if (!Glob.BusLogic.LoadJobHeadersForDateByPNWT(forDate, GetIncludeClosedJobsDateFromSetting(), out jobHeaders))
+				if (!Glob.BusLogic.LoadJobHeadersForDateByPNWT(forDate, GetIncludeClosedJobsDateFromSetting(), ref jobHeaders))
 				{
 					return Failure("GetDE_PNWTsForDate", Glob.BusLogic.GetLastError());
 				}
@@ -646,7 +646,7 @@ namespace Origin.iJob2
 			{
 				List<JobHeader> jobHeaders = null;
 				//
-				if (!Glob.BusLogic.LoadJobHeadersForDateAndPN(forDate, forProjectNo, GetIncludeClosedJobsDateFromSetting(), out jobHeaders))
+				if (!Glob.BusLogic.LoadJobHeadersForDateAndPN(forDate, forProjectNo, GetIncludeClosedJobsDateFromSetting(), ref jobHeaders))
 				{
 					return Failure("GetDE_JobsForDateAndPN", Glob.BusLogic.GetLastError());
 				}
@@ -672,7 +672,7 @@ namespace Origin.iJob2
 			{
 				List<JobHeader> jobHeaders = null;
 				//
-				if (!Glob.BusLogic.LoadJobHeadersForDateAndPNWT(forDate, forProjectNo, forWorkType, GetIncludeClosedJobsDateFromSetting(), out jobHeaders))
+				if (!Glob.BusLogic.LoadJobHeadersForDateAndPNWT(forDate, forProjectNo, forWorkType, GetIncludeClosedJobsDateFromSetting(), ref jobHeaders))
 				{
 					return Failure("GetDE_JobsForDateAndPNWT", Glob.BusLogic.GetLastError());
 				}
@@ -695,7 +695,7 @@ namespace Origin.iJob2
 		{
 			string jobDesc = "";
 			string jobCode = jobHeader.GetCode();
-			if (!Glob.BusLogic.GetJobDescription(jobHeader, true, out jobDesc))
+			if (!Glob.BusLogic.GetJobDescription(jobHeader, true, ref jobDesc))
 			{
 				// This throws instead of returning false, so the calling GetDE_ loader's catch
 				// turns it into a Failure for that whole level.
@@ -720,11 +720,11 @@ namespace Origin.iJob2
 				//
 				switch (jobHeader.GetStatus())
 				{
-					case JobHeader.JobStatus.Allocated:
+					case JobHeader.JobStatus.Raised:
 						resId = Resource.Drawable.JobUnsent;
 						break;
 					//
-					case JobHeader.JobStatus.Downloaded:
+					case JobHeader.JobStatus.Started:
 						// With startJob on, downloaded jobs show as started; otherwise they look
 						// the same as allocated ones.
 						if (Glob.BusLogic.iJob2Settings.startJob) 
@@ -737,13 +737,13 @@ namespace Origin.iJob2
 						}
 						break;
 					//
-					case JobHeader.JobStatus.Closed:
+					case JobHeader.JobStatus.Cancelled:
 						resId = Resource.Drawable.JobAborted;
 						break;
 
-					case JobHeader.JobStatus.Confirmed:
+					case JobHeader.JobStatus.Completed:
 					case JobHeader.JobStatus.Aborted:
-						if (jobHeader.GetTransmitStatus() == TransmitStatus.Error) 
+						if (jobHeader.GetTransmitStatus() == TransmitStatus.AwaitSending) 
 						{
 							resId = Resource.Drawable.JobUnsentError;
 						}
@@ -1034,7 +1034,7 @@ namespace Origin.iJob2
 				//
 				LinearLayout unsentLayout = FindViewById<LinearLayout>(Resource.Id.UnsentLayout);
 				//
-				if (!Glob.BusLogic.GetNumberOfUnsentJobs(out numUnsent))
+				if (!Glob.BusLogic.GetNumberOfUnsentJobs(ref numUnsent))
 				{
 					return Failure("UpdateUnsentArea", Glob.BusLogic.GetLastError());
 				}
@@ -1145,7 +1145,7 @@ namespace Origin.iJob2
 			{
 				JobHeader jobHeader = null;
 				//
-				if (!Glob.BusLogic.LoadFirstUnsentJobHeader(out jobHeader))
+				if (!Glob.BusLogic.LoadFirstUnsentJobHeader(ref jobHeader))
 				{
 					AppLog.LogMessage(AppLog.LogMT.Error, "SelectFirstUnsentJob", Glob.BusLogic.GetLastError());
 				}
@@ -1517,7 +1517,7 @@ namespace Origin.iJob2
 						// DeleteJobs stays empty.
 						string jobCode = (string)deleteCriteria;
 						// Load the single JobHeader
-						if (!Glob.BusLogic.LoadJobHeader(jobCode, out jobHeader))
+						if (!Glob.BusLogic.LoadJobHeader(jobCode, ref jobHeader))
 						{
 							return Failure("DeleteJobs", Glob.BusLogic.GetLastError());
 						}
@@ -1527,7 +1527,7 @@ namespace Origin.iJob2
 				//
 				wasSuccessful = false;
 				reason = "";
-				if (!Glob.BusLogic.DeleteJobs(jobHeaders, out wasSuccessful, out reason))
+				if (!Glob.BusLogic.DeleteJobs(jobHeaders, ref wasSuccessful, ref reason))
 				{
 					return Failure("DeleteJobs", Glob.BusLogic.GetLastError());
 				}
@@ -1675,7 +1675,7 @@ namespace Origin.iJob2
 				//
 				Intent intent = new Intent(this, typeof(ActivityJobActionList));
 				intent.PutExtra("JobCode", selectedJobCode);
-				intent.PutExtra("PreviousActivity", (int)PreviousActivityCode.ActivityDiary);
+				intent.PutExtra("PreviousActivity", (int)UI.AppActivity.Diary);
 				intent.PutExtra("JobActionSummaryMode", false);
 				intent.PutExtra("JobDetailIndex", -1);
 				StartActivity(intent);
@@ -1729,7 +1729,7 @@ namespace Origin.iJob2
 				}
 
 				List<SimpleListItem> listItems = null;
-				if (!Glob.BusLogic.LoadBasicListItems(BasicList.BasicListType.AbortReason, out listItems))
+				if (!Glob.BusLogic.LoadBasicListItems(BasicList.BasicListType.AbortReason, ref listItems))
 				{
 					return Failure(section, Glob.BusLogic.GetLastError());
 				}
@@ -1748,7 +1748,7 @@ namespace Origin.iJob2
 				bool isStatusChangeAllowed = false;
 				string statusChangeError = "";
 
-				if (!Glob.BusLogic.IsJobStatusChangeAllowed((string)_abortJobInfo, JobHeader.JobStatus.Aborted, out isStatusChangeAllowed, out statusChangeError))
+				if (!Glob.BusLogic.IsJobStatusChangeAllowed((string)_abortJobInfo, JobHeader.JobStatus.Aborted, ref isStatusChangeAllowed, ref statusChangeError))
 				{
 					return Failure(section, Glob.BusLogic.GetLastError());
 				}
@@ -1942,7 +1942,7 @@ namespace Origin.iJob2
 		{
 			// Any button other than No goes on to delete, using the range type and tag stored in
 			// DeleteJobRequested.
-			if (args.Which == (int)DialogButtonType.No) return;
+			if (args.Which == (int)UI.DialogResult.No) return;
 			//
 			if (!DeleteJobs(_deleteJobRangeType, _deleteJobInfo))
 			{

@@ -404,18 +404,18 @@ namespace Origin.iJob2
 				
 				SetEditTextText(_etReason, _jobAction.GetNonConformanceDetails());
 				PopulateListPopup(Preset.PresetCategory.ReasonForNonconformance, new SelectedAdapter.ListItemClickHandler(ReasonListView_ItemClick), ref _lpReason, ref _reasonListItems);
-				// The reason dropdown arrow shows only while the action is Raised and presets
-				// exist for this job item.
-				_ivReason.Visibility = (_jobAction.GetStatus() != JobAction.RaisedStatus.Raised || _reasonListItems.Count <= 0) ? ViewStates.Gone : ViewStates.Visible;
+				// The reason dropdown arrow shows only while the action is not yet raised (Created)
+				// and presets exist for this job item.
+				_ivReason.Visibility = (_jobAction.GetStatus() != JobAction.RaisedStatus.Created || _reasonListItems.Count <= 0) ? ViewStates.Gone : ViewStates.Visible;
 
 				SetEditTextText(_etActionRequired, _jobAction.GetCorrectiveActionDetails());
 				PopulateListPopup(Preset.PresetCategory.CorrectiveActionRequired, new SelectedAdapter.ListItemClickHandler(RequiredActionsListView_ItemClick), ref _lpActionRequired, ref _actionRequiredListItems);
-				_ivActionRequired.Visibility = (_jobAction.GetStatus() != JobAction.RaisedStatus.Raised || _actionRequiredListItems.Count <= 0) ? ViewStates.Gone : ViewStates.Visible;
+				_ivActionRequired.Visibility = (_jobAction.GetStatus() != JobAction.RaisedStatus.Created || _actionRequiredListItems.Count <= 0) ? ViewStates.Gone : ViewStates.Visible;
 
 				SetEditTextText(_etCloseDetails, _jobAction.GetClosureDetails());
-				// WhenToClose AfterQA ticks the box here. The status check further down sets the
+				// WhenToClose CloseNow ticks the box here. The status check further down sets the
 				// final state.
-				if (_jobAction.GetWhenToClose() == JobAction.WhenToClose.AfterQA)
+				if (_jobAction.GetWhenToClose() == JobAction.WhenToClose.CloseNow)
 					_cbCloseJobAction.Checked = true;
 
 
@@ -431,7 +431,7 @@ namespace Origin.iJob2
 				if (!UpdatePhotoButtonAppearances(JobAction.PhotoType.Closure))
 					return this.Failure("RefreshContents", this.GetLastError());
 
-				if (!PopulateListPopup(BasicList.BasicListType.NonconfPriorityBasicList, _jobAction.GetNonconfPriorityCode(), 
+				if (!PopulateListPopup(BasicList.BasicListType.NonConfPriority, _jobAction.GetNonconfPriorityCode(), 
 				                       new SelectedAdapter.ListItemClickHandler(PriorityListView_ItemClick), ref _lpPriority, ref _priorityListItems))
 					return this.Failure("RefreshContents", this.GetLastError());
 				
@@ -450,7 +450,7 @@ namespace Origin.iJob2
 
                 if (Glob.BusLogic.iJob2Settings.usingNCCauses)
                 {
-                    if (!PopulateListPopup(BasicList.BasicListType.NonconfCauseBasicList, _jobAction.GetNonconfCauseCode(),
+                    if (!PopulateListPopup(BasicList.BasicListType.NonConfCause, _jobAction.GetNonconfCauseCode(),
                                            new SelectedAdapter.ListItemClickHandler(NonconfCauseListView_ItemClick), ref _lpNonconfCause, ref _causeListItems))
                         return this.Failure("RefreshContents", this.GetLastError());
 
@@ -470,7 +470,7 @@ namespace Origin.iJob2
 
                 if (Glob.BusLogic.iJob2Settings.usingNCResps)
                 {
-                    if (!PopulateListPopup(BasicList.BasicListType.NonconfResponsibilityBasicList, _jobAction.GetNonconfRespCode(),
+                    if (!PopulateListPopup(BasicList.BasicListType.NonConfResponsibility, _jobAction.GetNonconfRespCode(),
                                            new SelectedAdapter.ListItemClickHandler(NonconfResponsibilityListView_ItemClick), ref _lpResponsibility, ref _responsibilityListItems))
                         return this.Failure("RefreshContents", this.GetLastError());
 
@@ -490,7 +490,7 @@ namespace Origin.iJob2
 
                 // Completed actions, and those set to close after QA, open with the close fields
                 // showing and the box ticked.
-                if (_jobAction.GetStatus() == JobAction.RaisedStatus.Completed || _jobAction.GetWhenToClose() == JobAction.WhenToClose.AfterQA)
+                if (_jobAction.GetStatus() == JobAction.RaisedStatus.Closed || _jobAction.GetWhenToClose() == JobAction.WhenToClose.CloseNow)
 				{
 					ShowCloseFields(true);
 					_cbCloseJobAction.Checked = true;
@@ -628,7 +628,7 @@ namespace Origin.iJob2
 				if (listPopup != null)
 				{
 					// Assign to dialog
-					PopulateListPopupItems(listItemData, 0, clickEventHandler, ref listPopup, iJobActivity.LISelectionMode.Multiple);
+					PopulateListPopupItems(listItemData, 0, clickEventHandler, ref listPopup, LISelectionMode.Multiple);
 
 					if (listType == Preset.PresetCategory.ReasonForNonconformance)
 					{
@@ -679,17 +679,17 @@ namespace Origin.iJob2
 				{
 					switch (listType)
 					{
-					case BasicList.BasicListType.NonconfPriorityBasicList:
+					case BasicList.BasicListType.NonConfPriority:
 						_tvPriorityBorder.Text = listItems[selectedIndex].ItemValue;
 						_selectedPriorityIndex = selectedIndex;
 						break;
 
-					case BasicList.BasicListType.NonconfCauseBasicList:
+					case BasicList.BasicListType.NonConfCause:
 						_tvCauseBorder.Text = listItems[selectedIndex].ItemValue;
 						_selectedNonConfCauseIndex = selectedIndex;
 						break;
 
-					case BasicList.BasicListType.NonconfResponsibilityBasicList:
+					case BasicList.BasicListType.NonConfResponsibility:
 						_tvResponsibilityBorder.Text = listItems[selectedIndex].ItemValue;
 						_selectedResponsibilityIndex = selectedIndex;
 						break;
@@ -698,7 +698,7 @@ namespace Origin.iJob2
 
 				if (listPopup != null)
 				{
-					if (!PopulateListPopupItems(listItemData, selectedIndex, clickEventHandler, ref listPopup, iJobActivity.LISelectionMode.Single))
+					if (!PopulateListPopupItems(listItemData, selectedIndex, clickEventHandler, ref listPopup, LISelectionMode.Single))
 						return this.Failure("PopulateListPopup", this.GetLastError());
 				}
 
@@ -741,7 +741,7 @@ namespace Origin.iJob2
 			if (selectedPositions != null && selectedPositions.Count > 0)
 			{
 				UI.ShowMessageBox(this, UI.MessageBoxTitle.Attention, this.Resources.GetString(Resource.String.msgJobActionSelected), UI.MessageBoxButtons.YesNo,
-				                  (o, e) => { if (e.Which == (int)UI.MessageBoxResult.Yes) { PopulateMultiListSelectTextBox(category); } else { popupDialog.Dismiss(); } });
+				                  (o, e) => { if (e.Which == (int)UI.DialogResult.Yes) { PopulateMultiListSelectTextBox(category); } else { popupDialog.Dismiss(); } });
 			}
 			else
 			{
@@ -943,7 +943,7 @@ namespace Origin.iJob2
 				int resID = 0;
 				if (_cbCloseJobAction.Checked)
 					resID = Resource.String.msgJobActionCloseConfirm;
-				else if (_jobAction.GetStatus() == JobAction.RaisedStatus.Raised)
+				else if (_jobAction.GetStatus() == JobAction.RaisedStatus.Created)
 					resID = Resource.String.msgJobActionLeaveOpenConfirm;
 
 				if (resID != 0)
@@ -1027,11 +1027,11 @@ namespace Origin.iJob2
                     }
                 }
 
-                // Unticking close resets the action to close at raise and wipes the stored closure
+                // Unticking close resets the action to close later and wipes the stored closure
                 // details and signature.
                 if (_cbCloseJobAction.Checked == false)
 				{
-					_jobAction.SetWhenToClose(JobAction.WhenToClose.AtRaise);
+					_jobAction.SetWhenToClose(JobAction.WhenToClose.CloseLater);
 					_jobAction.SetClosureDetails("");
 					_jobAction.SetClosureSignature(null);
 				}
@@ -1039,15 +1039,15 @@ namespace Origin.iJob2
 				{
 					_jobAction.SetClosureDetails(_etCloseDetails.Text);
 					_jobAction.SetClosureSignature(_svSignature.SketchData);
-					// Only a Raised action is moved to AfterQA. At other stages the existing
+					// Only a not yet raised action is moved to CloseNow. At other stages the existing
 					// WhenToClose value is kept.
-					if (_jobAction.GetStatus() == JobAction.RaisedStatus.Raised)
-						_jobAction.SetWhenToClose(JobAction.WhenToClose.AfterQA);
+					if (_jobAction.GetStatus() == JobAction.RaisedStatus.Created)
+						_jobAction.SetWhenToClose(JobAction.WhenToClose.CloseNow);
 
 					// Check details (except message)
 					bool bResult = false;
 					string message = "";
-					JobAction.DetailComponent detailError = JobAction.DetailComponent.Unset;
+					JobAction.DetailComponent detailError = JobAction.DetailComponent.NonConformance;
 					// The closure checks run on the action after the closure fields have been
 					// copied in. A false result shows the message and returns without saving or
 					// leaving the screen.
@@ -1060,9 +1060,9 @@ namespace Origin.iJob2
 						return true;
 					}
 					
-					// Closure info is set by the business logic only when the action is in the
-					// NonConformance state, before the save.
-					if (_jobAction.GetStatus() == JobAction.RaisedStatus.NonConformance)
+					// Closure info is set by the business logic only when the action is already
+					// raised, before the save.
+					if (_jobAction.GetStatus() == JobAction.RaisedStatus.Raised)
 					{
 						if (!Glob.BusLogic.SetJobActionClosureInfo(ref _jobAction))
 							return this.Failure("DoSave", Glob.BusLogic.GetLastError());
@@ -1270,10 +1270,10 @@ namespace Origin.iJob2
 				result = false;
 
 				// Reason
-				if (_jobAction.GetStatus() == JobAction.RaisedStatus.Raised)
+				if (_jobAction.GetStatus() == JobAction.RaisedStatus.Created)
 				{
 					// The reason, required action, priority, date, cause and responsibility checks
-					// apply only while the action is Raised. Later stages skip straight to the
+					// apply only while the action is not yet raised. Later stages skip straight to the
 					// closure checks.
 					if (_etReason.Text == "")
 					{
@@ -1365,7 +1365,7 @@ namespace Origin.iJob2
 
 				// Completed actions skip the closure checks entirely. SaveButtonClick also never
 				// saves them.
-				if (_jobAction.GetStatus() != JobAction.RaisedStatus.Completed)
+				if (_jobAction.GetStatus() != JobAction.RaisedStatus.Closed)
 				{
 					if (_cbCloseJobAction.Checked)
 					{
@@ -1801,7 +1801,7 @@ namespace Origin.iJob2
 		private void SaveButtonClick(System.Object sender, System.EventArgs e)
 		{
 			// A Completed action cannot be saved, so the Save button does nothing for it.
-			if (_jobAction.GetStatus() != JobAction.RaisedStatus.Completed)
+			if (_jobAction.GetStatus() != JobAction.RaisedStatus.Closed)
 			{
 				if (!DoSaveConfirmWithUser())
 				{
@@ -1916,7 +1916,7 @@ namespace Origin.iJob2
 		{
 			try
 			{
-				if(args.Which == (int)UI.MessageBoxResult.No)
+				if(args.Which == (int)UI.DialogResult.No)
                     return;
 
 				RemovePhoto();
@@ -2036,7 +2036,7 @@ namespace Origin.iJob2
 		{
 			try
 			{
-				if (args.Which == (int)UI.MessageBoxResult.Yes)
+				if (args.Which == (int)UI.DialogResult.Yes)
 				{
 					// The clearing runs in one UI-thread block so the photo, the signature, the
 					// details and the close fields are all reset together, after the dialog answer
@@ -2070,7 +2070,7 @@ namespace Origin.iJob2
 		{
 			try
 			{
-				if(args.Which == (int)UI.MessageBoxResult.No)
+				if(args.Which == (int)UI.DialogResult.No)
 					return;
 
 				if (!DoSave())
@@ -2090,7 +2090,7 @@ namespace Origin.iJob2
 		{
 			try
 			{
-				if(args.Which == (int)UI.MessageBoxResult.No)
+				if(args.Which == (int)UI.DialogResult.No)
 					return;
 
 				if (!DoCancel())
@@ -2181,10 +2181,10 @@ namespace Origin.iJob2
 		public void OnRequiredDateClicked(object sender, View.TouchEventArgs e) 
 		{
 			// The picker opens only on touch-up, so one tap opens one dialog and a press that
-			// moves does not open it. Only actions still in the Raised state allow a date change.
+			// moves does not open it. Only actions not yet raised (Created) allow a date change.
 			if (e.Event.Action == MotionEventActions.Up) 
 			{
-				if (_jobAction.GetStatus() == JobAction.RaisedStatus.Raised)
+				if (_jobAction.GetStatus() == JobAction.RaisedStatus.Created)
 					ShowDatePicker();
 			}
 		}

@@ -357,7 +357,7 @@ namespace Origin.iJob2
 
 				if (jobDetailIndex == -1)
 				{
-					iJ2Logic.GDIResult result = iJ2Logic.GDIResult.OK;
+					iJ2Logic.GDIResult result = iJ2Logic.GDIResult.Success;
 
 					// get the first job detail index that is visible
 					if (Glob.BusLogic.GetNextDetailIndex(job, true, ref jobDetailIndex, ref result) == false)
@@ -365,9 +365,9 @@ namespace Origin.iJob2
 						return Failure("InitialiseJobDetail", "Failed to get first visible job detail index with error: " + Glob.BusLogic.GetLastError());
 					}
 
-					// do a quick sanity check: if result == GDIResult.NoVisibleDetails then although it's not an error it does mean that at
+					// do a quick sanity check: if result == GDIResult.NoMore then although it's not an error it does mean that at
 					// this point we can't proceed with showing a job detail!
-					if (result == iJ2Logic.GDIResult.NoVisibleDetails)
+					if (result == iJ2Logic.GDIResult.NoMore)
 					{
 						UI.ShowToast(this, Resource.String.JDI_no_visible_details);
 						return Failure("InitialiseJobDetail", "There are no visible job details");
@@ -376,7 +376,7 @@ namespace Origin.iJob2
 
 				if (jobDetailIndex == -2)
 				{
-					iJ2Logic.GDIResult result = iJ2Logic.GDIResult.OK;
+					iJ2Logic.GDIResult result = iJ2Logic.GDIResult.Success;
 
 					// get the last job detail index that is visible
 					jobDetailIndex = job.GetJobDetailsCount();
@@ -386,9 +386,9 @@ namespace Origin.iJob2
 						return Failure("InitialiseJobDetail", "Failed to get last visible job detail index with error: " + Glob.BusLogic.GetLastError());
 					}
 
-					// do a quick sanity check: if result == GDIResult.NoVisibleDetails then although it's not an error it does mean that at
+					// do a quick sanity check: if result == GDIResult.NoMore then although it's not an error it does mean that at
 					// this point we can't proceed with showing a job detail!
-					if (result == iJ2Logic.GDIResult.NoVisibleDetails)
+					if (result == iJ2Logic.GDIResult.NoMore)
 					{
 						UI.ShowToast(this, Resource.String.JDI_no_visible_details);
 						return Failure("InitialiseJobDetail", "There are no visible job details");
@@ -490,7 +490,7 @@ namespace Origin.iJob2
 						if (showNextUnanswered == true)
 						{
 							// no further navigation wanted when there are no more unanswered questions
-							if (Glob.BusLogic.iJob2Settings.nuqNavBehaviour == iJ2Logic.iJob2Settings.NUQNavBehaviour.NoOptions)
+							if (Glob.BusLogic.iJob2Settings.nuqNavBehaviour == iJ2Logic.iJob2Settings.NUQNavBehaviour.Stay)
 							{
 								return true;
 							}
@@ -546,11 +546,11 @@ namespace Origin.iJob2
 					// must be doing unanswered navigation and need to respect the job options.
 					switch (Glob.BusLogic.iJob2Settings.nuqNavBehaviour)
 					{
-						case Origin.iJob2.Model.iJob2Settings.NUQNavBehaviour.GoToTocScreen:
+						case Origin.iJob2.Model.iJob2Settings.NUQNavBehaviour.Contents:
 							GoToActivity(UI.AppActivity.Contents);
 							return true;
 
-						case Origin.iJob2.Model.iJob2Settings.NUQNavBehaviour.GoToSummaryScren:
+						case Origin.iJob2.Model.iJob2Settings.NUQNavBehaviour.CompleteJob:
 							GoToActivity(UI.AppActivity.Summary);
 							return true;
 					}
@@ -1128,14 +1128,14 @@ namespace Origin.iJob2
 				int mandatoryIconResource;
 				switch (Glob.BusLogic.JDI.CommonDetailInfo.mandatoryState)
 				{
-				case MandatoryState.Normal:
+				case MandatoryState.Optional:
 					// -1 means no mandatory icon; the image is cleared instead.
 					mandatoryIconResource = -1;
 					break;
-				case MandatoryState.Warning:
+				case MandatoryState.Mandatory:
 					mandatoryIconResource = Resource.Drawable.mandatory_with_warning;
 					break;
-				case MandatoryState.Forbidden:
+				case MandatoryState.ReadOnly:
 					mandatoryIconResource = Resource.Drawable.mandatory_with_forbidden;
 					break;
 
@@ -1373,7 +1373,7 @@ namespace Origin.iJob2
 				);
 
 				adapter.ListItemClick = GeneralListView_ItemClick;
-				adapter.SelectionMode = (Glob.BusLogic.JDI.ListDetailInfo.SelectionType == iJ2Logic.ListSelectionType.Single ? LISelectionMode.Single : LISelectionMode.Multi);
+				adapter.SelectionMode = (Glob.BusLogic.JDI.ListDetailInfo.SelectionType == iJ2Logic.ListSelectionType.Single ? LISelectionMode.Single : LISelectionMode.Multiple);
 				// At most 20 items can be selected at once.
 				adapter.MaxNoOfSelectedItems = 20;
 
@@ -1688,7 +1688,7 @@ namespace Origin.iJob2
 		{
 			// No reading is needed for read-only or forbidden details, after the user confirmed
 			// there is no fix, or once a reading is accepted.
-			if ((Glob.BusLogic.JDI.CommonDetailInfo.readOnlyMode == true || Glob.BusLogic.JDI.CommonDetailInfo.mandatoryState == MandatoryState.Forbidden || Glob.BusLogic.JDI.GPSDetailInfo.GPSInfo.userConfirmedNoFix == true)
+			if ((Glob.BusLogic.JDI.CommonDetailInfo.readOnlyMode == true || Glob.BusLogic.JDI.CommonDetailInfo.mandatoryState == MandatoryState.ReadOnly || Glob.BusLogic.JDI.GPSDetailInfo.GPSInfo.userConfirmedNoFix == true)
 				|| Glob.BusLogic.JDI.GPSDetailInfo.GPSInfo.readingAccepted == true)
 			{
 				return false;
@@ -2717,7 +2717,7 @@ namespace Origin.iJob2
 		void SetBarcodeValue(string barcode)
 		{
 			// set the visible interface to the new state...
-			_currentBarcodeState = BarcodeInfo.BarcodeJobDetailState.ScanningRbOn;
+			_currentBarcodeState = BarcodeInfo.BarcodeJobDetailState.Scanned;
 			// The controls are set first because every state clears the text; the barcode is
 			// written afterwards.
 			SetBarcodeControlsByCurrentState();
@@ -2772,7 +2772,7 @@ namespace Origin.iJob2
 				_etBarcode.Hint = "";
 				break;
 
-			case BarcodeInfo.BarcodeJobDetailState.ScanningRbOn:
+			case BarcodeInfo.BarcodeJobDetailState.Scanned:
 				_tvBarcodeStatus.Text = GetString(Resource.String.JDBarcode_status_scanning);
 				_cbConfirmNoAutoScan.Visibility = ViewStates.Gone;
 				_cbConfirmNoAutoScan.Enabled = false;

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using System;
 using Origin.iJob2.Model;
-using ZXing.Mobile;
 
 namespace Origin.iJob2
 {

@@ -6,7 +6,6 @@ using Android.Widget;
 using Origin.iJob2.Model;
 using Origin.GenLib;
 using System;
-using ZXing.Mobile;
 
 namespace Origin.iJob2
 {
@@ -307,7 +306,7 @@ namespace Origin.iJob2
         /// </summary>
         private void CompleteClickDialog(object o, DialogClickEventArgs args)
         {
-            if(args.Which == (int)UI.MessageBoxButton.NO)
+            if(args.Which == (int)UI.DialogResult.No)
             {
                 return;
             }
@@ -325,7 +324,7 @@ namespace Origin.iJob2
                 latestSiteGPSInfo = new GPSInfo(gpsFixData.Location.Latitude, gpsFixData.Location.Longitude, (int)gpsFixData.Location.Accuracy, gpsFixData.Location.Accuracy, false, false);
             }
 
-            CompleteJobFailureReason failureReason = CompleteJobFailureReason.NoError;
+            CompleteJobFailureReason failureReason = CompleteJobFailureReason.NoFailure;
             string resultMessage = null;
             // A false return means an internal failure. A true return with a failureReason set
             // means the job cannot be completed yet, and the user is sent to the part that is
@@ -335,7 +334,7 @@ namespace Origin.iJob2
                 AppLog.LogMessage(AppLog.LogMT.Error, nameof(CompleteClickDialog), "Failed to complete job '" + jh.GetCode() + "' with error: " + Glob.BusLogic.GetLastError());
                 UI.ShowMessageBox(this, UI.MessageBoxTitle.Attention, Resources.GetString(Resource.String.JobCompleteFailed) + ": " + Resources.GetString(Resource.String.DatabaseError));
             }
-            else if (failureReason != CompleteJobFailureReason.NoError)
+            else if (failureReason != CompleteJobFailureReason.NoFailure)
             {
                 switch (failureReason)
                 {
@@ -349,15 +348,15 @@ namespace Origin.iJob2
                             UI.ShowMessageBox(this, UI.MessageBoxTitle.Information, Resources.GetString(Resource.String.JobCompleteFailed) + ": " + resultMessage, UI.MessageBoxButtons.OK, IncompleteJobDetailDialog);
                             break;
                         }
-                    case CompleteJobFailureReason.IncompleteJobAction:
+                    case CompleteJobFailureReason.IncompleteAction:
                         {
                             UI.ShowMessageBox(this, UI.MessageBoxTitle.Information, Resources.GetString(Resource.String.JobCompleteFailed) + ": " + resultMessage, UI.MessageBoxButtons.OK, IncompleteJobActionDialog);
                             break;
                         }
                     // For these two reasons, no message is shown and the user stays on this
                     // screen.
-                    case CompleteJobFailureReason.PriorActionsIncomplete:
-                    case CompleteJobFailureReason.OverlappingActions:
+                    case CompleteJobFailureReason.RedundantAction:
+                    case CompleteJobFailureReason.UserCancelled:
                         break;
                     default:
                         {

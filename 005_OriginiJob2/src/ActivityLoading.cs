@@ -7,7 +7,6 @@ using Android.OS;
 using System;
 using System.Threading;
 using Origin.iJob2.Model;
-using iJob2LogicAndroid;
 
 namespace Origin.iJob2
 {

@@ -6,7 +6,6 @@ using Android.Content.PM;
 using System;
 using Android.Views;
 using Origin.iJob2.Model;
-using iJob2LogicAndroid;
 
 namespace Origin.iJob2
 {

@@ -1,4 +1,3 @@
-using Origin.iJob2.Misc.Extensions;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
@@ -29,6 +28,7 @@ namespace Origin.iJob2
         int _textViewResourceId;
         int _textView2ResourceId;
         int _textView3ResourceId;
+        int _textView4ResourceId;
         Android.Views.LayoutInflater _layoutInflator;
         List<ListItemData> _listItems;
 
@@ -64,6 +64,16 @@ namespace Origin.iJob2
 
         public SelectedAdapter(Context context, int listItemLayoutId, int imageViewResourceId, int textViewResourceId,
                     int textView2ResourceId, int textView3ResourceId, List<ListItemData> listItems)
+            : this(context, listItemLayoutId, imageViewResourceId, textViewResourceId,
+                    textView2ResourceId, textView3ResourceId, -1, listItems)
+        {
+        }
+
+        /// <summary>
+        /// The text views show Text, SubText, SubText1 and SubText2 in that order.
+        /// </summary>
+        public SelectedAdapter(Context context, int listItemLayoutId, int imageViewResourceId, int textViewResourceId,
+                    int textView2ResourceId, int textView3ResourceId, int textView4ResourceId, List<ListItemData> listItems)
         {
             _layoutInflator = (Android.Views.LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
             _listItemLayoutId = listItemLayoutId;
@@ -71,6 +81,7 @@ namespace Origin.iJob2
             _textViewResourceId = textViewResourceId;
             _textView2ResourceId = textView2ResourceId;
             _textView3ResourceId = textView3ResourceId;
+            _textView4ResourceId = textView4ResourceId;
             _listItems = listItems;
             if (_listItems == null || _listItems.Count == 0)
             {
@@ -339,6 +350,20 @@ namespace Origin.iJob2
 			    {
 				    tt2.Visibility = ViewStates.Visible;
 				    tt2.SetText(itemData.SubText1, TextView.BufferType.Normal);
+			    }
+		    }
+
+		    if (_textView4ResourceId != -1)
+		    {
+			    TextView tt3 = view.FindViewById<TextView>(_textView4ResourceId);
+			    if (string.IsNullOrEmpty(itemData.SubText2))
+			    {
+				    tt3.Visibility = ViewStates.Gone;
+			    }
+			    else
+			    {
+				    tt3.Visibility = ViewStates.Visible;
+				    tt3.SetText(itemData.SubText2, TextView.BufferType.Normal);
 			    }
 		    }
 

@@ -17,10 +17,24 @@ namespace Origin.iJob2
 		public enum MessageBoxButtons { OK, YesNo }
 		public enum MessageBoxTitle { Information, Attention, Confirmation, Error }
 		public enum DialogResult { OK, Yes, No }
+		/// <summary>
+		/// Passed between screens as the "PreviousActivity" and "NextActivity" int extras. JobSummary
+		/// is another name of Summary; Unset (no screen) is what a missing extra reads as.
+		/// </summary>
 		public enum AppActivity
 		{ 
 			Loading, Dashboard, LogViewer, Diary, Contents, JobDetail, Summary, JobAction, JobActionList, JobInfo,
-			DeviceAccount, DeviceDisconnect, Gallery
+			DeviceAccount, DeviceDisconnect, Gallery,
+			JobSummary = Summary, Unset = -1
+		}
+		/// <summary>
+		/// The "JobSummaryMode" extra that opens the summary; ActivityJobSummary reads it as its own
+		/// JobSummaryMode, whose only mode is CompleteJob.
+		/// </summary>
+		public enum JobSummaryMode
+		{
+			Normal = (int)ActivityJobSummary.JobSummaryMode.CompleteJob,
+			Viewing = (int)ActivityJobSummary.JobSummaryMode.CompleteJob
 		}
 
 		public static void ShowToast(Context c, int stringResourceID)

@@ -23,7 +23,6 @@ using Android.Webkit;
 using Android.Widget;
 
 using Org.Json;
-using Origin.iJob.Model;
 using Origin.Controls.AndroidWidgets;
 using Origin.GenLib;
 using Uri = Android.Net.Uri;
@@ -1102,6 +1101,34 @@ namespace Origin.iJob2
             catch (Exception ex)
             {
                 return Failure("TakeNewPhotograph", ex);
+            }
+        }
+
+        //
+        // REAL TIME BARCODE SCAN
+        //
+        /// <summary>
+        /// Opens the live scanner for the current job; its answer comes back to OnActivityResult
+        /// under RealTimeBarcodeScannerRequestCode. A question holds no symbology list of its own,
+        /// so SCAN_MODES enables every ZBar symbology the app knows (BarcodeInfo.ZBarFormat).
+        /// </summary>
+        public bool StartBarcodeRealTimeScan()
+        {
+            try
+            {
+                int[] scanModes = Enum.GetValues(typeof(BarcodeInfo.ZBarFormat)).Cast<int>()
+                    .Where(format => format > (int)BarcodeInfo.ZBarFormat.PARTIAL).ToArray();
+
+                Intent intent = new Intent(this, typeof(ActivityBarcodeScannerOverlay));
+                intent.PutExtra("JobCode", Glob.GData.CurrentJob.GetJobHeader().GetCode());
+                intent.PutExtra(ActivityBarcodeScannerOverlay.ScanModes, scanModes);
+                StartActivityForResult(intent, RealTimeBarcodeScannerRequestCode);
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                return Failure("StartBarcodeRealTimeScan", ex);
             }
         }
 

@@ -243,6 +243,20 @@ namespace Android.StandIn
 		}
 
 		/// <summary>
+		/// Presses the button of the top alert dialog that shows the text.
+		/// </summary>
+		public static void PressDialogButton(string text)
+		{
+			RunOnUi(() =>
+			{
+				AlertDialog alert = ShowingDialogs.LastOrDefault() as AlertDialog;
+				if (alert == null || !alert.Buttons.Any(b => b.Value.Text == text))
+					throw new InvalidOperationException("No dialog button \"" + text + "\"");
+				alert.PressButton(alert.Buttons.First(b => b.Value.Text == text).Key);
+			});
+		}
+
+		/// <summary>
 		/// A finger drawn through the points (in the view's own coordinates): down at the first,
 		/// a move to each next one, up at the last, 100 ms apart.
 		/// </summary>

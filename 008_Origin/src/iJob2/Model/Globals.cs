@@ -149,7 +149,8 @@ namespace Origin.iJob2.Model
         ByDate,
         ByDateAndProjectNo,
         ByDateProjectNoAndWorkType,
-        ByProjectNo
+        ByProjectNo,
+        DateJobsPNsPNWTs = ByDate, DatePNsPNWTsJobs = ByDateAndProjectNo, PNPNWTsDateJobs = ByDateProjectNoAndWorkType, PNDateJobsPNWTs = ByProjectNo
     }
 
     public enum DeleteJobCriteria

@@ -40,7 +40,8 @@ namespace Origin.iJob2.Model
     public enum PhotoType
     {
       Reason,
-      Closure
+      Closure,
+      General = Reason
     }
 
     /// <summary>
