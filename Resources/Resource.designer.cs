@@ -77,7 +77,6 @@ namespace _Microsoft.Android.Resource.Designer
 			public const int LevelDisplayTextView = 0x7f04000b;
 			public const int LevelTextView = 0x7f04000c;
 			public const int ListViewJobActions = 0x7f04000d;
-			public const int MakeDefaultButton = 0x7f04000e;
 			public const int NavigateBackButton = 0x7f04000f;
 			public const int TextInputEntryItemBorder = 0x7f040010;
 			public const int TextViewEntryItemBorder = 0x7f040011;
@@ -98,7 +97,6 @@ namespace _Microsoft.Android.Resource.Designer
 			public const int btnAbortJob = 0x7f040020;
 			public const int btnCancel = 0x7f040021;
 			public const int btnClosePopupMenu = 0x7f040022;
-			public const int btnDeleteLog = 0x7f040023;
 			public const int btnFlash = 0x7f040024;
 			public const int btnGoToSettings = 0x7f040025;
 			public const int btnNavigateBack = 0x7f040026;
@@ -170,7 +168,6 @@ namespace _Microsoft.Android.Resource.Designer
 			public const int llHeading = 0x7f040068;
 			public const int llPopupMenuContentsArea = 0x7f040069;
 			public const int llToolbarArea = 0x7f04006a;
-			public const int lvListPopupItems = 0x7f04006b;
 			public const int lvMenuEntries = 0x7f04006c;
 			public const int lvPopupMenu = 0x7f04006d;
 			public const int sa_lblAddress = 0x7f04006e;
@@ -327,6 +324,7 @@ namespace _Microsoft.Android.Resource.Designer
 			public const int JobCompleteFailed = 0x7f070043;
 			public const int LevelOneDescription = 0x7f070044;
 			public const int LevelTwoDescription = 0x7f070045;
+			public const int MakeDefaultButton = 0x7f0700ce;
 			public const int MessageProcessingError = 0x7f070046;
 			public const int NoDefaultSet = 0x7f070047;
 			public const int NoPortalSettings = 0x7f070048;
@@ -375,6 +373,8 @@ namespace _Microsoft.Android.Resource.Designer
 			public const int btBack = 0x7f070073;
 			public const int btCancelPage = 0x7f070074;
 			public const int btSave = 0x7f070075;
+			public const int btnAbortJob = 0x7f0700cc;
+			public const int btnCancel = 0x7f0700cd;
 			public const int cDateTimeInvalidFormat = 0x7f070076;
 			public const int cJAInvalidActionRequiredEmpty = 0x7f070077;
 			public const int cJAInvalidActionRequiredLength = 0x7f070078;
@@ -450,6 +450,7 @@ namespace _Microsoft.Android.Resource.Designer
 			public const int strAreYouSureDeleteLog = 0x7f0700be;
 			public const int strAttention = 0x7f0700bf;
 			public const int strConfirmation = 0x7f0700c0;
+			public const int strDeleteLog = 0x7f0700cf;
 			public const int strERRSystemInternalError = 0x7f0700c1;
 			public const int strError = 0x7f0700c2;
 			public const int strInformation = 0x7f0700c3;

@@ -102,7 +102,7 @@ namespace Origin.iJob2
 				if (!SetupListPopup(ref _lpAbortReason, PopupListType.Single))
 					return Failure("SetupOtherWidgets", GetLastError());
 
-				if (!SetupButtonArea(new int[] { Resource.Id.btnAbortJob, Resource.Id.btnCancel },
+				if (!SetupButtonArea(new int[] { Resource.String.btnAbortJob, Resource.String.btnCancel },
 					new EventHandler[] { AbortJobButtonClick, CancelButtonClick },
 					false))
 					return Failure("SetupOtherWidgets", GetLastError());

@@ -183,12 +183,12 @@ namespace Origin.iJob2
                 int cropAreaDipPixelHeight = (int)Math.Round(TypedValue.ApplyDimension(ComplexUnitType.Dip, LineScanCropAreaDipHeight, metrics), MidpointRounding.AwayFromZero);
                 int cropAreaDipPixelWidth = (int)Math.Round(TypedValue.ApplyDimension(ComplexUnitType.Dip, LineScanCropAreaDipWidth, metrics), MidpointRounding.AwayFromZero);
 
-                // Centres the line-scan band in the preview's width and height. At density 2 the
-                // band is 800 x 80 px, so for a 1280 x 720 preview it is left 240, top 320, right
+                // Centres the line-scan band on the preview area. At density 2 the band is 800 x
+                // 80 px, so for a 1280 x 720 preview area at 0,0 it is left 240, top 320, right
                 // 1040, bottom 400.
-                int lineScanTop = (previewAreaLayout.Bottom - previewAreaLayout.Top) / 2 - cropAreaDipPixelHeight / 2;
+                int lineScanTop = previewAreaLayout.Top + (previewAreaLayout.Bottom - previewAreaLayout.Top) / 2 - cropAreaDipPixelHeight / 2;
                 int lineScanBottom = lineScanTop + cropAreaDipPixelHeight;
-                int lineScanLeft = (previewAreaLayout.Right - previewAreaLayout.Left) / 2 - cropAreaDipPixelWidth / 2;
+                int lineScanLeft = previewAreaLayout.Left + (previewAreaLayout.Right - previewAreaLayout.Left) / 2 - cropAreaDipPixelWidth / 2;
                 int lineScanRight = lineScanLeft + cropAreaDipPixelWidth;
 
                 lineScanTransView.CropAreaRect = new Rect(lineScanLeft, lineScanTop, lineScanRight, lineScanBottom);
@@ -657,12 +657,12 @@ namespace Origin.iJob2
 				// Setup our crop area
 				//
 				BarcodeScannerTransparancyView cropArea = (this.SavedScanMode == ScanMode.FullScreen) ? fullScreenTransView : lineScanTransView;
-				// Crop offsets are taken relative to the preview child's top-left corner, while
-				// width and height come straight from whichever mask is active for the saved mode.
-				int cropLeft = cropArea.CropAreaRect.Left - previewAreaLayout.Left;
-				int cropTop = cropArea.CropAreaRect.Top - previewAreaLayout.Top;
-				int cropWidth = cropArea.CropAreaRect.Right - cropArea.CropAreaRect.Left;
-				int cropHeight = cropArea.CropAreaRect.Bottom - cropArea.CropAreaRect.Top;
+				// The active mask is in view pixels; it is taken relative to the preview child's
+				// top-left corner and scaled from the child's size to the preview image's size.
+				int cropLeft = (cropArea.CropAreaRect.Left - previewAreaLayout.Left) * size.Width / previewAreaLayout.Width();
+				int cropTop = (cropArea.CropAreaRect.Top - previewAreaLayout.Top) * size.Height / previewAreaLayout.Height();
+				int cropWidth = (cropArea.CropAreaRect.Right - cropArea.CropAreaRect.Left) * size.Width / previewAreaLayout.Width();
+				int cropHeight = (cropArea.CropAreaRect.Bottom - cropArea.CropAreaRect.Top) * size.Height / previewAreaLayout.Height();
 
 				image.SetCrop(cropLeft, cropTop, cropWidth, cropHeight);
 

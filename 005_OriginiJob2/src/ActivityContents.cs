@@ -132,7 +132,7 @@ namespace Origin.iJob2
             {
                 // The Make Default button is wired here rather than in SetupScreen, so it is set
                 // up only once the background load has finished.
-                if (!SetupButtonArea(new int[] { Resource.Id.MakeDefaultButton }, new EventHandler[] { MakeDefaultButtonClick }, false))
+                if (!SetupButtonArea(new int[] { Resource.String.MakeDefaultButton }, new EventHandler[] { MakeDefaultButtonClick }, false))
                 {
                     return Failure("OnBackgroundLoadFinished", GetLastError());
                 }

@@ -130,6 +130,12 @@ namespace Origin.iJob2
                 GlobalData.DisposeViewIfNotNull(_etUsername);
                 GlobalData.DisposeViewIfNotNull(_etPassword);
                 GlobalData.DisposeViewIfNotNull(_btConnect);
+                // The CAD handlers go with the screen, so a later screen does not find them doubled.
+                if (Glob.GInitialised)
+                {
+                    Glob.BusLogic.CAD.CADMessageEventHandler -= CADMessage;
+                    Glob.BusLogic.CAD.CADProgressUpdateEventHandler -= CADProgressUpdate;
+                }
                 base.Finish();
             }
             catch (Exception e)
@@ -168,8 +174,7 @@ namespace Origin.iJob2
                     return Failure("OnBackgroundLoadFinished", GetLastError());
                 }
 
-                // These subscriptions are removed only when the download completes. On every other
-                // path they stay attached to the shared CAD object.
+                // These subscriptions are removed when the download completes and in Finish.
                 Glob.BusLogic.CAD.CADMessageEventHandler += CADMessage;
                 Glob.BusLogic.CAD.CADProgressUpdateEventHandler += CADProgressUpdate;
 

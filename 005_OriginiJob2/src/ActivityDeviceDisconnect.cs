@@ -231,7 +231,7 @@ namespace Origin.iJob2
             }
         }
 
-        // Gets total number of jobs at transmit status new or pending.
+        // Gets total number of jobs awaiting sending or being sent; an open job has nothing to send.
         private bool GetUnsentJobCount(ref int noOfUnsentJobs)
         {
             int noOfNewJobs = 0;
@@ -242,7 +242,7 @@ namespace Origin.iJob2
                 // The output is reset first, so a failed lookup leaves zero, not a stale count.
                 noOfUnsentJobs = 0;
 
-                if (!Glob.BusLogic.GetNumberOfJobsAtTransmitStatus(TransmitStatus.None, ref noOfNewJobs))
+                if (!Glob.BusLogic.GetNumberOfJobsAtTransmitStatus(TransmitStatus.Ready, ref noOfNewJobs))
                 {
                     return Failure("GetUnsentJobCount", Glob.BusLogic.GetLastError());
                 }

@@ -733,7 +733,7 @@ namespace Origin.iJob2
 		private void HandleMultiSelectPopupListCancel(Preset.PresetCategory category)
         {
 			Dialog popupDialog = (category == Preset.PresetCategory.ReasonForNonconformance) ? _lpReason : _lpActionRequired;
-			ListView lvListPopupItems = (ListView)popupDialog.FindViewById(Resource.Id.lvListPopupItems);
+			ListView lvListPopupItems = (ListView)popupDialog.FindViewById(Resource.Id.lvPopupMenu);
 			// Cancel with items still ticked asks whether to add them anyway. Yes appends them
 			// through PopulateMultiListSelectTextBox.
 			List<int> selectedPositions = ((SelectedAdapter)lvListPopupItems.Adapter).GetSelectedPositions();
@@ -773,7 +773,7 @@ namespace Origin.iJob2
             // The dialog is dismissed before its list is read. The adapter keeps its selections,
             // so the read still works.
             dialog.Dismiss();
-			ListView lvListPopupItems = (ListView)dialog.FindViewById(Resource.Id.lvListPopupItems);
+			ListView lvListPopupItems = (ListView)dialog.FindViewById(Resource.Id.lvPopupMenu);
 			List<int> selectedPositions = ((SelectedAdapter)lvListPopupItems.Adapter).GetSelectedPositions();
 			if (selectedPositions != null && selectedPositions.Count > 0)
 			{
@@ -1174,10 +1174,11 @@ namespace Origin.iJob2
 						// Go directly to the previous versions of the screen
 						newActivityIntent = new Intent(this, typeof(ActivityJobActionList));
 						newActivityIntent.PutExtra("JobCode", _pageState.JobCode);
-						newActivityIntent.PutExtra("PreviousActivity", (int)UI.AppActivity.JobAction);
+						// The list gets back the screen it was opened from (or this action's own, for
+						// an auto-action).
+						newActivityIntent.PutExtra("PreviousActivity", Intent.GetIntExtra("ListPreviousActivity", (int)_pageState.PreviousActivity));
 						newActivityIntent.PutExtra("JobActionSummaryMode", false);
-						// -1 is passed as JobDetailIndex for the action list.
-						newActivityIntent.PutExtra("JobDetailIndex", -1);
+						newActivityIntent.PutExtra("JobDetailIndex", _pageState.JobDetailIndex);
 						break;
 
 					case UI.AppActivity.JobDetail:
@@ -1239,9 +1240,9 @@ namespace Origin.iJob2
 					case UI.AppActivity.JobActionList:
 						newActivityIntent = new Intent(this, typeof(ActivityJobActionList));
 						newActivityIntent.PutExtra("JobCode", _pageState.JobCode);
-						newActivityIntent.PutExtra("PreviousActivity", (int)UI.AppActivity.JobAction);
+						newActivityIntent.PutExtra("PreviousActivity", Intent.GetIntExtra("ListPreviousActivity", (int)_pageState.PreviousActivity));
 						newActivityIntent.PutExtra("JobActionSummaryMode", false);
-						newActivityIntent.PutExtra("JobDetailIndex", -1);
+						newActivityIntent.PutExtra("JobDetailIndex", _pageState.JobDetailIndex);
 						break;
 
 					default:
@@ -1432,7 +1433,7 @@ namespace Origin.iJob2
 		{
 			try
 			{
-				ListView lvListPopupItems = (ListView)listPopupDialog.FindViewById(Resource.Id.lvListPopupItems);
+				ListView lvListPopupItems = (ListView)listPopupDialog.FindViewById(Resource.Id.lvPopupMenu);
 				SelectedAdapter selectedAdapter = (SelectedAdapter)lvListPopupItems.Adapter;
 				// Multi-select clicks only toggle the selection. The text box is updated when OK
 				// is pressed.
@@ -1999,7 +2000,7 @@ namespace Origin.iJob2
 		{
 			try
 			{
-				ListView lvListPopupItems = (ListView)dialog.FindViewById(Resource.Id.lvListPopupItems);
+				ListView lvListPopupItems = (ListView)dialog.FindViewById(Resource.Id.lvPopupMenu);
 				SelectedAdapter selectedAdapter = (SelectedAdapter)lvListPopupItems.Adapter;
 				selectedAdapter.ClearSelections();
 				lvListPopupItems.Dispose();

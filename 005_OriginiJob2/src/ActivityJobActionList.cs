@@ -348,6 +348,9 @@ namespace Origin.iJob2
 			intent.PutExtra("JobActionCode", JobActionSummariesFiltered[args.Position].Tag.ToString());
 			intent.PutExtra("NewJobAction", false);
 			intent.PutExtra("PreviousActivity", (int)UI.AppActivity.JobActionList);
+			// Handed back by the action, so that Previous here still leads where it did.
+			intent.PutExtra("ListPreviousActivity", (int)_pageState.PreviousActivity);
+			intent.PutExtra("JobDetailIndex", _pageState.JobDetailIndex);
 			// Both Previous and Next point back here, so leaving the action detail reopens this
 			// list.
 			intent.PutExtra("NextActivity", (int)UI.AppActivity.JobActionList);

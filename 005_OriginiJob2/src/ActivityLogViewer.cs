@@ -111,7 +111,7 @@ namespace Origin.iJob2
             {
                 // The ids and handlers arrays are matched by position, so they must keep the same
                 // length and order.
-                int[] iDs = { Resource.Id.btnDeleteLog };
+                int[] iDs = { Resource.String.strDeleteLog };
                 EventHandler[] handlers = { DeleteLogButtonClick };
 
                 if (SetupButtonArea(iDs, handlers, false) == false)
@@ -194,9 +194,8 @@ namespace Origin.iJob2
                 // nothing.
                 if (args.Which == 1)
                 {
-                    // The text on screen is not refreshed after deleting, so the old content stays
-                    // visible until the screen is reopened.
                     AppLog.DeleteLogFile();
+                    RefreshLog();
                 }
             }
             catch (Exception ex)

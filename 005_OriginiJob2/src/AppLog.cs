@@ -155,7 +155,7 @@ namespace Origin.iJob2
 						return;
 					}
 
-					srcFileStream = new IsolatedStorageFileStream(Filename, FileMode.Open);
+					srcFileStream = new IsolatedStorageFileStream(Filename, FileMode.Open, isf);
 					
 					// If it's within limits, we don't need to do anything here, just exit
 					if (srcFileStream.Length > FileSizeLimit)
@@ -166,7 +166,7 @@ namespace Origin.iJob2
 						{
 							isf.DeleteFile(tempFilename);
 						}
-						destFileStream = new IsolatedStorageFileStream(tempFilename, FileMode.Create);
+						destFileStream = new IsolatedStorageFileStream(tempFilename, FileMode.Create, isf);
 						
 						// Obtain the bit we need to keep and seek there in the existing file
 						buffer = new byte[TruncateSize];

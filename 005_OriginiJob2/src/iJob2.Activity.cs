@@ -103,6 +103,15 @@ namespace Origin.iJob2
                     return;
                 }
 
+                // GPS: the location manager exists before OnResume registers for its fixes.
+                if (!InitialiseGPS())
+                {
+                    AppLog.LogMessage(AppLog.LogMT.Error, "OnCreate", GetLastError());
+                    StartActivity(typeof(ActivityLogViewer));
+                    Finish();
+                    return;
+                }
+
                 // The saved bundle is captured by the closure. BackgroundLoad reads it on the pool
                 // thread, and every UI change it causes goes back through RunOnUiThread.
                 ThreadPool.QueueUserWorkItem(o => BackgroundLoad(bundle));
@@ -948,14 +957,6 @@ namespace Origin.iJob2
                 string jobCode = null;
                 Bundle restoreState = null;
 
-                // GPS
-                if (!InitialiseGPS())
-                {
-                    AppLog.LogMessage(AppLog.LogMT.Error, "BackgroundLoad", GetLastError());
-                    RunOnUiThread(() => BackgroundLoadFinished(false));
-                    return;
-                }
-
                 // A null bundle means a fresh launch, so state comes from the intent extras. A
                 // non-null bundle means the system recreated the activity, and the saved state
                 // replaces the extras.
@@ -1275,6 +1276,8 @@ namespace Origin.iJob2
             {
                 // Get EXIF data from photo (rotation is handled with bitmap resize)
                 PhotoEXIF exifData = GetEXIFDataFromJPEG(strPictureFilePath);
+                // The resized copy is stored upright, so its EXIF orientation is 1 (normal).
+                exifData.Orientation = 1;
 
                 // Get resized bitmap
                 if (!OMMedia.GetResizedBitmapFromFile(strPictureFilePath, out bmp))

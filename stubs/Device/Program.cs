@@ -14,8 +14,11 @@
 //   tick <view> on|off            tick or clear a box
 //   back                          the back key
 //   button <text>                 press the button of the top dialog that shows the text
+//   picker <dd/MM/yyyy>|<HH:mm>   turn the top date or time picker to the day or time
 //   draw <view> <x,y> <x,y> ...   draw through the points, in the view's coordinates
 //   gps <latitude> <longitude> <accuracy in metres>
+//   camera <image file>           the open camera app takes the picture (a JPEG file)
+//   scan <image file>             hold the picture (a barcode) before the camera for a second
 //   pref <key> <value>            edit a preference of the settings screen
 //   wait <milliseconds>           let the app work for a while
 //   quit
@@ -65,6 +68,8 @@ namespace Device
 			Directory.CreateDirectory(Context.DataDirectory);
 
 			Phone.StartLauncher(Assembly.Load("App"));
+			// The launcher's screen as it opens (the app's splash), then where the app goes from it.
+			Console.Write(Phone.Describe());
 			Settle(2000);
 			Console.Write(Phone.Describe());
 
@@ -118,11 +123,20 @@ namespace Device
 				case "button":
 					Phone.PressDialogButton(rest(1));
 					break;
+				case "picker":
+					Phone.TurnPicker(DateTime.ParseExact(words[1], words[1].Contains(':') ? "HH:mm" : "dd/MM/yyyy", CultureInfo.InvariantCulture));
+					break;
 				case "draw":
 					Phone.Draw(View(words[1]), words.Skip(2).Select(p => p.Split(',')).Select(p => (float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture))).ToList());
 					break;
 				case "gps":
 					Phone.GiveGpsFix(double.Parse(words[1], CultureInfo.InvariantCulture), double.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
+					break;
+				case "scan":
+					Phone.ShowToCamera(Path.GetFullPath(rest(1)));
+					break;
+				case "camera":
+					Phone.TakePicture(Path.GetFullPath(rest(1)));
 					break;
 				case "pref":
 					Phone.SetPreference(words[1], rest(2));

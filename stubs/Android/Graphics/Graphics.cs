@@ -1,8 +1,9 @@
-// Stand-in for Android.Graphics Paint, Canvas, Rect, Matrix, Bitmap and BitmapFactory. Nothing is drawn:
-// a canvas takes the drawing calls of the app and keeps no pixels, and a bitmap keeps only its
-// size.
+// Stand-in for Android.Graphics Paint, Canvas, Rect, Matrix, Bitmap and BitmapFactory. Bitmaps
+// hold real pixels (SkiaSharp), decoded from and compressed to image files and transformed; a
+// canvas takes the drawing calls of the app and draws nothing.
 using System;
 using System.IO;
+using SkiaSharp;
 
 namespace Android.Graphics
 {
@@ -89,6 +90,10 @@ namespace Android.Graphics
 		public override string ToString() => "Rect(" + Left + ", " + Top + " - " + Right + ", " + Bottom + ")";
 	}
 
+	/// <summary>
+	/// An image with its pixels (held by SkiaSharp). Disposing drops only the wrapper, as on
+	/// Android: a view that shows the bitmap keeps it; Recycle frees the pixels.
+	/// </summary>
 	public class Bitmap : Java.Lang.Object
 	{
 		public sealed class Config
@@ -99,55 +104,92 @@ namespace Android.Graphics
 
 		public sealed class CompressFormat
 		{
-			public static readonly CompressFormat Jpeg = new CompressFormat();
-			public static readonly CompressFormat Png = new CompressFormat();
+			public static readonly CompressFormat Jpeg = new CompressFormat(SKEncodedImageFormat.Jpeg);
+			public static readonly CompressFormat Png = new CompressFormat(SKEncodedImageFormat.Png);
+
+			private CompressFormat(SKEncodedImageFormat format)
+			{
+				Format = format;
+			}
+
+			internal SKEncodedImageFormat Format { get; }
 		}
 
-		public int Width { get; private set; }
-		public int Height { get; private set; }
-		public bool IsRecycled { get; private set; }
+		internal Bitmap(SKBitmap pixels)
+		{
+			Pixels = pixels;
+			Width = pixels.Width;
+			Height = pixels.Height;
+		}
 
+		internal SKBitmap Pixels { get; private set; }
+
+		public int Width { get; }
+		public int Height { get; }
+		public bool IsRecycled => Pixels == null;
+
+		/// <summary>
+		/// A new transparent bitmap.
+		/// </summary>
 		public static Bitmap CreateBitmap(int width, int height, Config config)
 		{
 			if (width <= 0 || height <= 0)
 				throw new ArgumentException("width and height must be > 0");
-			return new Bitmap { Width = width, Height = height };
+			SKBitmap pixels = new SKBitmap(width, height);
+			pixels.Erase(SKColors.Transparent);
+			return new Bitmap(pixels);
 		}
 
 		/// <summary>
 		/// The part of the source drawn through the matrix: the bitmap has the size of the
-		/// transformed part's bounds.
+		/// transformed part's bounds, which are moved to its top left corner.
 		/// </summary>
 		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
 		{
 			if (x < 0 || y < 0 || width <= 0 || height <= 0 || x + width > source.Width || y + height > source.Height)
 				throw new ArgumentException("x, y, width and height must lie within the source bitmap");
-			float[] xs = new float[4], ys = new float[4];
-			for (int corner = 0; corner < 4; corner++)
-				m.Map(corner % 2 == 0 ? 0 : width, corner < 2 ? 0 : height, out xs[corner], out ys[corner]);
-			int newWidth = (int)Math.Round(Max(xs) - Min(xs));
-			int newHeight = (int)Math.Round(Max(ys) - Min(ys));
-			return CreateBitmap(newWidth, newHeight, Config.Argb8888);
+			SKMatrix matrix = m.ToSkia();
+			SKRect bounds = matrix.MapRect(new SKRect(0, 0, width, height));
+			Bitmap bitmap = CreateBitmap((int)Math.Round(bounds.Width), (int)Math.Round(bounds.Height), Config.Argb8888);
+			using (SKCanvas canvas = new SKCanvas(bitmap.Pixels))
+			{
+				canvas.Translate(-bounds.Left, -bounds.Top);
+				canvas.Concat(in matrix);
+				canvas.DrawBitmap(source.Pixels, SKRect.Create(x, y, width, height), SKRect.Create(0, 0, width, height), Sampling(filter), null);
+			}
+			return bitmap;
 		}
 
-		private static float Max(float[] values) => Math.Max(Math.Max(values[0], values[1]), Math.Max(values[2], values[3]));
-		private static float Min(float[] values) => Math.Min(Math.Min(values[0], values[1]), Math.Min(values[2], values[3]));
+		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
+		{
+			if (dstWidth <= 0 || dstHeight <= 0)
+				throw new ArgumentException("width and height must be > 0");
+			return new Bitmap(src.Pixels.Resize(new SKSizeI(dstWidth, dstHeight), Sampling(filter)));
+		}
 
-		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => CreateBitmap(dstWidth, dstHeight, Config.Argb8888);
+		internal static SKSamplingOptions Sampling(bool filter) => new SKSamplingOptions(filter ? SKFilterMode.Linear : SKFilterMode.Nearest);
 
-		public void Recycle() => IsRecycled = true;
+		public void Recycle()
+		{
+			Pixels?.Dispose();
+			Pixels = null;
+		}
 
 		/// <summary>
-		/// Encoding is not stood in for yet.
+		/// Writes the image to the stream in the format (quality 0-100 for JPEG); a JPEG has no
+		/// EXIF data.
 		/// </summary>
 		public bool Compress(CompressFormat format, int quality, Stream stream)
 		{
-			throw new NotImplementedException("Bitmap.Compress: image encoding is not stood in for yet");
+			if (IsRecycled)
+				throw new Java.Lang.IllegalStateException("Can't compress a recycled bitmap");
+			return Pixels.Encode(stream, format.Format, quality);
 		}
 	}
 
 	/// <summary>
-	/// Decoding is not stood in for yet.
+	/// Decodes JPEG and PNG images. The EXIF orientation is not applied (the stored image as
+	/// it is), and an unreadable image gives null.
 	/// </summary>
 	public static class BitmapFactory
 	{
@@ -162,12 +204,50 @@ namespace Android.Graphics
 
 		public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts)
 		{
-			throw new NotImplementedException("BitmapFactory.DecodeByteArray: image decoding is not stood in for yet");
+			using (MemoryStream stream = new MemoryStream(data, offset, length, false))
+				return Decode(SKCodec.Create(stream), opts);
 		}
 
-		public static Bitmap DecodeFile(string pathName, Options opts)
+		public static Bitmap DecodeFile(string pathName, Options opts) => Decode(SKCodec.Create(pathName), opts);
+
+		/// <summary>
+		/// With InJustDecodeBounds only OutWidth and OutHeight are set (-1 when unreadable).
+		/// InSampleSize is taken down to a power of two, n giving each side / n (at least 1).
+		/// </summary>
+		private static Bitmap Decode(SKCodec codec, Options opts)
 		{
-			throw new NotImplementedException("BitmapFactory.DecodeFile: image decoding is not stood in for yet");
+			using (codec)
+			{
+				if (opts != null)
+					opts.OutWidth = opts.OutHeight = -1;
+				if (codec == null)
+					return null;
+				if (opts != null && opts.InJustDecodeBounds)
+				{
+					opts.OutWidth = codec.Info.Width;
+					opts.OutHeight = codec.Info.Height;
+					return null;
+				}
+
+				SKBitmap pixels = SKBitmap.Decode(codec);
+				if (pixels == null)
+					return null;
+				int sample = 1;
+				while (opts != null && sample * 2 <= opts.InSampleSize)
+					sample *= 2;
+				if (sample > 1)
+				{
+					SKBitmap sampled = pixels.Resize(new SKSizeI(Math.Max(1, pixels.Width / sample), Math.Max(1, pixels.Height / sample)), Bitmap.Sampling(true));
+					pixels.Dispose();
+					pixels = sampled;
+				}
+				if (opts != null)
+				{
+					opts.OutWidth = pixels.Width;
+					opts.OutHeight = pixels.Height;
+				}
+				return new Bitmap(pixels);
+			}
 		}
 	}
 
@@ -200,11 +280,7 @@ namespace Android.Graphics
 			return true;
 		}
 
-		internal void Map(float x, float y, out float mappedX, out float mappedY)
-		{
-			mappedX = _a * x + _b * y + _c;
-			mappedY = _d * x + _e * y + _f;
-		}
+		internal SKMatrix ToSkia() => new SKMatrix(_a, _b, _c, _d, _e, _f, 0, 0, 1);
 	}
 
 	public class Canvas : Java.Lang.Object

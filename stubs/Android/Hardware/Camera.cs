@@ -1,9 +1,12 @@
-// Stand-in for Android.Hardware.Camera (the legacy camera API): one back camera with a torch,
-// whose preview and focus state are kept. No frames come from it yet.
+// Stand-in for Android.Hardware.Camera (the legacy camera API): one back camera with a torch, whose
+// preview gives NV21 frames of the picture that the phone holds before it.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Android.Runtime;
 using Android.StandIn;
 using Android.Views;
+using SkiaSharp;
 
 namespace Android.Hardware
 {
@@ -46,6 +49,14 @@ namespace Android.Hardware
 			internal Parameters Copy() => new Parameters { FlashMode = FlashMode, PreviewSize = new Size(PreviewSize.Width, PreviewSize.Height) };
 		}
 
+		/// <summary>
+		/// A picture held before the camera is seen in this many frames, this far apart.
+		/// </summary>
+		private const int FramesPerPicture = 4;
+		private const int FrameIntervalMillis = 250;
+
+		private static Camera _open;
+
 		private Parameters _parameters = new Parameters();
 		private bool _released;
 
@@ -56,7 +67,7 @@ namespace Android.Hardware
 		/// <summary>
 		/// The back camera.
 		/// </summary>
-		public static Camera Open() => new Camera();
+		public static Camera Open() => _open = new Camera();
 
 		internal ISurfaceHolder PreviewDisplay { get; private set; }
 		internal IPreviewCallback PreviewCallback { get; private set; }
@@ -97,6 +108,63 @@ namespace Android.Hardware
 			_released = true;
 			Previewing = false;
 			PreviewCallback = null;
+			if (_open == this)
+				_open = null;
+		}
+
+		/// <summary>
+		/// Holds the picture of the image file before the open camera for about a second: while
+		/// its preview runs, the preview callback gets a few frames of it on the UI thread. Throws
+		/// when the file is no image or no camera preview is running.
+		/// </summary>
+		internal static void Show(string imageFile)
+		{
+			if (!File.Exists(imageFile))
+				throw new FileNotFoundException("No image file " + imageFile, imageFile);
+			SKBitmap picture = SKBitmap.Decode(imageFile);
+			if (picture == null)
+				throw new ArgumentException(imageFile + " is not an image file");
+
+			UiThread.Run(() =>
+			{
+				Camera camera = _open;
+				if (camera == null || !camera.Previewing)
+					throw new InvalidOperationException("No camera preview is running");
+				for (int i = 0; i < FramesPerPicture; i++)
+					UiThread.Post(() => camera.DeliverFrame(picture), i * FrameIntervalMillis);
+			});
+		}
+
+		private void DeliverFrame(SKBitmap picture)
+		{
+			if (_released || !Previewing || PreviewCallback == null)
+				return;
+			PreviewCallback.OnPreviewFrame(Frame(picture, _parameters.PreviewSize.Width, _parameters.PreviewSize.Height), this);
+		}
+
+		/// <summary>
+		/// The picture fitted into a preview frame of this size (on white, centred, its shape
+		/// kept) as NV21: the greyscale Y plane, then the interleaved V and U samples, which are
+		/// neutral.
+		/// </summary>
+		private static byte[] Frame(SKBitmap picture, int width, int height)
+		{
+			byte[] frame = new byte[width * height * 3 / 2];
+			using (SKBitmap view = new SKBitmap(new SKImageInfo(width, height, SKColorType.Rgba8888, SKAlphaType.Premul)))
+			using (SKCanvas canvas = new SKCanvas(view))
+			using (SKImage image = SKImage.FromBitmap(picture))
+			{
+				canvas.Clear(SKColors.White);
+				float scale = Math.Min((float)width / picture.Width, (float)height / picture.Height);
+				float fittedWidth = picture.Width * scale, fittedHeight = picture.Height * scale;
+				canvas.DrawImage(image, SKRect.Create((width - fittedWidth) / 2, (height - fittedHeight) / 2, fittedWidth, fittedHeight), new SKSamplingOptions(SKFilterMode.Linear));
+
+				ReadOnlySpan<byte> pixels = view.GetPixelSpan();
+				for (int i = 0; i < width * height; i++)
+					frame[i] = (byte)((77 * pixels[4 * i] + 150 * pixels[4 * i + 1] + 29 * pixels[4 * i + 2]) >> 8);
+			}
+			frame.AsSpan(width * height).Fill(128);
+			return frame;
 		}
 
 		private Camera Live()

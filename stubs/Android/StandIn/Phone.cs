@@ -32,7 +32,9 @@ namespace Android.StandIn
 		{
 			// The settings screens open and are left at once.
 			[Settings.ActionApplicationDetailsSettings] = settings => settings.Finish(),
-			[Settings.ActionApplicationSettings] = settings => settings.Finish()
+			[Settings.ActionApplicationSettings] = settings => settings.Finish(),
+			// The camera app waits for TakePicture or the back key.
+			[MediaStore.ActionImageCapture] = CameraApp.Open
 		};
 
 		/// <summary>
@@ -257,6 +259,24 @@ namespace Android.StandIn
 		}
 
 		/// <summary>
+		/// Turns the wheels of the top date picker to the day, or of the top time picker to the
+		/// time of day (the dialog stays open for its OK).
+		/// </summary>
+		public static void TurnPicker(DateTime value)
+		{
+			RunOnUi(() =>
+			{
+				Dialog top = ShowingDialogs.LastOrDefault();
+				if (top is DatePickerDialog date)
+					date.UpdateDate(value.Year, value.Month - 1, value.Day);
+				else if (top is TimePickerDialog time)
+					time.UpdateTime(value.Hour, value.Minute);
+				else
+					throw new InvalidOperationException("No date or time picker is showing");
+			});
+		}
+
+		/// <summary>
 		/// A finger drawn through the points (in the view's own coordinates): down at the first,
 		/// a move to each next one, up at the last, 100 ms apart.
 		/// </summary>
@@ -306,6 +326,23 @@ namespace Android.StandIn
 				Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
 			};
 			LocationManager.Instance.GiveFix(location);
+		}
+
+		/// <summary>
+		/// Holds the picture of an image file (a barcode, say) before the camera for about a
+		/// second: a camera whose preview runs sees it in a few preview frames. Throws when no
+		/// camera preview is running.
+		/// </summary>
+		public static void ShowToCamera(string imageFile) => Android.Hardware.Camera.Show(imageFile);
+
+		/// <summary>
+		/// The camera app on top takes a picture: the image file's content becomes the photo that
+		/// the app asked for, and the camera closes with Ok. Throws when the camera is not open.
+		/// </summary>
+		public static void TakePicture(string imageFile)
+		{
+			byte[] picture = System.IO.File.ReadAllBytes(imageFile);
+			RunOnUi(() => CameraApp.TakePicture(ActivityStack.Top, picture));
 		}
 
 		/// <summary>

@@ -443,7 +443,7 @@ namespace Android.Views
 
 		/// <summary>
 		/// Each child that is not gone is measured with the screen's width (exactly) and height
-		/// (at most) and laid out at that size.
+		/// (exactly for a match_parent child, else at most) and laid out at that size.
 		/// </summary>
 		protected override void OnLayout(bool changed, int left, int top, int right, int bottom)
 		{
@@ -452,7 +452,8 @@ namespace Android.Views
 			{
 				if (child.Visibility == ViewStates.Gone)
 					continue;
-				child.Measure(MeasureSpec.MakeMeasureSpec(screen.WidthPixels, MeasureSpecMode.Exactly), MeasureSpec.MakeMeasureSpec(screen.HeightPixels, MeasureSpecMode.AtMost));
+				MeasureSpecMode heightMode = child.LayoutParameters?.Height == LayoutParams.MatchParent ? MeasureSpecMode.Exactly : MeasureSpecMode.AtMost;
+				child.Measure(MeasureSpec.MakeMeasureSpec(screen.WidthPixels, MeasureSpecMode.Exactly), MeasureSpec.MakeMeasureSpec(screen.HeightPixels, heightMode));
 				child.Layout(0, 0, child.MeasuredWidth, child.MeasuredHeight);
 			}
 		}

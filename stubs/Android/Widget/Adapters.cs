@@ -132,6 +132,8 @@ namespace Android.Widget
 				if (_adapter is BaseAdapter old)
 					old.DataSetChanged -= OnDataSetChanged;
 				_adapter = value;
+				// As on Android, a new adapter makes its own rows: none of the old one's is reused.
+				RemoveAllViewsInLayout();
 				if (_adapter is BaseAdapter adapter)
 					adapter.DataSetChanged += OnDataSetChanged;
 				OnDataSetChanged();
