@@ -94,6 +94,8 @@ namespace Device
 				Phone.TakeToasts();
 				Phone.TakeCrashes();
 			}
+			// The app's message service runs on a thread of its own until the phone is switched off.
+			Environment.Exit(0);
 			return 0;
 		}
 
