@@ -112,10 +112,12 @@ namespace App.Tests
 			return (T)Phone.CurrentActivity;
 		}
 
-		// Waits until the settings screen is on top with the stored settings read in.
+		// Waits until the settings screen is on top with the stored settings read in (the device ID
+		// then has its summary).
 		private static ActivitySettings OpenedSettings()
 		{
-			Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is ActivitySettings screen && screen.Title == Glob.GData.ActivityTitle, 30000),
+			Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is ActivitySettings screen
+				&& screen.PreferenceScreen?.FindPreference(screen.Resources.GetString(Resource.String.preferencesDeviceIDKey))?.Summary != null, 30000),
 				"Waiting for ActivitySettings\n" + Phone.Describe());
 			Phone.WaitIdle();
 			return (ActivitySettings)Phone.CurrentActivity;
@@ -308,12 +310,10 @@ namespace App.Tests
 			}
 		}
 
-		// Job actions raised automatically, and one raised on JOB001's Q2 (as its answer N would).
+		// A job action on JOB001's Q2, as its answer N raises one (job actions are raised automatically
+		// by default).
 		private static void RaiseActionOnTheGroupsQuestion(BusLogic busLogic)
 		{
-			Assert.True(busLogic.UpdateMainSetting("CAFunctionality", true), busLogic.GetLastError());
-			Assert.True(busLogic.UpdateMainSetting("RaiseJobActionMode", "Automatic"), busLogic.GetLastError());
-			Assert.True(busLogic.LoadiJob2Settings(), busLogic.GetLastError());
 			Job job = null;
 			Assert.True(busLogic.LoadJob("JOB001", ref job), busLogic.GetLastError());
 			JobAction action = null;
