@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Origin.iJob2;
 using Origin.iJob2.Model;
 using Xunit;
+using static App.Tests.BackOfficeProgram;
+using static App.Tests.PhoneFolder;
 
 namespace App.Tests
 {
@@ -16,20 +15,16 @@ namespace App.Tests
 	// download, a refused password, a completed job sent back, and a device the back office no longer knows.
 	public class BackOfficeTests
 	{
-		private const string Company = "ACME";
-		private const string User = "alice";
-		private const string Password = "s3cret";
-
 		// What the back office sends a new device, one file a message, in dependency order: a list, the
 		// questions, a group, a template and a job whose first question is mandatory.
-		private static readonly string[][] Download =
+		private static readonly string[] Download =
 		{
-			new[] { "SJ2-002,1-00", "L,MSG-L1,YESNO", "E,2", "LI,YESNO,Y,Yes,1", "LI,YESNO,N,No,2" },
-			new[] { "SJ2-001,1-00", "A,MSG-A1,Q1,Meter serial,C,", "A,MSG-A1,Q2,Is the site safe?,L,YESNO" },
-			new[] { "SJ2-004,1-00", "G,MSG-G1,GRP1,Safety checks,1,1,," },
-			new[] { "SJ2-006,1-00", "T,MSG-T1,TPL1,Site inspection,1,1", "E,2", "A,TPL1,Q1,GRP1,M,,,,,,,", "A,TPL1,Q2,GRP1,O,,,,,,," },
-			new[] { "SJ2-003,1-00", "J,MSG-J1,JOB001,RAIS,,Inspection,0,25/12/2026,AM,P100,,\"Builder, Ltd\",1 High Street,Anytown,Plot 7,,,,",
-				"E,2", "A,JOB001,Q1,GRP1,M,,,,,,,,", "A,JOB001,Q2,GRP1,O,,,,,,,," },
+			Lines("SJ2-002,1-00", "L,MSG-L1,YESNO", "E,2", "LI,YESNO,Y,Yes,1", "LI,YESNO,N,No,2"),
+			Lines("SJ2-001,1-00", "A,MSG-A1,Q1,Meter serial,C,", "A,MSG-A1,Q2,Is the site safe?,L,YESNO"),
+			Lines("SJ2-004,1-00", "G,MSG-G1,GRP1,Safety checks,1,1,,"),
+			Lines("SJ2-006,1-00", "T,MSG-T1,TPL1,Site inspection,1,1", "E,2", "A,TPL1,Q1,GRP1,M,,,,,,,", "A,TPL1,Q2,GRP1,O,,,,,,,"),
+			Lines("SJ2-003,1-00", "J,MSG-J1,JOB001,RAIS,,Inspection,0,25/12/2026,AM,P100,,\"Builder, Ltd\",1 High Street,Anytown,Plot 7,,,,",
+				"E,2", "A,JOB001,Q1,GRP1,M,,,,,,,,", "A,JOB001,Q2,GRP1,O,,,,,,,,"),
 		};
 
 		[Fact]
@@ -38,17 +33,8 @@ namespace App.Tests
 			using (BackOfficeProgram backOffice = new BackOfficeProgram())
 			using (PhoneFolder folder = new PhoneFolder())
 			{
-				backOffice.QueueDownload();
-				Phone phone = new Phone(folder.StartBusLogic(), backOffice);
-				phone.PointAtBackOffice();
-				try
-				{
-					phone.ConnectAndDownload(Password);
-				}
-				finally
-				{
-					phone.StopIMS();
-				}
+				backOffice.Queue(Download);
+				Phone phone = ConnectAndDownload(folder, backOffice);
 
 				Assert.Contains(CADProgressStatus.Connecting, phone.Progress);
 				Assert.Contains(CADProgressStatus.DownloadingMessages, phone.Progress);
@@ -84,8 +70,7 @@ namespace App.Tests
 			using (BackOfficeProgram backOffice = new BackOfficeProgram())
 			using (PhoneFolder folder = new PhoneFolder())
 			{
-				Phone phone = new Phone(folder.StartBusLogic(), backOffice);
-				phone.PointAtBackOffice();
+				Phone phone = new Phone(folder.StartBusLogic(backOffice.DeviceServiceURL, backOffice.GatewayURL), backOffice);
 
 				Assert.False(phone.BusLogic.CAD.PerformConnectAndDownload(Company, User, "wrong"));
 
@@ -108,34 +93,22 @@ namespace App.Tests
 			using (BackOfficeProgram backOffice = new BackOfficeProgram())
 			using (PhoneFolder folder = new PhoneFolder())
 			{
-				backOffice.QueueDownload();
-				Phone phone = new Phone(folder.StartBusLogic(), backOffice);
-				phone.PointAtBackOffice();
+				backOffice.Queue(Download);
+				Phone phone = new Phone(folder.StartBusLogic(backOffice.DeviceServiceURL, backOffice.GatewayURL), backOffice);
 				try
 				{
-					phone.ConnectAndDownload(Password);
+					phone.ConnectAndDownload();
 					BusLogic busLogic = phone.BusLogic;
 					Job job = null;
 					Assert.True(busLogic.LoadJob("JOB001", ref job), busLogic.GetLastError());
 
-					// The mandatory question, answered as the job detail screen answers it.
-					busLogic.JDI.CurrentJob = job;
-					Assert.True(busLogic.JDI.LoadNewJobDetail(0), busLogic.JDI.GetLastError());
-					busLogic.JDI.TextDetailInfo.TextValue = "SN-4711";
-					bool raise = false, delete = false, valid = false;
-					string message = null;
-					Assert.True(busLogic.JDI.ValidateAndSave(ref raise, ref delete, ref valid, ref message), busLogic.JDI.GetLastError());
-					Assert.True(valid, message);
+					// The mandatory question answered, and the job completed.
+					BusLogicTests.Answer(busLogic, job, "SN-4711");
+					BusLogicTests.Complete(busLogic, job);
 
-					CompleteJobFailureReason reason = CompleteJobFailureReason.NoFailure;
-					int index = -1;
-					JobAction action = null;
-					Assert.True(busLogic.CompleteJob(job, null, ref reason, ref message, ref index, ref action), busLogic.GetLastError());
-					Assert.Equal(CompleteJobFailureReason.NoFailure, reason);
-
-					Assert.True(WaitFor(() => CompleteJobMessage(backOffice, "JOB001") != null, 60),
+					Assert.True(Poll(() => CompleteJobMessage(backOffice, "JOB001") != null, 60),
 						"No completed job message reached the back office:\n" + backOffice.Output() + "\n" + string.Join("\n--\n", backOffice.FromDeviceTexts()));
-					Assert.True(WaitFor(() => TransmitStatusOf(busLogic, "JOB001") == TransmitStatus.Outbox_Logical_Complete, 30));
+					Assert.True(Poll(() => TransmitStatusOf(busLogic, "JOB001") == TransmitStatus.Outbox_Logical_Complete, 30));
 				}
 				finally
 				{
@@ -155,17 +128,8 @@ namespace App.Tests
 			using (BackOfficeProgram backOffice = new BackOfficeProgram())
 			using (PhoneFolder folder = new PhoneFolder())
 			{
-				backOffice.QueueDownload();
-				Phone first = new Phone(folder.StartBusLogic(), backOffice);
-				first.PointAtBackOffice();
-				try
-				{
-					first.ConnectAndDownload(Password);
-				}
-				finally
-				{
-					first.StopIMS();
-				}
+				backOffice.Queue(Download);
+				ConnectAndDownload(folder, backOffice);
 
 				// The back office gives the account to another device; the app, started again, finds
 				// out at its first Get.
@@ -219,21 +183,24 @@ namespace App.Tests
 			return header.GetTransmitStatus();
 		}
 
-		private static bool WaitFor(Func<bool> condition, int seconds)
+		// A device on the folder connected to the back office, with its first download done and its
+		// message service stopped again.
+		internal static Phone ConnectAndDownload(PhoneFolder folder, BackOfficeProgram backOffice)
 		{
-			Stopwatch waited = Stopwatch.StartNew();
-			while (!condition())
+			Phone phone = new Phone(folder.StartBusLogic(backOffice.DeviceServiceURL, backOffice.GatewayURL), backOffice);
+			try
 			{
-				if (waited.Elapsed > TimeSpan.FromSeconds(seconds))
-					return false;
-				Thread.Sleep(100);
+				phone.ConnectAndDownload();
 			}
-			return true;
+			finally
+			{
+				phone.StopIMS();
+			}
+			return phone;
 		}
 
-		// The app's BusLogic pointed at the back office through its own settings calls, with CAD's
-		// events followed as the device account screen follows them.
-		private sealed class Phone
+		// The app's BusLogic with CAD's events followed as the device account screen follows them.
+		internal sealed class Phone
 		{
 			private readonly List<CADProgressStatus> _progress = new List<CADProgressStatus>();
 			private readonly ManualResetEventSlim _stopped = new ManualResetEventSlim();
@@ -267,18 +234,6 @@ namespace App.Tests
 				}
 			}
 
-			// Points the app's two server addresses at the back office, with one-second passes of the
-			// message service instead of five.
-			public void PointAtBackOffice()
-			{
-				Assert.True(BusLogic.UpdateMainSetting("DeviceWSURL", _backOffice.DeviceServiceURL), BusLogic.GetLastError());
-				Assert.True(BusLogic.UpdateMainSetting("IMSWorkInterval", 1), BusLogic.GetLastError());
-				PortalSettings portal = BusLogic.iJob2Settings.portalSettings;
-				portal.GatewayServerIP = _backOffice.GatewayURL;
-				Assert.True(BusLogic.UpdatePortalSettings(portal), BusLogic.GetLastError());
-				Assert.True(BusLogic.LoadiJob2Settings(), BusLogic.GetLastError());
-			}
-
 			// Starts the message service as the app does at start for a connected device.
 			public void StartIMS()
 			{
@@ -286,11 +241,11 @@ namespace App.Tests
 				Assert.True(BusLogic.DoRefresh(), BusLogic.GetLastError());
 			}
 
-			// Connects and waits for CAD to report the end of the first download.
-			public void ConnectAndDownload(string password)
+			// Connects with the account and waits for CAD to report the end of the first download.
+			public void ConnectAndDownload()
 			{
-				Assert.True(BusLogic.CAD.PerformConnectAndDownload(Company, User, password), BusLogic.CAD.GetLastError());
-				Assert.True(WaitFor(() => Progress.Contains(CADProgressStatus.Succeeded) || Progress.Contains(CADProgressStatus.Failed), 60),
+				Assert.True(BusLogic.CAD.PerformConnectAndDownload(Company, User, Password), BusLogic.CAD.GetLastError());
+				Assert.True(Poll(() => Progress.Contains(CADProgressStatus.Succeeded) || Progress.Contains(CADProgressStatus.Failed), 60),
 					"CAD did not finish:\n" + _backOffice.Output());
 				Assert.DoesNotContain(CADProgressStatus.Failed, Progress);
 			}
@@ -302,199 +257,6 @@ namespace App.Tests
 					return;
 				BusLogic.IMS.Stop();
 				Assert.True(_stopped.Wait(TimeSpan.FromSeconds(90)), "IMS did not stop");
-			}
-		}
-
-		// The back office program, started on a free loopback port with a fresh data folder that holds
-		// one account; killed and its folder removed at the end.
-		private sealed class BackOfficeProgram : IDisposable
-		{
-			private readonly Process _process;
-			private readonly List<string> _output = new List<string>();
-
-			public BackOfficeProgram()
-			{
-				string program = ProgramPath();
-				DataFolder = Path.Combine(Path.GetTempPath(), "back-office-tests-" + Path.GetRandomFileName());
-				Directory.CreateDirectory(DataFolder);
-				File.WriteAllText(Path.Combine(DataFolder, "accounts.txt"), "# company,user,password\n" + Company + "," + User + "," + Password + "\n");
-
-				// A port found free may be taken before the program listens on it: then try another.
-				for (int attempt = 0; attempt < 3 && _process == null; attempt++)
-				{
-					int port = FreePort();
-					Process process = new Process
-					{
-						StartInfo = new ProcessStartInfo(DotNet())
-						{
-							ArgumentList = { program, port.ToString(), DataFolder },
-							RedirectStandardOutput = true,
-							RedirectStandardError = true,
-							UseShellExecute = false
-						}
-					};
-					ManualResetEventSlim listening = new ManualResetEventSlim();
-					process.OutputDataReceived += (sender, e) =>
-					{
-						if (e.Data == null)
-							return;
-						lock (_output)
-							_output.Add(e.Data);
-						if (e.Data.StartsWith("Listening on http://127.0.0.1:" + port + "/"))
-							listening.Set();
-					};
-					process.ErrorDataReceived += (sender, e) =>
-					{
-						if (e.Data != null)
-							lock (_output)
-								_output.Add(e.Data);
-					};
-					process.Start();
-					process.BeginOutputReadLine();
-					process.BeginErrorReadLine();
-					Stopwatch waited = Stopwatch.StartNew();
-					while (!listening.Wait(100) && !process.HasExited && waited.Elapsed < TimeSpan.FromSeconds(30))
-					{
-					}
-					if (listening.IsSet)
-					{
-						_process = process;
-						Url = "http://127.0.0.1:" + port + "/";
-					}
-					else
-						Stop(process);
-				}
-				if (_process == null)
-				{
-					Directory.Delete(DataFolder, true);
-					Assert.Fail("The back office did not start:\n" + Output());
-				}
-			}
-
-			public string DataFolder { get; }
-
-			public string Url { get; }
-
-			public string DeviceServiceURL => Url + "DeviceService/DeviceService.asmx";
-
-			public string GatewayURL => Url + "GatewayWebService/GatewayWebService.asmx";
-
-			public string AccountFolder => Path.Combine(DataFolder, Company, User);
-
-			public string ToDevice => Path.Combine(AccountFolder, "to-device");
-
-			// What the program printed so far: the Listening line, then one line per request.
-			public string[] Lines()
-			{
-				lock (_output)
-					return _output.ToArray();
-			}
-
-			public string Output()
-			{
-				return string.Join("\n", Lines());
-			}
-
-			// Whether the program prints such a line within a few seconds (it prints a request's line
-			// after answering it).
-			public bool Printed(Func<string, bool> line)
-			{
-				return WaitFor(() => Lines().Any(line), 10);
-			}
-
-			// Leaves the download's messages in the account's to-device folder.
-			public void QueueDownload()
-			{
-				Directory.CreateDirectory(ToDevice);
-				for (int i = 0; i < Download.Length; i++)
-					File.WriteAllText(Path.Combine(ToDevice, (i + 1).ToString("D2") + ".msg"), string.Join("\r\n", Download[i]));
-			}
-
-			// The texts of the messages the back office received from the device, oldest first; a file
-			// that the program is still writing is left out.
-			public string[] FromDeviceTexts()
-			{
-				string folder = Path.Combine(AccountFolder, "from-device");
-				List<string> texts = new List<string>();
-				foreach (string path in Directory.GetFiles(folder, "*.msg").OrderBy(path => path, StringComparer.Ordinal))
-				{
-					try
-					{
-						texts.Add(File.ReadAllText(path));
-					}
-					catch (IOException)
-					{
-					}
-				}
-				return texts.ToArray();
-			}
-
-			// A value of the account's settings.txt.
-			public string Setting(string name)
-			{
-				return File.ReadAllLines(Path.Combine(AccountFolder, "settings.txt"))
-					.Where(line => line.StartsWith(name + "=")).Select(line => line.Substring(name.Length + 1)).Single();
-			}
-
-			public void SetSetting(string name, string value)
-			{
-				string path = Path.Combine(AccountFolder, "settings.txt");
-				File.WriteAllLines(path, File.ReadAllLines(path).Select(line => line.StartsWith(name + "=") ? name + "=" + value : line));
-			}
-
-			public void Dispose()
-			{
-				if (_process != null)
-					Stop(_process);
-				Directory.Delete(DataFolder, true);
-			}
-
-			private static void Stop(Process process)
-			{
-				if (!process.HasExited)
-					process.Kill(true);
-				process.WaitForExit();
-				process.Dispose();
-			}
-
-			private static int FreePort()
-			{
-				TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-				listener.Start();
-				int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-				listener.Stop();
-				return port;
-			}
-
-			private static string DotNet()
-			{
-				return Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet";
-			}
-
-			// The back office's build output beside this test's (same configuration and framework), built
-			// first when missing.
-			private static string ProgramPath()
-			{
-				DirectoryInfo output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-				DirectoryInfo root = output;
-				while (root != null && !File.Exists(Path.Combine(root.FullName, "App.sln")))
-					root = root.Parent;
-				Assert.True(root != null, "App.sln not found above " + output.FullName);
-				string project = Path.Combine(root.FullName, "stubs", "BackOffice");
-				string program = Path.Combine(project, "bin", output.Parent.Name, output.Name, "BackOffice.dll");
-				if (!File.Exists(program))
-				{
-					using (Process build = Process.Start(new ProcessStartInfo(DotNet())
-					{
-						ArgumentList = { "build", Path.Combine(project, "BackOffice.csproj"), "-c", output.Parent.Name },
-						UseShellExecute = false
-					}))
-					{
-						build.WaitForExit();
-					}
-				}
-				Assert.True(File.Exists(program), program + " not found");
-				return program;
 			}
 		}
 	}

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using Android.Content;
 using Android.StandIn;
 using Android.Widget;
@@ -11,6 +10,7 @@ using SkiaSharp;
 using Xunit;
 using ZXing;
 using ZXing.Common;
+using static App.Tests.PhoneFolder;
 
 namespace App.Tests
 {
@@ -34,49 +34,13 @@ namespace App.Tests
 			};
 		}
 
-		private static string Lines(params string[] lines) => string.Join("\r\n", lines);
-
-		// Runs the message service on the prepared database until it has processed the inbox once.
-		private static void ProcessInbox(BusLogic busLogic)
-		{
-			Assert.True(busLogic.UpdateMainSetting("IMSWorkInterval", 1), busLogic.GetLastError());
-			ManualResetEventSlim finished = new ManualResetEventSlim(), stopped = new ManualResetEventSlim();
-			IMS ims = busLogic.IMS;
-			ims.IMSProcessIncomingFinishedEventHandler += (sender, e) => finished.Set();
-			ims.IMSStoppedEventHandler += (sender, e) => stopped.Set();
-			Assert.True(ims.Start(), ims.GetLastError());
-			Assert.True(ims.EnableIncomingMessageProcessing(), ims.GetLastError());
-			Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
-			ims.Stop();
-			Assert.True(stopped.Wait(TimeSpan.FromSeconds(30)));
-		}
-
 		// Starts the app on a connected device that holds the job (proposed for today) and opens the
 		// job's barcode question from the Diary, as a user would.
 		private static AppOnPhone OpenBarcodeQuestion()
 		{
-			AppOnPhone app = new AppOnPhone();
-			BusLogic busLogic = app.Folder.StartBusLogic();
-			app.Folder.PutInInbox(Messages(DateTime.Today));
-			ProcessInbox(busLogic);
-			Assert.True(busLogic.UpdateMainSetting("DeviceConnectStatus", (int)iJob2Settings.DeviceConnectStatus.Connected), busLogic.GetLastError());
-			Assert.True(busLogic.UpdateMainSetting("PortalDestination", "DEMO"), busLogic.GetLastError());
-			Assert.True(busLogic.UpdateMainSetting("DeviceWSURL", "http://127.0.0.1:9/"), busLogic.GetLastError());
-			PortalSettings portal = busLogic.iJob2Settings.portalSettings;
-			portal.GatewayServerIP = "http://127.0.0.1:9/";
-			Assert.True(busLogic.UpdatePortalSettings(portal), busLogic.GetLastError());
-			app.Start();
-
-			app.WaitFor<ActivityDashboard>();
-			Phone.Tap(app.View("button_diary"));
-			app.WaitFor<ActivityDiary>();
-			Phone.PickRow((AdapterView)app.View("DiaryListView"), 0);
-			Phone.WaitIdle();
-			Phone.PickRow((AdapterView)app.View("DiaryListView"), 0);
-			Phone.WaitIdle();
-			Phone.Tap(app.View("NextArrow"));
-			app.WaitFor<ActivityJobDetail>();
-			Assert.Equal("Press Scan to read the barcode.", Text(app, "detailTVConfirmNoAutoScan"));
+			AppOnPhone app = AppOnPhone.StartConnected(Messages(DateTime.Today));
+			app.OpenJob();
+			Assert.Equal("Press Scan to read the barcode.", app.Text("detailTVConfirmNoAutoScan"));
 			return app;
 		}
 
@@ -85,8 +49,8 @@ namespace App.Tests
 		{
 			Phone.Tap(app.View("Scan"));
 			app.WaitFor<ActivityBarcodeScannerOverlay>();
-			Assert.True(Phone.WaitFor(() => Text(app, "txtSettingTitle").Length > 0, 10000), Phone.Describe());
-			return Text(app, "txtSettingTitle");
+			Assert.True(Phone.WaitFor(() => app.Text("txtSettingTitle").Length > 0, 10000), Phone.Describe());
+			return app.Text("txtSettingTitle");
 		}
 
 		// Holds the picture before the camera and waits until the scanner has given its answer.
@@ -95,8 +59,6 @@ namespace App.Tests
 			Phone.ShowToCamera(picture);
 			app.WaitFor<ActivityJobDetail>();
 		}
-
-		private static string Text(AppOnPhone app, string view) => ((TextView)app.View(view)).Text;
 
 		// A white 1280 x 720 picture (the shape of the camera's preview) with the code drawn by
 		// ZXing.Net's writer in its middle, or near its top, saved as a PNG file.
@@ -144,8 +106,8 @@ namespace App.Tests
 				Assert.Equal(Full, OpenScanner(app));
 				Scan(app, Picture(BarcodeFormat.CODE_128, "MTR123456"));
 
-				Assert.Equal("MTR123456", Text(app, "detailETBarcode"));
-				Assert.Equal("Barcode scanned.", Text(app, "detailTVConfirmNoAutoScan"));
+				Assert.Equal("MTR123456", app.Text("detailETBarcode"));
+				Assert.Equal("Barcode scanned.", app.Text("detailTVConfirmNoAutoScan"));
 				Assert.Empty(Phone.ShowingDialogs);
 				Assert.Equal(("MTR123456", "3"), SaveAndLoad(app));
 			}
@@ -164,7 +126,7 @@ namespace App.Tests
 				app.WaitFor<ActivityBarcodeScannerOverlay>();
 				Phone.Tap(app.View("btnSetting"));
 				app.WaitFor<ActivityJobDetail>();
-				Assert.Equal("", Text(app, "detailETBarcode"));
+				Assert.Equal("", app.Text("detailETBarcode"));
 			}
 		}
 
@@ -176,7 +138,7 @@ namespace App.Tests
 				OpenScanner(app);
 				Scan(app, Picture(BarcodeFormat.DATA_MATRIX, "MTR654321"));
 
-				Assert.Equal("MTR654321", Text(app, "detailETBarcode"));
+				Assert.Equal("MTR654321", app.Text("detailETBarcode"));
 				Assert.Equal(("MTR654321", "3"), SaveAndLoad(app));
 			}
 		}
@@ -190,8 +152,8 @@ namespace App.Tests
 				Phone.Tap(app.View("btnSetting"));
 				app.WaitFor<ActivityJobDetail>();
 
-				Assert.Equal("", Text(app, "detailETBarcode"));
-				Assert.Equal("The barcode was not scanned; tick the box to type it in.", Text(app, "detailTVConfirmNoAutoScan"));
+				Assert.Equal("", app.Text("detailETBarcode"));
+				Assert.Equal("The barcode was not scanned; tick the box to type it in.", app.Text("detailTVConfirmNoAutoScan"));
 				Assert.False(((CheckBox)app.View("detailCBConfirmAutoScan")).Checked);
 				Assert.Empty(Phone.ShowingDialogs);
 			}
@@ -206,17 +168,17 @@ namespace App.Tests
 			{
 				Assert.Equal(Full, OpenScanner(app));
 				Phone.Tap(app.View("btnSave"));
-				Assert.Equal(Line, Text(app, "txtSettingTitle"));
+				Assert.Equal(Line, app.Text("txtSettingTitle"));
 
 				Phone.ShowToCamera(Picture(BarcodeFormat.CODE_128, "MTR111111", nearTop: true));
 				Phone.WaitIdle();
 				Assert.IsType<ActivityBarcodeScannerOverlay>(Phone.CurrentActivity);
 				Scan(app, Picture(BarcodeFormat.CODE_128, "MTR222222"));
-				Assert.Equal("MTR222222", Text(app, "detailETBarcode"));
+				Assert.Equal("MTR222222", app.Text("detailETBarcode"));
 
 				Assert.Equal(Line, OpenScanner(app));
 				Phone.Tap(app.View("btnSave"));
-				Assert.Equal(Full, Text(app, "txtSettingTitle"));
+				Assert.Equal(Full, app.Text("txtSettingTitle"));
 				Scan(app, Picture(BarcodeFormat.CODE_128, "MTR111111", nearTop: true));
 				Assert.Contains("Replace the barcode with MTR111111?", Phone.Describe());
 			}
@@ -234,12 +196,12 @@ namespace App.Tests
 
 				Assert.Contains("Dialog AlertDialog \"Confirmation\": Replace the barcode with MTR000001?", Phone.Describe());
 				Phone.PressDialogButton("No");
-				Assert.Equal("MTR123456", Text(app, "detailETBarcode"));
+				Assert.Equal("MTR123456", app.Text("detailETBarcode"));
 
 				OpenScanner(app);
 				Scan(app, Picture(BarcodeFormat.CODE_128, "MTR000001"));
 				Phone.PressDialogButton("Yes");
-				Assert.Equal("MTR000001", Text(app, "detailETBarcode"));
+				Assert.Equal("MTR000001", app.Text("detailETBarcode"));
 				Assert.Equal(("MTR000001", "3"), SaveAndLoad(app));
 			}
 		}
@@ -253,7 +215,7 @@ namespace App.Tests
 				Phone.Tap(app.View("btnSetting"));
 				app.WaitFor<ActivityJobDetail>();
 				Phone.Tick((CheckBox)app.View("detailCBConfirmAutoScan"), true);
-				Phone.Type((TextView)app.View("detailETBarcode"), "MTR777777");
+				app.Type("detailETBarcode", "MTR777777");
 
 				Assert.Equal(("MTR777777", "2"), SaveAndLoad(app));
 			}

@@ -1,20 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using Android.App;
 using Android.Preferences;
 using Android.StandIn;
 using Android.Widget;
 using Origin.iJob2;
 using Origin.iJob2.Model;
-using Origin.iSite.Portal;
 using Xunit;
-using Activity = Android.App.Activity;
+using static App.Tests.PhoneFolder;
 
 namespace App.Tests
 {
@@ -48,50 +42,13 @@ namespace App.Tests
 			Job("JOB004", "Repair", Day2, "P100", "Plot 10", "A,JOB004,Q1,,M,,,,,,,,"),
 		};
 
+		private static readonly string[] SetupAndJobs = Setup.Concat(Jobs).ToArray();
+
 		// A job message (SJ2-003) for a job raised on the day, with its details.
 		private static string Job(string code, string workType, string day, string project, string plot, params string[] details)
 		{
 			string header = "J,M-" + code + "," + code + ",RAIS,," + workType + ",0," + day + ",AM," + project + ",,Builder,1 High Street,Anytown," + plot + ",,,,";
 			return Lines(new[] { "SJ2-003,1-00", header, "E," + details.Length }.Concat(details).ToArray());
-		}
-
-		private static string Lines(params string[] lines)
-		{
-			return string.Join("\r\n", lines);
-		}
-
-		// Starts the app on a connected device whose database holds the messages, processed as the
-		// message service processes them, then what prepare does through BusLogic; the servers are a
-		// closed port.
-		private static AppOnPhone StartApp(string[] messages, Action<BusLogic> prepare = null)
-		{
-			AppOnPhone app = new AppOnPhone();
-			BusLogic busLogic = app.Folder.StartBusLogic();
-			app.Folder.PutInInbox(messages);
-			ProcessInbox(busLogic);
-			Assert.True(busLogic.UpdateMainSetting("DeviceConnectStatus", (int)iJob2Settings.DeviceConnectStatus.Connected), busLogic.GetLastError());
-			Assert.True(busLogic.UpdateMainSetting("DeviceWSURL", "http://127.0.0.1:9/"), busLogic.GetLastError());
-			PortalSettings portal = busLogic.iJob2Settings.portalSettings;
-			portal.GatewayServerIP = "http://127.0.0.1:9/";
-			Assert.True(busLogic.UpdatePortalSettings(portal), busLogic.GetLastError());
-			prepare?.Invoke(busLogic);
-			app.Start();
-			return app;
-		}
-
-		// Runs the message service until it has processed the inbox once.
-		private static void ProcessInbox(BusLogic busLogic)
-		{
-			Assert.True(busLogic.UpdateMainSetting("IMSWorkInterval", 1), busLogic.GetLastError());
-			ManualResetEventSlim finished = new ManualResetEventSlim(), stopped = new ManualResetEventSlim();
-			IMS ims = busLogic.IMS;
-			ims.IMSProcessIncomingFinishedEventHandler += (sender, e) => finished.Set();
-			ims.IMSStoppedEventHandler += (sender, e) => stopped.Set();
-			Assert.True(ims.Start(), ims.GetLastError());
-			Assert.True(ims.EnableIncomingMessageProcessing(), ims.GetLastError());
-			Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
-			ims.Stop();
-			Assert.True(stopped.Wait(TimeSpan.FromSeconds(30)));
 		}
 
 		// Answers the job's first question and completes it, as the job screens do.
@@ -103,15 +60,6 @@ namespace App.Tests
 			BusLogicTests.Complete(busLogic, job);
 		}
 
-		// Waits until a screen of type T other than the one before is on top and has loaded.
-		private static T Opened<T>(Activity before = null) where T : iJobActivity
-		{
-			Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is T screen && screen != before && screen.BackgroundLoadHasFinished, 30000),
-				"Waiting for " + typeof(T).Name + "\n" + Phone.Describe());
-			Phone.WaitIdle();
-			return (T)Phone.CurrentActivity;
-		}
-
 		// Waits until the settings screen is on top with the stored settings read in (the device ID
 		// then has its summary).
 		private static ActivitySettings OpenedSettings()
@@ -121,23 +69,6 @@ namespace App.Tests
 				"Waiting for ActivitySettings\n" + Phone.Describe());
 			Phone.WaitIdle();
 			return (ActivitySettings)Phone.CurrentActivity;
-		}
-
-		private static void Tap(AppOnPhone app, string view)
-		{
-			Phone.Tap(app.View(view));
-			Phone.WaitIdle();
-		}
-
-		private static void PickRow(AppOnPhone app, string list, int row)
-		{
-			Phone.PickRow((AdapterView)app.View(list), row);
-			Phone.WaitIdle();
-		}
-
-		private static string Text(AppOnPhone app, string view)
-		{
-			return Phone.RunOnUi(() => ((TextView)app.View(view)).Text);
 		}
 
 		// The rows of a list of the screen that the app fills through its SelectedAdapter (a progress
@@ -172,14 +103,6 @@ namespace App.Tests
 			Assert.Contains(": " + message + "\n", screen);
 		}
 
-		// From the dashboard to the diary.
-		private static ActivityDiary OpenDiary(AppOnPhone app)
-		{
-			Opened<ActivityDashboard>();
-			Tap(app, "button_diary");
-			return Opened<ActivityDiary>();
-		}
-
 		private static JobHeader Header(BusLogic busLogic, string jobCode)
 		{
 			JobHeader header = null;
@@ -199,33 +122,33 @@ namespace App.Tests
 		[Fact]
 		public void DashboardButtonsOpenNewJobDiaryLogViewerAndSettings()
 		{
-			using (AppOnPhone app = StartApp(Setup))
+			using (AppOnPhone app = AppOnPhone.StartConnected(Setup))
 			{
-				ActivityDashboard dashboard = Opened<ActivityDashboard>();
+				ActivityDashboard dashboard = app.WaitFor<ActivityDashboard>();
 
 				// Two templates: New job offers them.
-				Tap(app, "button_new_job");
-				Assert.Equal(String(Resource.String.screen_header_new_job), Text(app, "tvHeader"));
+				app.Tap("button_new_job");
+				Assert.Equal(String(Resource.String.screen_header_new_job), app.Text("tvHeader"));
 				Assert.Equal(2, Phone.RunOnUi(() => ((ListView)app.View("lvMenuEntries")).Adapter.Count));
 				app.View("lvMenuEntries/Site inspection");
 				app.View("lvMenuEntries/Meter exchange");
-				Tap(app, "btnClosePopupMenu");
+				app.Tap("btnClosePopupMenu");
 				Assert.Empty(Phone.ShowingDialogs);
 				Assert.Same(dashboard, Phone.CurrentActivity);
 
-				Tap(app, "button_diary");
-				Opened<ActivityDiary>();
-				Tap(app, "OphLogo");
-				Tap(app, "lvMenuEntries/" + String(Resource.String.menu_item_title_dashboard));
-				dashboard = Opened<ActivityDashboard>(dashboard);
+				app.Tap("button_diary");
+				app.WaitFor<ActivityDiary>();
+				app.Tap("OphLogo");
+				app.Tap("lvMenuEntries/" + String(Resource.String.menu_item_title_dashboard));
+				dashboard = app.WaitFor<ActivityDashboard>(dashboard);
 
-				Tap(app, "button_settings");
+				app.Tap("button_settings");
 				OpenedSettings();
-				Tap(app, "ijobsave32");
-				dashboard = Opened<ActivityDashboard>(dashboard);
+				app.Tap("ijobsave32");
+				dashboard = app.WaitFor<ActivityDashboard>(dashboard);
 
-				Tap(app, "button_logviewer");
-				Opened<ActivityLogViewer>();
+				app.Tap("button_logviewer");
+				app.WaitFor<ActivityLogViewer>();
 				Assert.Empty(Phone.TakeCrashes());
 			}
 		}
@@ -233,53 +156,53 @@ namespace App.Tests
 		[Fact]
 		public void DiaryShowsTheJobsInItsFourModesAndDrillsDownAndBack()
 		{
-			using (AppOnPhone app = StartApp(Setup.Concat(Jobs).ToArray()))
+			using (AppOnPhone app = AppOnPhone.StartConnected(SetupAndJobs))
 			{
-				OpenDiary(app);
+				app.OpenDiary();
 
 				// By date: the days, then a day's jobs.
 				Assert.Equal(new[] { Day1, Day2 }, Tags());
-				PickRow(app, "DiaryListView", 0);
-				Assert.Equal(Day1, Text(app, "LevelTextView"));
+				app.PickRow("DiaryListView", 0);
+				Assert.Equal(Day1, app.Text("LevelTextView"));
 				Assert.Equal(new[] { "JOB001", "JOB002" }, Tags());
 				Assert.Contains("Plot 7, 1 High Street, Anytown (JOB001, Builder)", Texts(Resource.Id.DiaryListView));
-				Tap(app, "NavigateBackButton");
+				app.Tap("NavigateBackButton");
 				Assert.Equal(new[] { Day1, Day2 }, Tags());
 				Assert.Null(Phone.FindView("NavigateBackButton"));
 
 				// By date and project: the days, a day's projects, a project's jobs on that day.
-				Tap(app, "Change mode");
-				PickRow(app, "DiaryListView", 0);
+				app.Tap("Change mode");
+				app.PickRow("DiaryListView", 0);
 				Assert.Equal(new[] { "P100", "P200" }, Tags());
-				PickRow(app, "DiaryListView", 1);
-				Assert.Equal("P200", Text(app, "LevelTextView"));
+				app.PickRow("DiaryListView", 1);
+				Assert.Equal("P200", app.Text("LevelTextView"));
 				Assert.Equal(new[] { "JOB002" }, Tags());
-				Tap(app, "NavigateBackButton");
+				app.Tap("NavigateBackButton");
 				Assert.Equal(new[] { "P100", "P200" }, Tags());
-				Tap(app, "NavigateBackButton");
+				app.Tap("NavigateBackButton");
 				Assert.Equal(new[] { Day1, Day2 }, Tags());
 
 				// By date, project and work type.
-				Tap(app, "Change mode");
-				PickRow(app, "DiaryListView", 1);
+				app.Tap("Change mode");
+				app.PickRow("DiaryListView", 1);
 				Assert.Equal(new[] { "P100-Inspection", "P100-Repair" }, Tags());
-				PickRow(app, "DiaryListView", 1);
-				Assert.Equal("P100-Repair", Text(app, "LevelTextView"));
+				app.PickRow("DiaryListView", 1);
+				Assert.Equal("P100-Repair", app.Text("LevelTextView"));
 				Assert.Equal(new[] { "JOB004" }, Tags());
-				Tap(app, "NavigateBackButton");
+				app.Tap("NavigateBackButton");
 				Assert.Equal(new[] { "P100-Inspection", "P100-Repair" }, Tags());
 
 				// By project: the projects, then a project's jobs on every day.
-				Tap(app, "Change mode");
+				app.Tap("Change mode");
 				Assert.Equal(new[] { "P100", "P200" }, Tags());
-				PickRow(app, "DiaryListView", 0);
+				app.PickRow("DiaryListView", 0);
 				Assert.Equal(new[] { "JOB001", "JOB003", "JOB004" }, Tags());
-				Tap(app, "NavigateBackButton");
+				app.Tap("NavigateBackButton");
 				Assert.Equal(new[] { "P100", "P200" }, Tags());
 
 				// The mode is kept for the next start.
 				Assert.Equal(DiaryViewMode.ByProjectNo, app.Folder.StartBusLogic().iJob2Settings.userPreferences.DiaryViewMode);
-				Tap(app, "Change mode");
+				app.Tap("Change mode");
 				Assert.Equal(new[] { Day1, Day2 }, Tags());
 				Assert.Empty(Phone.TakeCrashes());
 			}
@@ -289,7 +212,7 @@ namespace App.Tests
 		public void UnsentBannerJumpsToTheFirstUnsentJob()
 		{
 			// JOB003, completed an hour ago, has not reached the back office (its server is closed).
-			using (AppOnPhone app = StartApp(Setup.Concat(Jobs).ToArray(), busLogic =>
+			using (AppOnPhone app = AppOnPhone.StartConnected(SetupAndJobs, busLogic =>
 			{
 				Complete(busLogic, "JOB003");
 				JobHeader header = Header(busLogic, "JOB003");
@@ -297,13 +220,13 @@ namespace App.Tests
 				Assert.True(busLogic.UpdateJobHeader(header), busLogic.GetLastError());
 			}))
 			{
-				OpenDiary(app);
-				Assert.Equal(string.Format(String(Resource.String.SUnsentMessage), 1), Text(app, "UnsentTextView"));
+				app.OpenDiary();
+				Assert.Equal(string.Format(String(Resource.String.SUnsentMessage), 1), app.Text("UnsentTextView"));
 				Assert.Equal(new[] { Day1, Day2 }, Tags());
 
-				Tap(app, "UnsentTextView");
+				app.Tap("UnsentTextView");
 
-				Assert.Equal(Day2, Text(app, "LevelTextView"));
+				Assert.Equal(Day2, app.Text("LevelTextView"));
 				Assert.Equal(new[] { "JOB003", "JOB004" }, Tags());
 				Assert.Equal(0, Phone.RunOnUi(() => ((SelectedAdapter)((ListView)app.View("DiaryListView")).Adapter).GetSelectedPosition()));
 				Assert.Empty(Phone.TakeCrashes());
@@ -334,36 +257,34 @@ namespace App.Tests
 		// From the diary's first day to JOB001's contents.
 		private static void OpenContentsOfTheFirstJob(AppOnPhone app)
 		{
-			OpenDiary(app);
-			PickRow(app, "DiaryListView", 0);
-			PickRow(app, "DiaryListView", 0);
-			Tap(app, "Contents");
-			Opened<ActivityContents>();
+			app.SelectJob();
+			app.Tap("Contents");
+			app.WaitFor<ActivityContents>();
 		}
 
 		[Fact]
 		public void ContentsListsTheQuestionsAndGroupsAndResetsAGroupAfterConfirming()
 		{
-			using (AppOnPhone app = StartApp(Setup.Concat(Jobs).ToArray(), RaiseActionOnTheGroupsQuestion))
+			using (AppOnPhone app = AppOnPhone.StartConnected(SetupAndJobs, RaiseActionOnTheGroupsQuestion))
 			{
 				OpenContentsOfTheFirstJob(app);
 				Assert.Equal(new[] { "Meter serial", "Safety checks" }, Texts(Resource.Id.ContentsListView));
-				Assert.Equal(String(Resource.String.LevelOneDescription), Text(app, "LevelDisplayTextView"));
+				Assert.Equal(String(Resource.String.LevelOneDescription), app.Text("LevelDisplayTextView"));
 
-				PickRow(app, "ContentsListView", 1);
-				Assert.Equal("Safety checks", Text(app, "LevelDisplayTextView"));
+				app.PickRow("ContentsListView", 1);
+				Assert.Equal("Safety checks", app.Text("LevelDisplayTextView"));
 				Assert.Equal(new[] { "Is the site safe?", "Gas smell?" }, Texts(Resource.Id.ContentsListView));
 				Assert.Equal(new[] { "", "" }, Items(Resource.Id.ContentsListView).Select(item => item.SubText));
 
 				// The default Y would leave the action on Q2 without its answer N: asked first.
-				Tap(app, "Make default");
+				app.Tap("Make default");
 				DialogSays(string.Format(String(Resource.String.ConfirmToRemoveActions), "Y", 1));
 				Phone.PressDialogButton(String(Resource.String.strYes));
 				Phone.WaitIdle();
 
 				Assert.Equal(new[] { "Yes", "Yes" }, Items(Resource.Id.ContentsListView).Select(item => item.SubText));
 				Assert.Equal(0, ActionsOnTheGroupsQuestion(app));
-				Tap(app, "BackToPreviousButton");
+				app.Tap("BackToPreviousButton");
 				Assert.Equal(new[] { "Meter serial", "Safety checks" }, Texts(Resource.Id.ContentsListView));
 				Assert.Empty(Phone.TakeCrashes());
 			}
@@ -372,15 +293,15 @@ namespace App.Tests
 		[Fact]
 		public void ResettingIsRefusedOutsideAGroupAndUndoneByNo()
 		{
-			using (AppOnPhone app = StartApp(Setup.Concat(Jobs).ToArray(), RaiseActionOnTheGroupsQuestion))
+			using (AppOnPhone app = AppOnPhone.StartConnected(SetupAndJobs, RaiseActionOnTheGroupsQuestion))
 			{
 				OpenContentsOfTheFirstJob(app);
-				Tap(app, "Make default");
+				app.Tap("Make default");
 				DialogSays(String(Resource.String.ResetGroupsMustBeInsideGroup));
 				Phone.PressDialogButton(String(Resource.String.strOK));
 
-				PickRow(app, "ContentsListView", 1);
-				Tap(app, "Make default");
+				app.PickRow("ContentsListView", 1);
+				app.Tap("Make default");
 				Phone.PressDialogButton(String(Resource.String.strNo));
 				Phone.WaitIdle();
 
@@ -393,16 +314,16 @@ namespace App.Tests
 		[Fact]
 		public void NewJobFromTheMainMenuIsMadeFromTheChosenTemplateAndOpensAtItsFirstQuestion()
 		{
-			using (AppOnPhone app = StartApp(Setup.Concat(Jobs).ToArray()))
+			using (AppOnPhone app = AppOnPhone.StartConnected(SetupAndJobs))
 			{
-				ActivityDiary diary = OpenDiary(app);
-				Tap(app, "OphLogo");
-				Tap(app, "lvMenuEntries/" + String(Resource.String.menu_item_title_new_job));
-				Assert.Equal(String(Resource.String.screen_header_new_job), Text(app, "tvHeader"));
-				Tap(app, "lvMenuEntries/Meter exchange");
+				ActivityDiary diary = app.OpenDiary();
+				app.Tap("OphLogo");
+				app.Tap("lvMenuEntries/" + String(Resource.String.menu_item_title_new_job));
+				Assert.Equal(String(Resource.String.screen_header_new_job), app.Text("tvHeader"));
+				app.Tap("lvMenuEntries/Meter exchange");
 
-				ActivityJobDetail detail = Opened<ActivityJobDetail>();
-				Assert.Equal("Meter serial", Text(app, "jobdetailTVSuppliedText"));
+				ActivityJobDetail detail = app.WaitFor<ActivityJobDetail>();
+				Assert.Equal("Meter serial", app.Text("jobdetailTVSuppliedText"));
 				Job job = Glob.GData.CurrentJob;
 				Assert.Equal(1, job.GetJobDetailsCount());
 				List<string> codes = JobCodes(app);
@@ -416,13 +337,13 @@ namespace App.Tests
 		[Fact]
 		public void NewJobWithOneTemplateIsMadeAtOnce()
 		{
-			using (AppOnPhone app = StartApp(Setup.Take(3).Append(Setup[4]).ToArray()))
+			using (AppOnPhone app = AppOnPhone.StartConnected(Setup.Take(3).Append(Setup[4]).ToArray()))
 			{
-				Opened<ActivityDashboard>();
-				Tap(app, "button_new_job");
+				app.WaitFor<ActivityDashboard>();
+				app.Tap("button_new_job");
 
-				Opened<ActivityJobDetail>();
-				Assert.Equal("Meter serial", Text(app, "jobdetailTVSuppliedText"));
+				app.WaitFor<ActivityJobDetail>();
+				Assert.Equal("Meter serial", app.Text("jobdetailTVSuppliedText"));
 				Assert.Equal(1, Glob.GData.CurrentJob.GetJobDetailsCount());
 			}
 		}
@@ -430,23 +351,23 @@ namespace App.Tests
 		// Selects the job on the diary's first day and chooses Delete job from the job menu.
 		private static void DeleteFromTheFirstDay(AppOnPhone app, int row)
 		{
-			PickRow(app, "DiaryListView", row);
-			Tap(app, "PreventBuildupGreyIcon");
-			Tap(app, "lvMenuEntries/" + String(Resource.String.job_menu_item_title_delete_job));
+			app.PickRow("DiaryListView", row);
+			app.Tap("PreventBuildupGreyIcon");
+			app.Tap("lvMenuEntries/" + String(Resource.String.job_menu_item_title_delete_job));
 		}
 
 		[Fact]
 		public void DeleteJobRemovesASentJobAfterYesAndKeepsItAfterNo()
 		{
 			// JOB002 has been completed and has reached the back office.
-			using (AppOnPhone app = StartApp(Setup.Concat(Jobs).ToArray(), busLogic =>
+			using (AppOnPhone app = AppOnPhone.StartConnected(SetupAndJobs, busLogic =>
 			{
 				Complete(busLogic, "JOB002");
 				Assert.True(busLogic.UpdateJobTransmitStatus("JOB002", TransmitStatus.Sent), busLogic.GetLastError());
 			}))
 			{
-				OpenDiary(app);
-				PickRow(app, "DiaryListView", 0);
+				app.OpenDiary();
+				app.PickRow("DiaryListView", 0);
 				Assert.Equal(Resource.Drawable.JobSent, Items(Resource.Id.DiaryListView)[1].ResIDImage);
 
 				DeleteFromTheFirstDay(app, 1);
@@ -468,10 +389,10 @@ namespace App.Tests
 		[Fact]
 		public void DeleteJobOfAJobNotYetSentIsRefusedWithTheReason()
 		{
-			using (AppOnPhone app = StartApp(Setup.Concat(Jobs).ToArray()))
+			using (AppOnPhone app = AppOnPhone.StartConnected(SetupAndJobs))
 			{
-				OpenDiary(app);
-				PickRow(app, "DiaryListView", 0);
+				app.OpenDiary();
+				app.PickRow("DiaryListView", 0);
 				DeleteFromTheFirstDay(app, 0);
 				Phone.PressDialogButton(String(Resource.String.strYes));
 				Phone.WaitIdle();
@@ -493,7 +414,7 @@ namespace App.Tests
 				Job("JOB006", "Repair", Day1, "P300", "Plot 2", "A,JOB006,Q1,,M,,,,,,,,"),
 				Job("JOB007", "Repair", Day1, "P300", "Plot 3", "A,JOB007,Q1,,M,,,,,,,,"),
 			};
-			using (AppOnPhone app = StartApp(Setup.Concat(Jobs).Concat(more).ToArray(), busLogic =>
+			using (AppOnPhone app = AppOnPhone.StartConnected(SetupAndJobs.Concat(more).ToArray(), busLogic =>
 			{
 				Job job = null;
 				Assert.True(busLogic.LoadJob("JOB002", ref job), busLogic.GetLastError());
@@ -506,8 +427,8 @@ namespace App.Tests
 				Assert.True(busLogic.UpdateJobTransmitStatus("JOB007", TransmitStatus.Sent), busLogic.GetLastError());
 			}))
 			{
-				OpenDiary(app);
-				PickRow(app, "DiaryListView", 0);
+				app.OpenDiary();
+				app.PickRow("DiaryListView", 0);
 
 				List<ListItemData> rows = Items(Resource.Id.DiaryListView);
 				Assert.Equal(new[] { "JOB001", "JOB002", "JOB005", "JOB006", "JOB007" }, rows.Select(row => (string)row.Tag));
@@ -515,23 +436,6 @@ namespace App.Tests
 					rows.Select(row => row.ResIDImage));
 				Assert.Empty(Phone.TakeCrashes());
 			}
-		}
-
-		// Closes the app as at the end of a test, keeping its data, and starts it again.
-		private static void Restart(AppOnPhone app)
-		{
-			Phone.RunOnUi(() =>
-			{
-				foreach (Activity activity in Phone.Activities.Reverse())
-					activity.Finish();
-			});
-			Assert.True(Phone.WaitFor(() => Phone.Activities.Count == 0, 30000));
-			ManualResetEventSlim stopped = new ManualResetEventSlim();
-			Glob.BusLogic.IMS.IMSStoppedEventHandler += (sender, e) => stopped.Set();
-			Glob.BusLogic.IMS.Stop();
-			Assert.True(stopped.Wait(TimeSpan.FromSeconds(60)));
-			Glob.GData = null;
-			app.Start();
 		}
 
 		private static Preference SettingOf(ActivitySettings settings, int keyID)
@@ -542,11 +446,10 @@ namespace App.Tests
 		[Fact]
 		public void SettingsRefuseANonNumericReferenceAndSaveAValidChangeThatTheNextStartReads()
 		{
-			using (AppOnPhone app = StartApp(Setup, busLogic =>
-				Assert.True(busLogic.UpdateMainSetting("ConfigureAutoNumbers", true), busLogic.GetLastError())))
+			using (AppOnPhone app = AppOnPhone.StartConnected(Setup, null, ("ConfigureAutoNumbers", "True")))
 			{
-				Opened<ActivityDashboard>();
-				Tap(app, "button_settings");
+				app.WaitFor<ActivityDashboard>();
+				app.Tap("button_settings");
 				ActivitySettings settings = OpenedSettings();
 				string jobRefKey = String(Resource.String.preferencesJobRefAutoValueKey);
 				Assert.Equal("1", ((EditTextPreference)SettingOf(settings, Resource.String.preferencesJobRefAutoValueKey)).Text);
@@ -554,18 +457,20 @@ namespace App.Tests
 
 				Phone.TakeToasts();
 				Phone.SetPreference(jobRefKey, "12a");
-				Tap(app, "ijobsave32");
+				app.Tap("ijobsave32");
 				Assert.Equal(new[] { String(Resource.String.msgJobRefNotNum) }, Phone.TakeToasts());
 				Assert.Same(settings, Phone.CurrentActivity);
 
 				Phone.SetPreference(jobRefKey, "500");
 				Phone.SetPreference(String(Resource.String.preferencesShowJobInfoKey), "On");
-				Tap(app, "ijobsave32");
-				Opened<ActivityDashboard>();
+				app.Tap("ijobsave32");
+				app.WaitFor<ActivityDashboard>();
 
-				Restart(app);
-				Opened<ActivityDashboard>();
-				Tap(app, "button_settings");
+				// The app ended, keeping its data, and started again.
+				StartScreensTests.EndProcess();
+				app.Start();
+				app.WaitFor<ActivityDashboard>();
+				app.Tap("button_settings");
 				settings = OpenedSettings();
 				Assert.Equal("500", ((EditTextPreference)SettingOf(settings, Resource.String.preferencesJobRefAutoValueKey)).Text);
 				Assert.Equal("True", ((ListPreference)SettingOf(settings, Resource.String.preferencesShowJobInfoKey)).Value);
@@ -580,195 +485,24 @@ namespace App.Tests
 			using (BackOfficeProgram backOffice = new BackOfficeProgram())
 			using (AppOnPhone app = new AppOnPhone())
 			{
-				backOffice.Queue(Setup.Concat(Jobs).ToArray());
-				ConnectAndDownload(app.Folder.StartBusLogic(), backOffice);
+				backOffice.Queue(SetupAndJobs);
+				BackOfficeTests.ConnectAndDownload(app.Folder, backOffice);
 				int gets = backOffice.Lines().Count(line => line.EndsWith("nothing waiting"));
 				app.Start();
-				OpenDiary(app);
+				app.OpenDiary();
 				Assert.Equal(new[] { Day1, Day2 }, Tags());
 				// The refresh at start has asked the back office.
 				Assert.True(backOffice.Printed(line => line.EndsWith("nothing waiting"), gets + 1), backOffice.Output());
 
 				backOffice.Queue(Job("JOB005", "Repair", Day3, "P300", "Plot 1", "A,JOB005,Q1,,M,,,,,,,,"));
-				Tap(app, "OphLogo");
-				Tap(app, "lvMenuEntries/" + String(Resource.String.menu_item_title_send_receive));
+				app.Tap("OphLogo");
+				app.Tap("lvMenuEntries/" + String(Resource.String.menu_item_title_send_receive));
 				Assert.Empty(Phone.ShowingDialogs.Where(dialog => !(dialog is ProgressDialog)));
 
 				Assert.True(Phone.WaitFor(() => Tags().Contains(Day3), 60000), "The job did not arrive:\n" + backOffice.Output() + "\n" + Phone.Describe());
 				Assert.Equal(new[] { Day1, Day2, Day3 }, Tags());
 				Assert.True(backOffice.Printed(line => line.EndsWith("committed, 1 message(s) removed"), 1), backOffice.Output());
 				Assert.Empty(Phone.TakeCrashes());
-			}
-		}
-
-		// Points the app's servers at the back office (with one-second passes of the message service),
-		// connects as the device account screen does, waits for the download and stops the message
-		// service again.
-		private static void ConnectAndDownload(BusLogic busLogic, BackOfficeProgram backOffice)
-		{
-			Assert.True(busLogic.UpdateMainSetting("DeviceWSURL", backOffice.DeviceServiceURL), busLogic.GetLastError());
-			Assert.True(busLogic.UpdateMainSetting("IMSWorkInterval", 1), busLogic.GetLastError());
-			PortalSettings portal = busLogic.iJob2Settings.portalSettings;
-			portal.GatewayServerIP = backOffice.GatewayURL;
-			Assert.True(busLogic.UpdatePortalSettings(portal), busLogic.GetLastError());
-			Assert.True(busLogic.LoadiJob2Settings(), busLogic.GetLastError());
-
-			ManualResetEventSlim done = new ManualResetEventSlim(), stopped = new ManualResetEventSlim();
-			CADProgressStatus last = CADProgressStatus.Connecting;
-			busLogic.CAD.CADProgressUpdateEventHandler += (sender, e) =>
-			{
-				last = e.ProgressStatus;
-				if (last == CADProgressStatus.Succeeded || last == CADProgressStatus.Failed)
-					done.Set();
-			};
-			busLogic.IMS.IMSStoppedEventHandler += (sender, e) => stopped.Set();
-			Assert.True(busLogic.CAD.PerformConnectAndDownload(BackOfficeProgram.Company, BackOfficeProgram.User, BackOfficeProgram.Password), busLogic.CAD.GetLastError());
-			Assert.True(done.Wait(TimeSpan.FromSeconds(60)), "CAD did not finish:\n" + backOffice.Output());
-			Assert.Equal(CADProgressStatus.Succeeded, last);
-			busLogic.IMS.Stop();
-			Assert.True(stopped.Wait(TimeSpan.FromSeconds(90)), "IMS did not stop");
-		}
-
-		// The back office program (as BackOfficeTests starts it), on a free loopback port with a fresh
-		// data folder that holds one account; killed and its folder removed at the end.
-		private sealed class BackOfficeProgram : IDisposable
-		{
-			public const string Company = "ACME";
-			public const string User = "alice";
-			public const string Password = "s3cret";
-
-			private readonly Process _process;
-			private readonly List<string> _output = new List<string>();
-			private int _queued;
-
-			public BackOfficeProgram()
-			{
-				string program = ProgramPath();
-				DataFolder = Path.Combine(Path.GetTempPath(), "back-office-tests-" + Path.GetRandomFileName());
-				Directory.CreateDirectory(DataFolder);
-				File.WriteAllText(Path.Combine(DataFolder, "accounts.txt"), Company + "," + User + "," + Password + "\n");
-
-				// A port found free may be taken before the program listens on it: then try another.
-				for (int attempt = 0; attempt < 3 && _process == null; attempt++)
-				{
-					int port = FreePort();
-					Process process = new Process
-					{
-						StartInfo = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
-						{
-							ArgumentList = { program, port.ToString(), DataFolder },
-							RedirectStandardOutput = true,
-							RedirectStandardError = true,
-							UseShellExecute = false
-						}
-					};
-					ManualResetEventSlim listening = new ManualResetEventSlim();
-					process.OutputDataReceived += (sender, e) =>
-					{
-						if (e.Data == null)
-							return;
-						lock (_output)
-							_output.Add(e.Data);
-						if (e.Data.StartsWith("Listening on http://127.0.0.1:" + port + "/"))
-							listening.Set();
-					};
-					process.ErrorDataReceived += (sender, e) =>
-					{
-						if (e.Data != null)
-							lock (_output)
-								_output.Add(e.Data);
-					};
-					process.Start();
-					process.BeginOutputReadLine();
-					process.BeginErrorReadLine();
-					Stopwatch waited = Stopwatch.StartNew();
-					while (!listening.Wait(100) && !process.HasExited && waited.Elapsed < TimeSpan.FromSeconds(30))
-					{
-					}
-					if (listening.IsSet)
-					{
-						_process = process;
-						Url = "http://127.0.0.1:" + port + "/";
-					}
-					else
-						Stop(process);
-				}
-				if (_process == null)
-				{
-					Directory.Delete(DataFolder, true);
-					Assert.Fail("The back office did not start:\n" + Output());
-				}
-			}
-
-			public string DataFolder { get; }
-
-			public string Url { get; }
-
-			public string DeviceServiceURL => Url + "DeviceService/DeviceService.asmx";
-
-			public string GatewayURL => Url + "GatewayWebService/GatewayWebService.asmx";
-
-			public string[] Lines()
-			{
-				lock (_output)
-					return _output.ToArray();
-			}
-
-			public string Output()
-			{
-				return string.Join("\n", Lines());
-			}
-
-			// Whether the program prints, within a few seconds, at least count lines that match.
-			public bool Printed(Func<string, bool> line, int count)
-			{
-				return Phone.WaitFor(() => Lines().Count(line) >= count, 10000);
-			}
-
-			// Leaves messages for the device in the account's to-device folder, after those before.
-			public void Queue(params string[] messages)
-			{
-				string toDevice = Path.Combine(DataFolder, Company, User, "to-device");
-				Directory.CreateDirectory(toDevice);
-				foreach (string message in messages)
-					File.WriteAllText(Path.Combine(toDevice, (++_queued).ToString("D2") + ".msg"), message);
-			}
-
-			public void Dispose()
-			{
-				if (_process != null)
-					Stop(_process);
-				Directory.Delete(DataFolder, true);
-			}
-
-			private static void Stop(Process process)
-			{
-				if (!process.HasExited)
-					process.Kill(true);
-				process.WaitForExit();
-				process.Dispose();
-			}
-
-			private static int FreePort()
-			{
-				TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-				listener.Start();
-				int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-				listener.Stop();
-				return port;
-			}
-
-			// The back office's build output beside this test's (same configuration and framework).
-			private static string ProgramPath()
-			{
-				DirectoryInfo output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-				DirectoryInfo root = output;
-				while (root != null && !File.Exists(Path.Combine(root.FullName, "App.sln")))
-					root = root.Parent;
-				Assert.True(root != null, "App.sln not found above " + output.FullName);
-				string program = Path.Combine(root.FullName, "stubs", "BackOffice", "bin", output.Parent.Name, output.Name, "BackOffice.dll");
-				Assert.True(File.Exists(program), program + " not found");
-				return program;
 			}
 		}
 	}

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Threading;
 using Android.StandIn;
 using Android.Widget;
 using Origin.GenLib;
 using Origin.iJob2;
 using Origin.iJob2.Model;
-using Origin.iSite.Portal;
 using Xunit;
+using static App.Tests.PhoneFolder;
 
 namespace App.Tests
 {
@@ -38,54 +36,13 @@ namespace App.Tests
 			};
 		}
 
-		private static string Lines(params string[] lines)
-		{
-			return string.Join("\r\n", lines);
-		}
-
-		// Runs the message service on the prepared database until it has processed the inbox once.
-		private static void ProcessInbox(BusLogic busLogic)
-		{
-			ManualResetEventSlim finished = new ManualResetEventSlim(), stopped = new ManualResetEventSlim();
-			IMS ims = busLogic.IMS;
-			ims.IMSProcessIncomingFinishedEventHandler += (sender, e) => finished.Set();
-			ims.IMSStoppedEventHandler += (sender, e) => stopped.Set();
-			Assert.True(ims.Start(), ims.GetLastError());
-			Assert.True(ims.EnableIncomingMessageProcessing(), ims.GetLastError());
-			Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
-			ims.Stop();
-			Assert.True(stopped.Wait(TimeSpan.FromSeconds(30)));
-		}
-
 		// Starts the app on a connected device with corrective actions on, whose database holds what
-		// Messages gives and what prepare adds; its servers are a closed port on this machine.
+		// Messages gives and what prepare adds.
 		private static AppOnPhone StartApp(Action<BusLogic> prepare = null)
 		{
-			AppOnPhone app = new AppOnPhone();
-			try
-			{
-				BusLogic busLogic = app.Folder.StartBusLogic();
-				Assert.True(busLogic.UpdateMainSetting("IMSWorkInterval", 1), busLogic.GetLastError());
-				app.Folder.PutInInbox(Messages());
-				ProcessInbox(busLogic);
-				Assert.True(busLogic.UpdateMainSetting("DeviceConnectStatus", (int)iJob2Settings.DeviceConnectStatus.Connected), busLogic.GetLastError());
-				Assert.True(busLogic.UpdateMainSetting("CAFunctionality", true), busLogic.GetLastError());
-				Assert.True(busLogic.UpdateMainSetting("PortalDestination", "DEMO"), busLogic.GetLastError());
-				Assert.True(busLogic.UpdateMainSetting("DeviceWSURL", "http://127.0.0.1:9/"), busLogic.GetLastError());
-				PortalSettings portal = busLogic.iJob2Settings.portalSettings;
-				portal.GatewayServerIP = "http://127.0.0.1:9/";
-				Assert.True(busLogic.UpdatePortalSettings(portal), busLogic.GetLastError());
-				if (prepare != null)
-					prepare(app.Folder.StartBusLogic());
-				app.Start();
-				app.WaitFor<ActivityDashboard>();
-				return app;
-			}
-			catch
-			{
-				app.Dispose();
-				throw;
-			}
+			AppOnPhone app = AppOnPhone.StartConnected(Messages(), prepare, ("CAFunctionality", "True"));
+			app.WaitFor<ActivityDashboard>();
+			return app;
 		}
 
 		// Q1 answered "No" as the job detail screen answers it, and the action that raises, as the
@@ -132,32 +89,25 @@ namespace App.Tests
 			return action;
 		}
 
-		// The diary with the job selected.
-		private static void SelectJob(AppOnPhone app)
-		{
-			Phone.Tap(app.View("button_diary"));
-			app.WaitFor<ActivityDiary>();
-			Phone.PickRow((AdapterView)app.View("DiaryListView"), 0);
-			Phone.WaitIdle();
-			Phone.PickRow((AdapterView)app.View("DiaryListView"), 0);
-			Phone.WaitIdle();
-		}
-
 		// The job menu's "Job actions" on the current screen.
 		private static void OpenActionList(AppOnPhone app)
 		{
-			Phone.Tap(app.View("PreventBuildupGreyIcon"));
-			Phone.WaitIdle();
+			app.Tap("PreventBuildupGreyIcon");
 			Phone.PickRow((AdapterView)app.View("lvMenuEntries"), 0);
 			app.WaitFor<ActivityJobActionList>();
 		}
 
-		// The first question of the selected job answered "No", which raises the new action.
+		// The first action of the action list opened.
+		private static void OpenFirstAction(AppOnPhone app)
+		{
+			Phone.PickRow((AdapterView)app.View("ListViewJobActions"), 0);
+			app.WaitFor<ActivityJobAction>();
+		}
+
+		// The first question of the job answered "No", which raises the new action.
 		private static void AnswerNo(AppOnPhone app)
 		{
-			SelectJob(app);
-			Phone.Tap(app.View("NextArrow"));
-			app.WaitFor<ActivityJobDetail>();
+			app.OpenJob();
 			Phone.PickRow((AdapterView)app.View("detailLVList"), 1);
 			app.WaitFor<ActivityJobAction>();
 		}
@@ -165,18 +115,10 @@ namespace App.Tests
 		// Opens the dropdown of a field and ticks the popup's rows, then OK.
 		private static void PickPresets(AppOnPhone app, string field, params int[] rows)
 		{
-			Phone.Tap(app.View(field + "/IVtextInputEntryDownArrow"));
-			Phone.WaitIdle();
+			app.Tap(field + "/IVtextInputEntryDownArrow");
 			foreach (int row in rows)
 				Phone.PickRow((AdapterView)app.View("lvPopupMenu"), row);
-			Phone.Tap(app.View("btnOK"));
-			Phone.WaitIdle();
-		}
-
-		private static string Text(AppOnPhone app, string name)
-		{
-			TextView view = (TextView)app.View(name);
-			return Phone.RunOnUi(() => view.Text);
+			app.Tap("btnOK");
 		}
 
 		// Waits for a message box showing the text.
@@ -184,19 +126,6 @@ namespace App.Tests
 		{
 			Assert.True(Phone.WaitFor(() => Phone.Describe().Contains("\": " + message + "\n"), 10000),
 				"No message \"" + message + "\"\n" + Phone.Describe());
-		}
-
-		// Checks the condition on the test's thread until it holds; false when the seconds pass first.
-		private static bool Poll(Func<bool> condition, int seconds)
-		{
-			DateTime deadline = DateTime.UtcNow.AddSeconds(seconds);
-			while (!condition())
-			{
-				if (DateTime.UtcNow > deadline)
-					return false;
-				Thread.Sleep(100);
-			}
-			return true;
 		}
 
 		private static int RowCount(AppOnPhone app, string list)
@@ -208,8 +137,7 @@ namespace App.Tests
 		// Complete Job on the summary, confirmed, and the message that the action is incomplete.
 		private static void CompleteFromTheSummary(AppOnPhone app)
 		{
-			Phone.Tap(app.View("Complete Job"));
-			Phone.WaitIdle();
+			app.Tap("Complete Job");
 			Phone.PressDialogButton("Yes");
 			Phone.WaitIdle();
 			Assert.Contains("A Priority must be specified", Phone.Describe());
@@ -224,10 +152,10 @@ namespace App.Tests
 				AnswerNo(app);
 
 				// The next reference from the settings, the question, empty fields and no priority.
-				Assert.Equal("000001", Text(app, "JobActionReference"));
-				Assert.Equal(Question, Text(app, "etJobActionJobDetailText/etTextInputEntry"));
-				Assert.Equal("", Text(app, "etReason/etTextInputEntry"));
-				Assert.Equal("", Text(app, "svPriority/tvTextInputEntry"));
+				Assert.Equal("000001", app.Text("JobActionReference"));
+				Assert.Equal(Question, app.Text("etJobActionJobDetailText/etTextInputEntry"));
+				Assert.Equal("", app.Text("etReason/etTextInputEntry"));
+				Assert.Equal("", app.Text("svPriority/tvTextInputEntry"));
 				Assert.NotNull(Phone.FindView("btAddRemovePhoto"));
 				Assert.NotNull(Phone.FindView("Save"));
 				Assert.NotNull(Phone.FindView("Cancel"));
@@ -243,26 +171,24 @@ namespace App.Tests
 
 				PickPresets(app, "etReason", 0, 1);
 				PickPresets(app, "etActionRequired", 1);
-				Assert.Equal("Meter leaking, Seal broken", Text(app, "etReason/etTextInputEntry"));
-				Assert.Equal("Fit a new seal", Text(app, "etActionRequired/etTextInputEntry"));
+				Assert.Equal("Meter leaking, Seal broken", app.Text("etReason/etTextInputEntry"));
+				Assert.Equal("Fit a new seal", app.Text("etActionRequired/etTextInputEntry"));
 
 				Phone.Tap(app.View("Save"));
 				WaitForMessage("Please choose a priority.");
 				Phone.PressDialogButton("OK");
 				Assert.IsType<ActivityJobAction>(Phone.CurrentActivity);
 
-				Phone.Tap(app.View("svPriority/IVtextViewEntryDownArrow"));
-				Phone.WaitIdle();
-				Phone.PickRow((AdapterView)app.View("lvPopupMenu"), 0);
-				Phone.WaitIdle();
-				Assert.Equal("High", Text(app, "svPriority/tvTextInputEntry"));
+				app.Tap("svPriority/IVtextViewEntryDownArrow");
+				app.PickRow("lvPopupMenu", 0);
+				Assert.Equal("High", app.Text("svPriority/tvTextInputEntry"));
 				Phone.Tap(app.View("Save"));
 				WaitForMessage("Raise this action and leave it open?");
 				Phone.PressDialogButton("Yes");
 
 				// Back on the job at the question after the one answered.
 				app.WaitFor<ActivityJobDetail>();
-				Assert.Equal("Meter reading", Text(app, "jobdetailTVSuppliedText"));
+				Assert.Equal("Meter reading", app.Text("jobdetailTVSuppliedText"));
 				JobAction action = Action(app.Folder.StartBusLogic());
 				Assert.Equal("Meter leaking, Seal broken", action.GetNonConformanceDetails());
 				Assert.Equal("Fit a new seal", action.GetCorrectiveActionDetails());
@@ -278,18 +204,16 @@ namespace App.Tests
 			{
 				AnswerNo(app);
 
-				Phone.Tap(app.View("etReason/IVtextInputEntryDownArrow"));
-				Phone.WaitIdle();
+				app.Tap("etReason/IVtextInputEntryDownArrow");
 				Phone.PickRow((AdapterView)app.View("lvPopupMenu"), 1);
 				Phone.Tap(app.View("btnCancel"));
 				WaitForMessage("Some entries are ticked. Add them?");
 				Phone.PressDialogButton("Yes");
 				Phone.WaitIdle();
-				Assert.Equal("Seal broken", Text(app, "etReason/etTextInputEntry"));
+				Assert.Equal("Seal broken", app.Text("etReason/etTextInputEntry"));
 
 				// Opened again, the popup starts with nothing ticked; No adds nothing.
-				Phone.Tap(app.View("etReason/IVtextInputEntryDownArrow"));
-				Phone.WaitIdle();
+				app.Tap("etReason/IVtextInputEntryDownArrow");
 				Assert.DoesNotContain("listitem_line_sel_bg", Phone.Describe());
 				Phone.PickRow((AdapterView)app.View("lvPopupMenu"), 0);
 				Phone.Tap(app.View("btnCancel"));
@@ -297,7 +221,7 @@ namespace App.Tests
 				Phone.PressDialogButton("No");
 				Phone.WaitIdle();
 				Assert.Empty(Phone.ShowingDialogs);
-				Assert.Equal("Seal broken", Text(app, "etReason/etTextInputEntry"));
+				Assert.Equal("Seal broken", app.Text("etReason/etTextInputEntry"));
 			}
 		}
 
@@ -306,16 +230,16 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(busLogic => PrepareAction(busLogic)))
 			{
-				SelectJob(app);
+				app.SelectJob();
 				OpenActionList(app);
 
 				Assert.Equal(1, RowCount(app, "ListViewJobActions"));
 				Assert.NotNull(Phone.FindView("ListViewJobActions/imgPriority1"));
-				Assert.Equal(Question, Text(app, "ListViewJobActions/XLST_TextViewMain"));
-				Assert.Equal("Ref: 000001", Text(app, "ListViewJobActions/XLST_TextViewSubMain"));
-				Assert.Equal("High", Text(app, "ListViewJobActions/XLST_TextViewTertiaryLeft"));
-				Assert.Equal(DateTime.Today.ToString("dd/MM/yyyy"), Text(app, "ListViewJobActions/XLST_TextViewTertiaryRight"));
-				Assert.Equal("Showing open actions", Text(app, "llButtonArea/Showing open actions"));
+				Assert.Equal(Question, app.Text("ListViewJobActions/XLST_TextViewMain"));
+				Assert.Equal("Ref: 000001", app.Text("ListViewJobActions/XLST_TextViewSubMain"));
+				Assert.Equal("High", app.Text("ListViewJobActions/XLST_TextViewTertiaryLeft"));
+				Assert.Equal(DateTime.Today.ToString("dd/MM/yyyy"), app.Text("ListViewJobActions/XLST_TextViewTertiaryRight"));
+				Assert.Equal("Showing open actions", app.Text("llButtonArea/Showing open actions"));
 			}
 		}
 
@@ -324,10 +248,9 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(busLogic => PrepareAction(busLogic, complete: true)))
 			{
-				SelectJob(app);
+				app.SelectJob();
 				OpenActionList(app);
-				Phone.PickRow((AdapterView)app.View("ListViewJobActions"), 0);
-				app.WaitFor<ActivityJobAction>();
+				OpenFirstAction(app);
 
 				// A raised action keeps its raise details; the closure fields show once Close is ticked.
 				Assert.Null(Phone.FindView("etReason/IVtextInputEntryDownArrow"));
@@ -338,7 +261,7 @@ namespace App.Tests
 				Phone.Tap(app.View("Save"));
 				WaitForMessage("Please give the closure details.");
 				Phone.PressDialogButton("OK");
-				Phone.Type((TextView)app.View("etCloseDetails/etTextInputEntry"), "Meter replaced");
+				app.Type("etCloseDetails/etTextInputEntry", "Meter replaced");
 				Phone.Tap(app.View("Save"));
 				WaitForMessage("Please sign to close the action.");
 				Phone.PressDialogButton("OK");
@@ -361,22 +284,20 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(busLogic => PrepareAction(busLogic, complete: true, closed: true)))
 			{
-				SelectJob(app);
+				app.SelectJob();
 				OpenActionList(app);
 				Assert.Equal(0, RowCount(app, "ListViewJobActions"));
 
-				Phone.Tap(app.View("Showing open actions"));
-				Phone.WaitIdle();
+				app.Tap("Showing open actions");
 				Assert.NotNull(Phone.FindView("Showing open and closed actions"));
 				Assert.Equal(1, RowCount(app, "ListViewJobActions"));
 				Assert.NotNull(Phone.FindView("ListViewJobActions/imgPriority2"));
-				Assert.Equal("Ref: 000001", Text(app, "ListViewJobActions/XLST_TextViewSubMain"));
+				Assert.Equal("Ref: 000001", app.Text("ListViewJobActions/XLST_TextViewSubMain"));
 
 				// A closed action opens with Back only, and Back returns to the list.
-				Phone.PickRow((AdapterView)app.View("ListViewJobActions"), 0);
-				app.WaitFor<ActivityJobAction>();
+				OpenFirstAction(app);
 				Assert.Null(Phone.FindView("Save"));
-				Assert.Equal("Meter replaced", Text(app, "etCloseDetails/etTextInputEntry"));
+				Assert.Equal("Meter replaced", app.Text("etCloseDetails/etTextInputEntry"));
 				Phone.Tap(app.View("Back"));
 				app.WaitFor<ActivityJobActionList>();
 			}
@@ -387,24 +308,22 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(busLogic => PrepareAction(busLogic)))
 			{
-				SelectJob(app);
+				app.SelectJob();
 				OpenActionList(app);
-				Phone.PickRow((AdapterView)app.View("ListViewJobActions"), 0);
-				app.WaitFor<ActivityJobAction>();
+				OpenFirstAction(app);
 
 				// Nothing changed: Cancel leaves at once.
 				Phone.Tap(app.View("Cancel"));
 				app.WaitFor<ActivityJobActionList>();
-				Phone.PickRow((AdapterView)app.View("ListViewJobActions"), 0);
-				app.WaitFor<ActivityJobAction>();
+				OpenFirstAction(app);
 
-				Phone.Type((TextView)app.View("etReason/etTextInputEntry"), "Meter leaking, dial cracked");
+				app.Type("etReason/etTextInputEntry", "Meter leaking, dial cracked");
 				Phone.Tap(app.View("Cancel"));
 				WaitForMessage("Leave without saving your changes to this action?");
 				Phone.PressDialogButton("No");
 				Phone.WaitIdle();
 				Assert.IsType<ActivityJobAction>(Phone.CurrentActivity);
-				Assert.Equal("Meter leaking, dial cracked", Text(app, "etReason/etTextInputEntry"));
+				Assert.Equal("Meter leaking, dial cracked", app.Text("etReason/etTextInputEntry"));
 
 				Phone.Tap(app.View("Cancel"));
 				WaitForMessage("Leave without saving your changes to this action?");
@@ -420,8 +339,7 @@ namespace App.Tests
 			using (AppOnPhone app = StartApp(busLogic => PrepareAction(busLogic, complete: true, closed: true)))
 			{
 				// The running app's message service puts it in the outbox for the back office.
-				Assert.True(Poll(() => app.Folder.OutboxRows().Any(row => row[1] == "JAC-000001"), 30), "Not sent");
-				string[] sent = app.Folder.OutboxRows().First(row => row[1] == "JAC-000001");
+				string[] sent = app.Folder.Sent("JAC-000001");
 				Assert.Equal("DEMO", sent[0]);
 				string[] records = sent[2].Split("\r\n");
 				Assert.Equal("CJ2-011,1-00", records[0]);
@@ -436,30 +354,27 @@ namespace App.Tests
 			using (AppOnPhone app = StartApp(busLogic => PrepareAction(busLogic)))
 			{
 				// Opened from the diary.
-				SelectJob(app);
+				app.SelectJob();
 				OpenActionList(app);
-				Phone.PickRow((AdapterView)app.View("ListViewJobActions"), 0);
-				app.WaitFor<ActivityJobAction>();
+				OpenFirstAction(app);
 				Phone.Tap(app.View("Cancel"));
 				app.WaitFor<ActivityJobActionList>();
 				Phone.Tap(app.View("Previous"));
 				app.WaitFor<ActivityDiary>();
 
 				// Opened from the job's second question.
-				Phone.PickRow((AdapterView)app.View("DiaryListView"), 0);
-				Phone.WaitIdle();
+				app.PickRow("DiaryListView", 0);
 				Phone.Tap(app.View("NextArrow"));
 				app.WaitFor<ActivityJobDetail>();
 				Phone.Tap(app.View("NextArrow"));
 				Assert.True(Phone.WaitFor(() => Phone.FindView("Meter reading") != null, 10000), Phone.Describe());
 				OpenActionList(app);
-				Phone.PickRow((AdapterView)app.View("ListViewJobActions"), 0);
-				app.WaitFor<ActivityJobAction>();
+				OpenFirstAction(app);
 				Phone.Tap(app.View("Cancel"));
 				app.WaitFor<ActivityJobActionList>();
 				Phone.Tap(app.View("Previous"));
 				app.WaitFor<ActivityJobDetail>();
-				Assert.Equal("Meter reading", Text(app, "jobdetailTVSuppliedText"));
+				Assert.Equal("Meter reading", app.Text("jobdetailTVSuppliedText"));
 			}
 		}
 
@@ -468,11 +383,8 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(busLogic => PrepareAction(busLogic, priority: null)))
 			{
-				SelectJob(app);
-				Phone.Tap(app.View("NextArrow"));
-				app.WaitFor<ActivityJobDetail>();
-				Phone.Tap(app.View("NextArrow"));
-				Phone.WaitIdle();
+				app.OpenJob();
+				app.Tap("NextArrow");
 				Phone.Tap(app.View("NextArrow"));
 				app.WaitFor<ActivityJobSummary>();
 
@@ -486,16 +398,13 @@ namespace App.Tests
 				// Saved with a priority, it returns there too, and the job then completes.
 				CompleteFromTheSummary(app);
 				app.WaitFor<ActivityJobAction>();
-				Phone.Tap(app.View("svPriority/IVtextViewEntryDownArrow"));
-				Phone.WaitIdle();
-				Phone.PickRow((AdapterView)app.View("lvPopupMenu"), 2);
-				Phone.WaitIdle();
+				app.Tap("svPriority/IVtextViewEntryDownArrow");
+				app.PickRow("lvPopupMenu", 2);
 				Phone.Tap(app.View("Save"));
 				WaitForMessage("Raise this action and leave it open?");
 				Phone.PressDialogButton("Yes");
 				app.WaitFor<ActivityJobSummary>();
-				Phone.Tap(app.View("Complete Job"));
-				Phone.WaitIdle();
+				app.Tap("Complete Job");
 				Phone.PressDialogButton("Yes");
 				app.WaitFor<ActivityDiary>();
 				JobAction action = Action(app.Folder.StartBusLogic());

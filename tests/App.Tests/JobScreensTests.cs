@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
-using System.Threading;
 using Android.App;
 using Android.StandIn;
 using Android.Widget;
 using Origin.iJob2;
-using Origin.iJob2.Model;
 using Xunit;
-using Stopwatch = System.Diagnostics.Stopwatch;
+using static App.Tests.PhoneFolder;
 
 namespace App.Tests
 {
@@ -63,87 +61,11 @@ namespace App.Tests
 			return Lines(new[] { "SJ2-020,1-00", header, "E," + details.Length }.Concat(details).ToArray());
 		}
 
-		private static string Lines(params string[] lines)
-		{
-			return string.Join("\r\n", lines);
-		}
-
 		// Starts the app on a connected device whose database holds the setup messages and the job,
-		// processed as the message service processes them, and the settings given; the servers are a
-		// closed port, so what the app sends stays in the portal outbox.
+		// with the settings given.
 		private static AppOnPhone StartApp(string[] details, params (string Name, string Value)[] settings)
 		{
-			AppOnPhone app = new AppOnPhone();
-			BusLogic busLogic = app.Folder.StartBusLogic();
-			app.Folder.PutInInbox(Setup.Append(Job(details)).ToArray());
-			ProcessInbox(busLogic);
-			Assert.True(busLogic.UpdateMainSetting("DeviceConnectStatus", (int)iJob2Settings.DeviceConnectStatus.Connected), busLogic.GetLastError());
-			Assert.True(busLogic.UpdateMainSetting("PortalDestination", "DEMO"), busLogic.GetLastError());
-			Assert.True(busLogic.UpdateMainSetting("DeviceWSURL", "http://127.0.0.1:9/"), busLogic.GetLastError());
-			PortalSettings portal = busLogic.iJob2Settings.portalSettings;
-			portal.GatewayServerIP = "http://127.0.0.1:9/";
-			Assert.True(busLogic.UpdatePortalSettings(portal), busLogic.GetLastError());
-			foreach ((string name, string value) in settings)
-				Assert.True(busLogic.UpdateMainSetting(name, value), busLogic.GetLastError());
-			app.Start();
-			return app;
-		}
-
-		// Runs the message service until it has processed the inbox once.
-		private static void ProcessInbox(BusLogic busLogic)
-		{
-			Assert.True(busLogic.UpdateMainSetting("IMSWorkInterval", 1), busLogic.GetLastError());
-			ManualResetEventSlim finished = new ManualResetEventSlim(), stopped = new ManualResetEventSlim();
-			IMS ims = busLogic.IMS;
-			ims.IMSProcessIncomingFinishedEventHandler += (sender, e) => finished.Set();
-			ims.IMSStoppedEventHandler += (sender, e) => stopped.Set();
-			Assert.True(ims.Start(), ims.GetLastError());
-			Assert.True(ims.EnableIncomingMessageProcessing(), ims.GetLastError());
-			Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
-			ims.Stop();
-			Assert.True(stopped.Wait(TimeSpan.FromSeconds(30)));
-		}
-
-		// Waits until a screen of type T other than the one before is on top and has loaded.
-		private static T Opened<T>(Activity before = null) where T : iJobActivity
-		{
-			Assert.True(Phone.WaitFor(() => Phone.CurrentActivity is T screen && screen != before && screen.BackgroundLoadHasFinished, 30000),
-				"Waiting for " + typeof(T).Name + "\n" + Phone.Describe());
-			Phone.WaitIdle();
-			return (T)Phone.CurrentActivity;
-		}
-
-		// From the dashboard to the diary, its day, the job, and Next (job info or the first question).
-		private static void OpenJob(AppOnPhone app)
-		{
-			app.WaitFor<ActivityDashboard>();
-			Tap(app, "button_diary");
-			Opened<ActivityDiary>();
-			PickRow(app, "DiaryListView", 0);
-			PickRow(app, "DiaryListView", 0);
-			Tap(app, "NextArrow");
-		}
-
-		private static void Tap(AppOnPhone app, string view)
-		{
-			Phone.Tap(app.View(view));
-			Phone.WaitIdle();
-		}
-
-		private static void PickRow(AppOnPhone app, string list, int row)
-		{
-			Phone.PickRow((AdapterView)app.View(list), row);
-			Phone.WaitIdle();
-		}
-
-		private static void Type(AppOnPhone app, string field, string text)
-		{
-			Phone.Type((TextView)app.View(field), text);
-		}
-
-		private static string Text(AppOnPhone app, string view)
-		{
-			return Phone.RunOnUi(() => ((TextView)app.View(view)).Text);
+			return AppOnPhone.StartConnected(Setup.Append(Job(details)).ToArray(), null, settings);
 		}
 
 		// Waits for the job detail screen to show the question.
@@ -177,45 +99,36 @@ namespace App.Tests
 			return header;
 		}
 
-		// The message that the app's message service puts in the portal outbox under the reference.
-		private static string SentMessage(AppOnPhone app, string reference)
-		{
-			string[] row = null;
-			for (Stopwatch waited = Stopwatch.StartNew(); row == null && waited.Elapsed < TimeSpan.FromSeconds(30); Thread.Sleep(200))
-				row = app.Folder.OutboxRows().FirstOrDefault(r => r[1] == reference);
-			Assert.True(row != null, "Nothing sent as " + reference);
-			return row[2];
-		}
-
 		[Fact]
 		public void JobInfoRefusesAMissingOrLongProjectNumberAndSavesAGoodOne()
 		{
 			using (AppOnPhone app = StartApp(Short, ("ShowJobInfo", "True")))
 			{
-				OpenJob(app);
-				ActivityJobInfo info = Opened<ActivityJobInfo>();
-				Assert.Equal("JOB100", Text(app, "tvReference"));
-				Assert.Equal("P100", Text(app, "etProjectNo/etTextInputEntry"));
+				app.SelectJob();
+				app.Tap("NextArrow");
+				ActivityJobInfo info = app.WaitFor<ActivityJobInfo>();
+				Assert.Equal("JOB100", app.Text("tvReference"));
+				Assert.Equal("P100", app.Text("etProjectNo/etTextInputEntry"));
 
-				Type(app, "etProjectNo/etTextInputEntry", "");
-				Tap(app, "NextArrow");
+				app.Type("etProjectNo/etTextInputEntry", "");
+				app.Tap("NextArrow");
 				Reply("Please enter the project number.", "OK");
-				Type(app, "etProjectNo/etTextInputEntry", "P-2024-0001-0002-0003");
-				Tap(app, "NextArrow");
+				app.Type("etProjectNo/etTextInputEntry", "P-2024-0001-0002-0003");
+				app.Tap("NextArrow");
 				Reply("The project number may be at most 20 characters long; it has 21.", "OK");
 				Assert.Same(info, Phone.CurrentActivity);
 
-				Type(app, "etProjectNo/etTextInputEntry", "P200");
-				Type(app, "etNotes/etTextInputEntry", "Key with the neighbour");
-				Tap(app, "NextArrow");
+				app.Type("etProjectNo/etTextInputEntry", "P200");
+				app.Type("etNotes/etTextInputEntry", "Key with the neighbour");
+				app.Tap("NextArrow");
 				AtQuestion("Meter serial");
 				Assert.Equal("P200", Header().GetProjectNo());
 				Assert.Equal("Key with the neighbour", Header().GetExtraInfo());
 
 				// Back before the first question is the job info again, with what was saved.
-				Tap(app, "Previous");
-				Opened<ActivityJobInfo>(info);
-				Assert.Equal("P200", Text(app, "etProjectNo/etTextInputEntry"));
+				app.Tap("Previous");
+				app.WaitFor<ActivityJobInfo>(info);
+				Assert.Equal("P200", app.Text("etProjectNo/etTextInputEntry"));
 			}
 		}
 
@@ -224,8 +137,7 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(EveryType))
 			{
-				OpenJob(app);
-				Opened<ActivityJobDetail>();
+				app.OpenJob();
 				// Q09, the sublist, stays hidden while Q08 has no answer.
 				(string Question, string Panel)[] questions =
 				{
@@ -239,9 +151,9 @@ namespace App.Tests
 				{
 					AtQuestion(question);
 					app.View(panel);
-					Tap(app, "NextArrow");
+					app.Tap("NextArrow");
 				}
-				Opened<ActivityJobSummary>();
+				app.WaitFor<ActivityJobSummary>();
 				Assert.Empty(Phone.TakeCrashes());
 			}
 		}
@@ -251,39 +163,38 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(EveryType))
 			{
-				OpenJob(app);
-				Opened<ActivityJobDetail>();
+				app.OpenJob();
 				AtQuestion("Meter serial");
-				Type(app, "detailMATextEntry", "SN-4711-0815");
-				Tap(app, "NextArrow");
+				app.Type("detailMATextEntry", "SN-4711-0815");
+				app.Tap("NextArrow");
 				Reply("A maximum of 10 characters can be entered.  You have entered 12.", "OK");
-				Type(app, "detailMATextEntry", "SN-4711");
-				Tap(app, "NextArrow");
+				app.Type("detailMATextEntry", "SN-4711");
+				app.Tap("NextArrow");
 
 				AtQuestion("Number of meters");
-				Type(app, "detailMATextEntry", "11");
-				Tap(app, "NextArrow");
+				app.Type("detailMATextEntry", "11");
+				app.Tap("NextArrow");
 				Reply("Value could not be saved: Value [11] is greater than maximum allowed value [10]", "OK");
-				Type(app, "detailMATextEntry", "2");
-				Tap(app, "NextArrow");
+				app.Type("detailMATextEntry", "2");
+				app.Tap("NextArrow");
 
 				AtQuestion("Gas pressure");
-				Type(app, "detailMATextEntry", "5.6");
-				Tap(app, "NextArrow");
+				app.Type("detailMATextEntry", "5.6");
+				app.Tap("NextArrow");
 				Reply("Value could not be saved: Value [5.6] is greater than the maximum allowed [5.5]", "OK");
-				Type(app, "detailMATextEntry", "1.5");
-				Tap(app, "NextArrow");
+				app.Type("detailMATextEntry", "1.5");
+				app.Tap("NextArrow");
 				AtQuestion("Date of the last service");
 
-				Tap(app, "Previous");
+				app.Tap("Previous");
 				AtQuestion("Gas pressure");
-				Assert.Equal("1.5", Text(app, "detailMATextEntry"));
-				Tap(app, "Previous");
+				Assert.Equal("1.5", app.Text("detailMATextEntry"));
+				app.Tap("Previous");
 				AtQuestion("Number of meters");
-				Assert.Equal("2", Text(app, "detailMATextEntry"));
-				Tap(app, "Previous");
+				Assert.Equal("2", app.Text("detailMATextEntry"));
+				app.Tap("Previous");
 				AtQuestion("Meter serial");
-				Assert.Equal("SN-4711", Text(app, "detailMATextEntry"));
+				Assert.Equal("SN-4711", app.Text("detailMATextEntry"));
 			}
 		}
 
@@ -292,39 +203,38 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(EveryType))
 			{
-				OpenJob(app);
-				Opened<ActivityJobDetail>();
+				app.OpenJob();
 				for (int i = 0; i < 3; i++)
-					Tap(app, "NextArrow");
+					app.Tap("NextArrow");
 				AtQuestion("Date of the last service");
 
-				Tap(app, "detailETDate");
+				app.Tap("detailETDate");
 				Phone.TurnPicker(new DateTime(2019, 12, 31));
 				Phone.PressDialogButton("OK");
-				Tap(app, "NextArrow");
+				app.Tap("NextArrow");
 				Reply("The entered date '31/12/2019' is less than the minimum allowed '01/01/2020'", "OK");
-				Tap(app, "detailETDate");
+				app.Tap("detailETDate");
 				Phone.TurnPicker(new DateTime(2024, 6, 15));
 				Phone.PressDialogButton("OK");
-				Tap(app, "NextArrow");
+				app.Tap("NextArrow");
 
 				AtQuestion("Time of the visit");
-				Tap(app, "detailETDate");
+				app.Tap("detailETDate");
 				Phone.TurnPicker(new DateTime(2024, 6, 20));
 				Phone.PressDialogButton("OK");
-				Tap(app, "detailETTime");
+				app.Tap("detailETTime");
 				Phone.TurnPicker(new DateTime(1, 1, 1, 9, 30, 0));
 				Phone.PressDialogButton("OK");
-				Tap(app, "NextArrow");
+				app.Tap("NextArrow");
 				AtQuestion("Is the site safe?");
 
-				Tap(app, "Previous");
+				app.Tap("Previous");
 				AtQuestion("Time of the visit");
-				Assert.Equal("20/06/2024", Text(app, "detailETDate"));
-				Assert.Equal("09:30", Text(app, "detailETTime"));
-				Tap(app, "Previous");
+				Assert.Equal("20/06/2024", app.Text("detailETDate"));
+				Assert.Equal("09:30", app.Text("detailETTime"));
+				app.Tap("Previous");
 				AtQuestion("Date of the last service");
-				Assert.Equal("15/06/2024", Text(app, "detailETDate"));
+				Assert.Equal("15/06/2024", app.Text("detailETDate"));
 			}
 		}
 
@@ -333,45 +243,44 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(EveryType))
 			{
-				OpenJob(app);
-				Opened<ActivityJobDetail>();
+				app.OpenJob();
 				for (int i = 0; i < 5; i++)
-					Tap(app, "NextArrow");
+					app.Tap("NextArrow");
 
 				// A single pick moves on by itself; several picks wait for Next.
 				AtQuestion("Is the site safe?");
-				PickRow(app, "detailLVList", 1);
+				app.PickRow("detailLVList", 1);
 				AtQuestion("Hazards found");
-				PickRow(app, "detailLVList", 0);
-				PickRow(app, "detailLVList", 2);
-				Tap(app, "NextArrow");
+				app.PickRow("detailLVList", 0);
+				app.PickRow("detailLVList", 2);
+				app.Tap("NextArrow");
 				AtQuestion("Where is the meter?");
-				PickRow(app, "detailLVList", 0);
+				app.PickRow("detailLVList", 0);
 				AtQuestion("Which part?");
 				Assert.Contains("[1] Hall", Phone.Describe());
-				PickRow(app, "detailLVList", 1);
+				app.PickRow("detailLVList", 1);
 				AtQuestion("Meter position");
 
-				Tap(app, "Previous");
+				app.Tap("Previous");
 				AtQuestion("Which part?");
 				Assert.Equal(new[] { 1 }, Picked(app));
-				Tap(app, "Previous");
+				app.Tap("Previous");
 				AtQuestion("Where is the meter?");
 				// Another answer is confirmed first.
-				PickRow(app, "detailLVList", 1);
+				app.PickRow("detailLVList", 1);
 				Reply("Change the answer to \"Outside\"?", "Yes");
 				Assert.Equal(new[] { 1 }, Picked(app));
-				Tap(app, "NextArrow");
+				app.Tap("NextArrow");
 				AtQuestion("Which part?");
 				Assert.Contains("[0] Garden", Phone.Describe());
 				Assert.Contains("[1] Drive", Phone.Describe());
 				Assert.Empty(Picked(app));
 
-				Tap(app, "Previous");
-				Tap(app, "Previous");
+				app.Tap("Previous");
+				app.Tap("Previous");
 				AtQuestion("Hazards found");
 				Assert.Equal(new[] { 0, 2 }, Picked(app));
-				Tap(app, "Previous");
+				app.Tap("Previous");
 				AtQuestion("Is the site safe?");
 				Assert.Equal(new[] { 1 }, Picked(app));
 			}
@@ -382,27 +291,26 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(EveryType))
 			{
-				OpenJob(app);
-				Opened<ActivityJobDetail>();
+				app.OpenJob();
 				for (int i = 0; i < 8; i++)
-					Tap(app, "NextArrow");
+					app.Tap("NextArrow");
 				AtQuestion("Meter position");
-				Assert.Equal("Waiting for a GPS fix…", Text(app, "detailTVGPSStatus"));
-				Tap(app, "Accept");
+				Assert.Equal("Waiting for a GPS fix…", app.Text("detailTVGPSStatus"));
+				app.Tap("Accept");
 				Assert.Contains("There is no GPS fix to accept yet.", Phone.TakeToasts());
 
 				Phone.GiveGpsFix(51.501, -0.142, 3);
 				Assert.True(Phone.WaitFor(() => ((TextView)Phone.FindView("detailTVGPSLatitude")).Text == "51.501000000000", 10000), Phone.Describe());
-				Assert.Equal("-0.142000000000", Text(app, "detailTVGPSLongitude"));
-				Tap(app, "Accept");
-				Assert.Equal("Position accepted.", Text(app, "detailTVGPSStatus"));
-				Tap(app, "NextArrow");
+				Assert.Equal("-0.142000000000", app.Text("detailTVGPSLongitude"));
+				app.Tap("Accept");
+				Assert.Equal("Position accepted.", app.Text("detailTVGPSStatus"));
+				app.Tap("NextArrow");
 				AtQuestion("Photo of the meter");
 
-				Tap(app, "Previous");
+				app.Tap("Previous");
 				AtQuestion("Meter position");
-				Assert.Equal("51.501000000000", Text(app, "detailTVGPSLatitude"));
-				Assert.Equal("Position accepted.", Text(app, "detailTVGPSStatus"));
+				Assert.Equal("51.501000000000", app.Text("detailTVGPSLatitude"));
+				Assert.Equal("Position accepted.", app.Text("detailTVGPSStatus"));
 			}
 		}
 
@@ -414,21 +322,20 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(Short, ("NUQNavBehaviour", setting)))
 			{
-				OpenJob(app);
-				Opened<ActivityJobDetail>();
+				app.OpenJob();
 				AtQuestion("Meter serial");
-				Tap(app, "NextArrow");
+				app.Tap("NextArrow");
 				AtQuestion("Is the site safe?");
-				PickRow(app, "detailLVList", 0);
+				app.PickRow("detailLVList", 0);
 				AtQuestion("Gas pressure");
-				Tap(app, "Previous");
-				Tap(app, "Previous");
+				app.Tap("Previous");
+				app.Tap("Previous");
 				AtQuestion("Meter serial");
-				Type(app, "detailMATextEntry", "SN-4711");
-				Tap(app, "NextArrowUn");
+				app.Type("detailMATextEntry", "SN-4711");
+				app.Tap("NextArrowUn");
 				AtQuestion("Gas pressure");
-				Type(app, "detailMATextEntry", "1.5");
-				Tap(app, "NextArrowUn");
+				app.Type("detailMATextEntry", "1.5");
+				app.Tap("NextArrowUn");
 
 				if (setting == "Stay")
 				{
@@ -436,9 +343,9 @@ namespace App.Tests
 					Assert.IsType<ActivityJobDetail>(Phone.CurrentActivity);
 				}
 				else if (setting == "CompleteJob")
-					Opened<ActivityJobSummary>();
+					app.WaitFor<ActivityJobSummary>();
 				else
-					Opened<ActivityContents>();
+					app.WaitFor<ActivityContents>();
 			}
 		}
 
@@ -447,32 +354,31 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(Short))
 			{
-				OpenJob(app);
-				ActivityJobDetail detail = Opened<ActivityJobDetail>();
+				ActivityJobDetail detail = app.OpenJob();
 				for (int i = 0; i < 3; i++)
-					Tap(app, "NextArrow");
-				Opened<ActivityJobSummary>();
-				Assert.Equal("JOB100", Text(app, "job_code"));
+					app.Tap("NextArrow");
+				app.WaitFor<ActivityJobSummary>();
+				Assert.Equal("JOB100", app.Text("job_code"));
 
-				Tap(app, "Complete Job");
+				app.Tap("Complete Job");
 				Reply("Complete this job?", "Yes");
 				Reply("The job could not be completed", "OK");
-				Opened<ActivityJobDetail>(detail);
+				app.WaitFor<ActivityJobDetail>(detail);
 				AtQuestion("Is the site safe?");
 				Assert.Equal(JobHeader.JobStatus.Started, Header().GetStatus());
 
-				PickRow(app, "detailLVList", 0);
+				app.PickRow("detailLVList", 0);
 				AtQuestion("Gas pressure");
-				Tap(app, "NextArrow");
-				Opened<ActivityJobSummary>();
-				Tap(app, "Complete Job");
+				app.Tap("NextArrow");
+				app.WaitFor<ActivityJobSummary>();
+				app.Tap("Complete Job");
 				Reply("Complete this job?", "Yes");
 
-				Opened<ActivityDiary>();
+				app.WaitFor<ActivityDiary>();
 				Assert.Equal(JobHeader.JobStatus.Completed, Header().GetStatus());
-				PickRow(app, "DiaryListView", 0);
+				app.PickRow("DiaryListView", 0);
 				Assert.Matches("@drawable/(JobUnsentError|JobSent) \\| Plot 7", Phone.Describe());
-				string[] sent = SentMessage(app, "JC-JOB100").Split("\r\n");
+				string[] sent = app.Folder.Sent("JC-JOB100")[2].Split("\r\n");
 				Assert.StartsWith("JH3,M9,JOB100,COMP,", sent[1]);
 				Assert.Contains(sent, line => line.StartsWith("JD3,JOB100,Q06,M,") && line.Contains(",Y,"));
 			}
@@ -483,30 +389,26 @@ namespace App.Tests
 		{
 			using (AppOnPhone app = StartApp(Short))
 			{
-				app.WaitFor<ActivityDashboard>();
-				Tap(app, "button_diary");
-				Opened<ActivityDiary>();
-				PickRow(app, "DiaryListView", 0);
-				PickRow(app, "DiaryListView", 0);
-				Tap(app, "PreventBuildupGreyIcon");
-				Tap(app, "Abort job");
-				Opened<ActivityAbortJob>();
-				Assert.Equal("JOB100", Text(app, "tvReference"));
+				app.SelectJob();
+				app.Tap("PreventBuildupGreyIcon");
+				app.Tap("Abort job");
+				app.WaitFor<ActivityAbortJob>();
+				Assert.Equal("JOB100", app.Text("tvReference"));
 
-				Tap(app, "llButtonArea/Abort Job");
+				app.Tap("llButtonArea/Abort Job");
 				Reply("Please choose why the job is aborted.", "OK");
-				Tap(app, "tvAbortReasonBorder/tvTextInputEntry");
-				PickRow(app, "lvPopupMenu", 1);
-				Assert.Equal("Customer refused entry", Text(app, "tvAbortReasonBorder/tvTextInputEntry"));
-				Tap(app, "llButtonArea/Abort Job");
+				app.Tap("tvAbortReasonBorder/tvTextInputEntry");
+				app.PickRow("lvPopupMenu", 1);
+				Assert.Equal("Customer refused entry", app.Text("tvAbortReasonBorder/tvTextInputEntry"));
+				app.Tap("llButtonArea/Abort Job");
 				Reply("Abort this job?", "Yes");
 
-				Opened<ActivityDiary>();
+				app.WaitFor<ActivityDiary>();
 				Assert.Equal(JobHeader.JobStatus.Aborted, Header().GetStatus());
 				JobAbortInfo abort = null;
 				Assert.True(Glob.BusLogic.LoadJobAbortInfo(Header().GetID(), ref abort), Glob.BusLogic.GetLastError());
 				Assert.Equal("REFUSED", abort.AbortReasonCode);
-				Assert.Equal(Lines("CJ2-005,1-00", "J,M9,JOB100,REFUSED,REFUSED-,,"), SentMessage(app, "JA-JOB100"));
+				Assert.Equal(Lines("CJ2-005,1-00", "J,M9,JOB100,REFUSED,REFUSED-,,"), app.Folder.Sent("JA-JOB100")[2]);
 			}
 		}
 	}

@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using Android.Content;
 using Android.Database;
 using Origin.iJob2.DataAccess;
 using Origin.iJob2.Model;
 using Origin.iSite.Portal;
 using Xunit;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 namespace App.Tests
 {
@@ -18,6 +20,9 @@ namespace App.Tests
 	{
 		// The database name that GlobalData.InitialiseBusLogic gives BusLogic.
 		public const string DBPath = "MideZoDB";
+
+		// A server address on this machine where nothing listens.
+		public const string ClosedPort = "http://127.0.0.1:9/";
 
 		private readonly string _path = Path.Combine(Path.GetTempPath(), "app-tests-" + Path.GetRandomFileName());
 
@@ -31,6 +36,20 @@ namespace App.Tests
 		public BusLogic StartBusLogic()
 		{
 			return new BusLogic(new BusLogicSettings { DBContext = new Context(), DBPath = DBPath });
+		}
+
+		// BusLogic with the app's two server addresses pointed at the servers through its own settings
+		// calls, and one-second passes of the message service.
+		public BusLogic StartBusLogic(string deviceServiceURL, string gatewayURL)
+		{
+			BusLogic busLogic = StartBusLogic();
+			Assert.True(busLogic.UpdateMainSetting("DeviceWSURL", deviceServiceURL), busLogic.GetLastError());
+			Assert.True(busLogic.UpdateMainSetting("IMSWorkInterval", 1), busLogic.GetLastError());
+			PortalSettings portal = busLogic.iJob2Settings.portalSettings;
+			portal.GatewayServerIP = gatewayURL;
+			Assert.True(busLogic.UpdatePortalSettings(portal), busLogic.GetLastError());
+			Assert.True(busLogic.LoadiJob2Settings(), busLogic.GetLastError());
+			return busLogic;
 		}
 
 		// A second open helper on the app's database (its own connection).
@@ -64,6 +83,14 @@ namespace App.Tests
 			return rows;
 		}
 
+		// The outbox row under the send reference, once the app's message service has put it there.
+		public string[] Sent(string reference)
+		{
+			string[] row = null;
+			Assert.True(Poll(() => (row = OutboxRows().FirstOrDefault(r => r[1] == reference)) != null, 30), "Nothing sent as " + reference);
+			return row;
+		}
+
 		public int InboxCount()
 		{
 			using (ICursor cursor = OpenHelper().ReadableDatabase.RawQuery("SELECT COUNT(*) FROM PTInbox", null))
@@ -71,6 +98,25 @@ namespace App.Tests
 				cursor.MoveToFirst();
 				return cursor.GetInt(0);
 			}
+		}
+
+		// A message's text: its records, one a line.
+		public static string Lines(params string[] lines)
+		{
+			return string.Join("\r\n", lines);
+		}
+
+		// Checks the condition on the test's thread until it holds; false when the seconds pass first.
+		public static bool Poll(Func<bool> condition, int seconds)
+		{
+			Stopwatch waited = Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (waited.Elapsed > TimeSpan.FromSeconds(seconds))
+					return false;
+				Thread.Sleep(100);
+			}
+			return true;
 		}
 
 		public void Dispose()

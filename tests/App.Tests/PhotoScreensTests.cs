@@ -14,6 +14,7 @@ using Origin.iJob2;
 using Origin.iJob2.Model;
 using SkiaSharp;
 using Xunit;
+using static App.Tests.PhoneFolder;
 
 namespace App.Tests
 {
@@ -136,7 +137,7 @@ namespace App.Tests
 		[Fact]
 		public void SignatureQuestionTakesADrawnSignatureRefusesAnEmptyMandatoryOneAndClears()
 		{
-			using (AppOnPhone app = StartApp(("ForceMandatoryItems", true)))
+			using (AppOnPhone app = StartApp(("ForceMandatoryItems", "True")))
 			{
 				OpenJob(app);
 				Phone.Tap(app.View("NextArrow"));
@@ -203,7 +204,7 @@ namespace App.Tests
 		[Fact]
 		public void ActionTakesAGeneralPhotoAndAClosureSignature()
 		{
-			using (AppOnPhone app = StartApp(ActionMessages, ("CAFunctionality", true)))
+			using (AppOnPhone app = AppOnPhone.StartConnected(ActionMessages, null, ("CAFunctionality", "True")))
 			{
 				OpenJob(app, "Is the meter sound?");
 				Phone.PickRow((AdapterView)app.View("detailLVList"), 1);
@@ -214,14 +215,12 @@ namespace App.Tests
 				Phone.TakePicture(MakeJpeg("leak", 2000, 1500, SKColors.Lime));
 				Assert.Contains("ivPhoto ImageView bitmap 640x480", WaitForText("ivPhoto ImageView bitmap"));
 
-				Phone.Type((TextView)app.View("etReason/etTextInputEntry"), "Meter leaking");
-				Phone.Type((TextView)app.View("etActionRequired/etTextInputEntry"), "Replace the meter");
-				Phone.Tap(app.View("svPriority/IVtextViewEntryDownArrow"));
-				Phone.WaitIdle();
-				Phone.PickRow((AdapterView)app.View("lvPopupMenu"), 0);
-				Phone.WaitIdle();
+				app.Type("etReason/etTextInputEntry", "Meter leaking");
+				app.Type("etActionRequired/etTextInputEntry", "Replace the meter");
+				app.Tap("svPriority/IVtextViewEntryDownArrow");
+				app.PickRow("lvPopupMenu", 0);
 				Phone.Tick((CompoundButton)app.View("cbClose"), true);
-				Phone.Type((TextView)app.View("etCloseDetails/etTextInputEntry"), "Meter replaced");
+				app.Type("etCloseDetails/etTextInputEntry", "Meter replaced");
 				Phone.Draw(app.View("jaSketch"), new List<(float, float)> { (10, 10), (100, 40), (200, 60) });
 				Phone.Tap(app.View("Save"));
 				WaitForText("Close this action now?");
@@ -300,54 +299,13 @@ namespace App.Tests
 			}
 		}
 
-		private static string Lines(params string[] lines) => string.Join("\r\n", lines);
+		// The app on a connected device that holds the job, with the settings given.
+		private static AppOnPhone StartApp(params (string Name, string Value)[] settings) => AppOnPhone.StartConnected(Messages, null, settings);
 
-		// Runs the message service on the prepared database until it has processed the inbox once.
-		private static void ProcessInbox(BusLogic busLogic)
-		{
-			Assert.True(busLogic.UpdateMainSetting("IMSWorkInterval", 1), busLogic.GetLastError());
-			ManualResetEventSlim finished = new ManualResetEventSlim(), stopped = new ManualResetEventSlim();
-			IMS ims = busLogic.IMS;
-			ims.IMSProcessIncomingFinishedEventHandler += (sender, e) => finished.Set();
-			ims.IMSStoppedEventHandler += (sender, e) => stopped.Set();
-			Assert.True(ims.Start(), ims.GetLastError());
-			Assert.True(ims.EnableIncomingMessageProcessing(), ims.GetLastError());
-			Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
-			ims.Stop();
-			Assert.True(stopped.Wait(TimeSpan.FromSeconds(30)));
-		}
-
-		// The app on a connected device that holds the job, with the settings given; its servers are
-		// a closed port on this machine.
-		private static AppOnPhone StartApp(params (string Name, bool Value)[] settings) => StartApp(Messages, settings);
-
-		private static AppOnPhone StartApp(string[] messages, params (string Name, bool Value)[] settings)
-		{
-			AppOnPhone app = new AppOnPhone();
-			BusLogic busLogic = app.Folder.StartBusLogic();
-			app.Folder.PutInInbox(messages);
-			ProcessInbox(busLogic);
-			Assert.True(busLogic.UpdateMainSetting("DeviceConnectStatus", (int)iJob2Settings.DeviceConnectStatus.Connected), busLogic.GetLastError());
-			Assert.True(busLogic.UpdateMainSetting("PortalDestination", "DEMO"), busLogic.GetLastError());
-			Assert.True(busLogic.UpdateMainSetting("DeviceWSURL", "http://127.0.0.1:9/"), busLogic.GetLastError());
-			foreach ((string name, bool value) in settings)
-				Assert.True(busLogic.UpdateMainSetting(name, value), busLogic.GetLastError());
-			app.Start();
-			return app;
-		}
-
-		// Diary, today's jobs, the job, and its first question.
+		// From the dashboard to the job's first question, once it shows.
 		private static void OpenJob(AppOnPhone app, string firstQuestion = PhotoQuestion)
 		{
-			app.WaitFor<ActivityDashboard>();
-			Phone.Tap(app.View("button_diary"));
-			app.WaitFor<ActivityDiary>();
-			Phone.PickRow((AdapterView)app.View("DiaryListView"), 0);
-			Phone.WaitIdle();
-			Phone.PickRow((AdapterView)app.View("DiaryListView"), 0);
-			Phone.WaitIdle();
-			Phone.Tap(app.View("NextArrow"));
-			app.WaitFor<ActivityJobDetail>();
+			app.OpenJob();
 			WaitForView(firstQuestion);
 		}
 

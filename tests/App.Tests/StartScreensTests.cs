@@ -6,8 +6,6 @@ using Android.Provider;
 using Android.StandIn;
 using Android.Widget;
 using Origin.iJob2;
-using Origin.iJob2.Model;
-using Origin.iSite.Portal;
 using Xunit;
 
 namespace App.Tests
@@ -43,11 +41,6 @@ namespace App.Tests
 			Glob.GData = null;
 		}
 
-		private static string Text(AppOnPhone app, string view)
-		{
-			return Phone.RunOnUi(() => ((TextView)app.View(view)).Text);
-		}
-
 		[Fact]
 		public void StartOfANewDeviceReachesTheDeviceAccountScreen()
 		{
@@ -59,7 +52,7 @@ namespace App.Tests
 				// The loading screen has gone; the title is the app's name and the manifest's version.
 				Assert.Equal(new[] { typeof(ActivityDeviceAccount) }, Phone.Activities.Select(a => a.GetType()));
 				Assert.Equal("Field Jobs (2.0)", Phone.CurrentActivity.Title);
-				Assert.Equal("Device account", Text(app, "tvTitleBar"));
+				Assert.Equal("Device account", app.Text("tvTitleBar"));
 				foreach ((string field, string hint) in new[] { ("etCompany", "Company"), ("etUsername", "User name"), ("etPassword", "Password") })
 				{
 					EditText entry = (EditText)app.View(field + "/etTextInputEntry");
@@ -86,8 +79,8 @@ namespace App.Tests
 				{
 					app.Start();
 					app.WaitFor<ActivityPermissions>();
-					Assert.Equal("Permissions needed", Text(app, "tvPageHeaderText"));
-					Assert.Contains("needs the camera", Text(app, "tvReasonForPermissions"));
+					Assert.Equal("Permissions needed", app.Text("tvPageHeaderText"));
+					Assert.Contains("needs the camera", app.Text("tvReasonForPermissions"));
 
 					Phone.Tap(app.View("btnGoToSettings"));
 
@@ -128,36 +121,27 @@ namespace App.Tests
 		[Fact]
 		public void LogViewerShowsTheLogAndDeletesItOnlyWhenConfirmed()
 		{
-			using (AppOnPhone app = new AppOnPhone())
+			// A connected device, whose servers are a closed port on this machine.
+			using (AppOnPhone app = AppOnPhone.StartConnected(new string[0]))
 			{
-				// A connected device, whose servers are a closed port on this machine.
-				BusLogic busLogic = app.Folder.StartBusLogic();
-				Assert.True(busLogic.UpdateMainSetting("DeviceConnectStatus", (int)iJob2Settings.DeviceConnectStatus.Connected), busLogic.GetLastError());
-				Assert.True(busLogic.UpdateMainSetting("DeviceWSURL", "http://127.0.0.1:9/"), busLogic.GetLastError());
-				PortalSettings portal = busLogic.iJob2Settings.portalSettings;
-				portal.GatewayServerIP = "http://127.0.0.1:9/";
-				Assert.True(busLogic.UpdatePortalSettings(portal), busLogic.GetLastError());
-				app.Start();
 				app.WaitFor<ActivityDashboard>();
 				Phone.Tap(app.View("button_logviewer"));
 				app.WaitFor<ActivityLogViewer>();
 
-				Assert.Equal("Log", Text(app, "tvPageHeaderText"));
-				Assert.Contains("--------------- Started ---------------", Text(app, "tvLogContents"));
+				Assert.Equal("Log", app.Text("tvPageHeaderText"));
+				Assert.Contains("--------------- Started ---------------", app.Text("tvLogContents"));
 
-				Phone.Tap(app.View("Delete log"));
-				Phone.WaitIdle();
+				app.Tap("Delete log");
 				Assert.Contains("Dialog AlertDialog \"Confirmation\": Are you sure you want to delete the log?", Phone.Describe());
 				Phone.PressDialogButton("No");
 				Phone.WaitIdle();
-				Assert.Contains("--- Started ---", Text(app, "tvLogContents"));
+				Assert.Contains("--- Started ---", app.Text("tvLogContents"));
 				Assert.Contains("--- Started ---", AppLog.GetAllContent());
 
-				Phone.Tap(app.View("Delete log"));
-				Phone.WaitIdle();
+				app.Tap("Delete log");
 				Phone.PressDialogButton("Yes");
 				Phone.WaitIdle();
-				Assert.DoesNotContain("--- Started ---", Text(app, "tvLogContents"));
+				Assert.DoesNotContain("--- Started ---", app.Text("tvLogContents"));
 				Assert.DoesNotContain("--- Started ---", AppLog.GetAllContent());
 				Assert.Empty(Phone.Crashes);
 			}
