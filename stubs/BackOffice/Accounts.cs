@@ -90,7 +90,6 @@ namespace BackOffice
 
 		public Account(string dataFolder, string company, string user)
 		{
-			Name = company + "/" + user;
 			Folder = Path.Combine(dataFolder, company, user);
 			ToDevice = Path.Combine(Folder, "to-device");
 			FromDevice = Path.Combine(Folder, "from-device");
@@ -121,8 +120,6 @@ namespace BackOffice
 				Save();
 		}
 
-		/// <summary>company/user, for the request lines.</summary>
-		public string Name { get; }
 		public string Folder { get; }
 		public string ToDevice { get; }
 		public string FromDevice { get; }

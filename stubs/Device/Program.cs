@@ -66,6 +66,9 @@ namespace Device
 			CultureInfo.CurrentUICulture = enGb;
 			Context.DataDirectory = Path.GetFullPath(data);
 			Directory.CreateDirectory(Context.DataDirectory);
+			// The app's isolated store (its log) lies in its own data, as on Android: .NET takes the
+			// store's root from XDG_DATA_HOME when the app first opens it.
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Context.DataDirectory, "files"));
 
 			Phone.StartLauncher(Assembly.Load("App"));
 			// The launcher's screen as it opens (the app's splash), then where the app goes from it.

@@ -25,14 +25,12 @@ namespace Net.Sourceforge.Zbar
 		{
 			Width = width;
 			Height = height;
-			Format = format;
 			CropWidth = width;
 			CropHeight = height;
 		}
 
 		public int Width { get; }
 		public int Height { get; }
-		public string Format { get; }
 		public byte[] Data { get; private set; }
 		internal int CropX { get; private set; }
 		internal int CropY { get; private set; }
@@ -74,8 +72,6 @@ namespace Net.Sourceforge.Zbar
 				_hasNext = _symbols.MoveNext();
 			}
 
-			public bool HasNext => _hasNext;
-
 			/// <summary>
 			/// Throws NoSuchElementException past the last symbol, as a Java iterator does.
 			/// </summary>
@@ -95,8 +91,6 @@ namespace Net.Sourceforge.Zbar
 		{
 			_symbols = symbols;
 		}
-
-		public int Size() => _symbols.Count;
 
 		public Java.Util.IIterator Iterator() => new SymbolIterator(_symbols);
 	}

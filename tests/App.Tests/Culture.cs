@@ -1,4 +1,6 @@
+using System;
 using System.Globalization;
+using System.IO;
 using System.Runtime.CompilerServices;
 using Xunit;
 
@@ -7,7 +9,8 @@ using Xunit;
 
 namespace App.Tests
 {
-	// The app reads and writes dates as en-GB (dd/MM/yyyy); the tests run under it as the device does.
+	// The app reads and writes dates as en-GB (dd/MM/yyyy); the tests run under it as the device does,
+	// with the app's isolated store apart.
 	internal static class Culture
 	{
 		[ModuleInitializer]
@@ -18,6 +21,9 @@ namespace App.Tests
 			CultureInfo.DefaultThreadCurrentUICulture = enGb;
 			CultureInfo.CurrentCulture = enGb;
 			CultureInfo.CurrentUICulture = enGb;
+			// The app's isolated store (its log) lies in the test run's own folder, not the user's,
+			// as the device program keeps it in the phone's data.
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(AppContext.BaseDirectory, "files"));
 		}
 	}
 }

@@ -150,11 +150,10 @@ namespace App.Tests
 				Assert.Same(signature, Phone.FindView("detailSVGeneral"));
 
 				Phone.Draw(signature, new List<(float, float)> { (10, 10), (100, 40), (200, 60) });
-				Assert.True(Phone.RunOnUi(() => signature.SketchData.NoOfPoints) >= 2);
 				Phone.Tap(app.View("NextArrow"));
 				app.WaitFor<ActivityJobSummary>();
 				Sketch stored = new Sketch(3000, StoredAnswer(app, 1));
-				Assert.True(stored.NoOfPoints >= 2);
+				Assert.Equal(3, stored.NoOfPoints);
 
 				// Back at the question, Clear empties it, and it is refused again.
 				Phone.Tap(app.View("Previous"));

@@ -14,8 +14,7 @@ namespace Android.App
 	public enum Result
 	{
 		Canceled = 0,
-		Ok = -1,
-		FirstUser = 1
+		Ok = -1
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
@@ -69,10 +68,8 @@ namespace Android.App
 		public Window Window => _window ??= new Window(this);
 		public Application Application => Application.Instance;
 		public bool IsFinishing { get; private set; }
-		public bool IsDestroyed => State == Stage.Destroyed;
 		public View CurrentFocus => Window.CurrentFocus;
 		public IWindowManager WindowManager => WindowManagerImpl.Instance;
-		public LayoutInflater LayoutInflater => new LayoutInflater(this);
 
 		protected virtual void OnCreate(Bundle savedInstanceState)
 		{
@@ -134,8 +131,6 @@ namespace Android.App
 		}
 
 		public void StartActivityForResult(Intent intent, int requestCode) => ActivityStack.Start(this, intent, requestCode);
-
-		public void StartActivityForResult(Type activityType, int requestCode) => StartActivityForResult(new Intent(this, activityType), requestCode);
 
 		/// <summary>
 		/// Runs the action at once on the UI thread, or posts it there from any other thread.
@@ -204,8 +199,6 @@ namespace Android.App
 		public class MemoryInfo : Java.Lang.Object
 		{
 			public long AvailMem { get; set; }
-			public long TotalMem { get; set; }
-			public bool LowMemory { get; set; }
 		}
 
 		/// <summary>
@@ -214,9 +207,7 @@ namespace Android.App
 		public void GetMemoryInfo(MemoryInfo outInfo)
 		{
 			GCMemoryInfo info = GC.GetGCMemoryInfo();
-			outInfo.TotalMem = info.TotalAvailableMemoryBytes;
 			outInfo.AvailMem = Math.Max(0, info.TotalAvailableMemoryBytes - info.MemoryLoadBytes);
-			outInfo.LowMemory = info.MemoryLoadBytes >= info.HighMemoryLoadThresholdBytes;
 		}
 	}
 }

@@ -30,17 +30,11 @@ namespace Android.App
 
 		public void SetTitle(string title) => Title = title;
 
-		public void SetTitle(int titleId) => Title = Context.Resources.GetString(titleId);
-
 		public bool RequestWindowFeature(int featureId) => Window.RequestFeature((WindowFeatures)featureId);
 
 		public void SetContentView(int layoutResID) => Window.SetContentView(layoutResID);
 
-		public void SetContentView(View view) => Window.SetContentView(view, null);
-
 		public View FindViewById(int id) => Window.Decor.FindViewById(id);
-
-		public T FindViewById<T>(int id) where T : View => Window.Decor.FindViewById<T>(id);
 
 		/// <summary>
 		/// Puts the dialog on the screen, above what is there; a hidden dialog comes back.
@@ -105,7 +99,7 @@ namespace Android.App
 		internal string Message { get; private set; }
 
 		/// <summary>
-		/// The buttons by Android's codes, in this order: -1 positive, -2 negative, -3 neutral.
+		/// The buttons by Android's codes, in this order: -1 positive, -2 negative.
 		/// </summary>
 		internal IEnumerable<KeyValuePair<int, (string Text, EventHandler<DialogClickEventArgs> Handler)>> Buttons => _buttons;
 
@@ -116,8 +110,6 @@ namespace Android.App
 		public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Positive, text, handler);
 
 		public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Negative, text, handler);
-
-		public void SetButton3(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Neutral, text, handler);
 
 		/// <summary>
 		/// Runs the button's handler with its code, then dismisses the dialog.
@@ -134,7 +126,6 @@ namespace Android.App
 
 	public enum ProgressDialogStyle
 	{
-		Spinner = 0,
 		Horizontal = 1
 	}
 
@@ -147,9 +138,13 @@ namespace Android.App
 		public bool Indeterminate { get; set; }
 		public int Progress { get; set; }
 		public int Max { get; set; } = 100;
-		internal ProgressDialogStyle Style { get; private set; }
 
-		public void SetProgressStyle(ProgressDialogStyle style) => Style = style;
+		/// <summary>
+		/// Nothing is drawn: the style is not kept.
+		/// </summary>
+		public void SetProgressStyle(ProgressDialogStyle style)
+		{
+		}
 	}
 
 	/// <summary>

@@ -53,15 +53,12 @@ namespace Android.Content
 
 		public Intent PutExtra(string name, string value) => Put(b => b.PutString(name, value));
 		public Intent PutExtra(string name, int value) => Put(b => b.PutInt(name, value));
-		public Intent PutExtra(string name, long value) => Put(b => b.PutLong(name, value));
 		public Intent PutExtra(string name, bool value) => Put(b => b.PutBoolean(name, value));
 		public Intent PutExtra(string name, int[] value) => Put(b => b.PutIntArray(name, value));
 		public Intent PutExtra(string name, IParcelable value) => Put(b => b.PutParcelable(name, value));
 
-		public bool HasExtra(string name) => _extras != null && _extras.ContainsKey(name);
 		public string GetStringExtra(string name) => _extras?.GetString(name);
 		public int GetIntExtra(string name, int defaultValue) => _extras == null ? defaultValue : _extras.GetInt(name, defaultValue);
-		public bool GetBooleanExtra(string name, bool defaultValue) => _extras == null ? defaultValue : _extras.GetBoolean(name, defaultValue);
 		public int[] GetIntArrayExtra(string name) => _extras?.GetIntArray(name);
 		public IParcelable GetParcelableExtra(string name) => _extras?.GetParcelable(name);
 
@@ -84,8 +81,7 @@ namespace Android.Content
 	public enum DialogButtonType
 	{
 		Positive = -1,
-		Negative = -2,
-		Neutral = -3
+		Negative = -2
 	}
 
 	public class DialogClickEventArgs : EventArgs

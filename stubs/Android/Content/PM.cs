@@ -22,7 +22,6 @@ namespace Android.Content.PM
 	[Flags]
 	public enum ConfigChanges
 	{
-		Keyboard = 16,
 		KeyboardHidden = 32,
 		Orientation = 128,
 		ScreenSize = 1024
@@ -30,16 +29,12 @@ namespace Android.Content.PM
 
 	public enum ScreenOrientation
 	{
-		Unspecified = -1,
-		Landscape = 0,
-		Portrait = 1
+		Landscape = 0
 	}
 
 	public class PackageInfo : Java.Lang.Object
 	{
-		public string PackageName { get; internal set; }
 		public string VersionName { get; internal set; }
-		public int VersionCode { get; internal set; }
 	}
 
 	public class ResolveInfo : Java.Lang.Object
@@ -72,7 +67,7 @@ namespace Android.Content.PM
 		{
 			if (packageName != AppPackage.PackageName)
 				throw new NameNotFoundException(packageName);
-			return new PackageInfo { PackageName = packageName, VersionName = AppPackage.VersionName, VersionCode = AppPackage.VersionCode };
+			return new PackageInfo { VersionName = AppPackage.VersionName };
 		}
 
 		/// <summary>
@@ -95,11 +90,9 @@ namespace Android
 	{
 		public static class Permission
 		{
-			public const string AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
 			public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
 			public const string Camera = "android.permission.CAMERA";
 			public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
-			public const string ReadPhoneState = "android.permission.READ_PHONE_STATE";
 			public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
 		}
 	}

@@ -19,11 +19,6 @@ namespace Android.Graphics
 			_argb = (a << 24) | ((r & 0xff) << 16) | ((g & 0xff) << 8) | (b & 0xff);
 		}
 
-		public byte A => (byte)(_argb >> 24);
-		public byte R => (byte)(_argb >> 16);
-		public byte G => (byte)(_argb >> 8);
-		public byte B => (byte)_argb;
-
 		public int ToArgb() => _argb;
 
 		public static Color White => new Color(255, 255, 255);

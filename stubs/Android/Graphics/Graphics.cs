@@ -15,13 +15,6 @@ namespace Android.Graphics
 
 	public enum Format
 	{
-		Translucent = -3,
-		Transparent = -2,
-		Opaque = -1,
-		Unknown = 0,
-		Rgba8888 = 1,
-		Rgbx8888 = 2,
-		Rgb888 = 3,
 		Rgb565 = 4
 	}
 
@@ -31,14 +24,12 @@ namespace Android.Graphics
 		{
 			public static readonly Cap Butt = new Cap();
 			public static readonly Cap Round = new Cap();
-			public static readonly Cap Square = new Cap();
 		}
 
 		public sealed class Style
 		{
 			public static readonly Style Fill = new Style();
 			public static readonly Style Stroke = new Style();
-			public static readonly Style FillAndStroke = new Style();
 		}
 
 		private Style _style = Style.Fill;
@@ -63,10 +54,6 @@ namespace Android.Graphics
 
 	public class Rect : Java.Lang.Object
 	{
-		public Rect()
-		{
-		}
-
 		public Rect(int left, int top, int right, int bottom)
 		{
 			Left = left;
@@ -82,8 +69,6 @@ namespace Android.Graphics
 
 		public int Width() => Right - Left;
 		public int Height() => Bottom - Top;
-		public int CenterX() => (Left + Right) >> 1;
-		public int CenterY() => (Top + Bottom) >> 1;
 		public float ExactCenterX() => (Left + Right) * 0.5f;
 		public float ExactCenterY() => (Top + Bottom) * 0.5f;
 
@@ -99,13 +84,11 @@ namespace Android.Graphics
 		public sealed class Config
 		{
 			public static readonly Config Argb8888 = new Config();
-			public static readonly Config Rgb565 = new Config();
 		}
 
 		public sealed class CompressFormat
 		{
 			public static readonly CompressFormat Jpeg = new CompressFormat(SKEncodedImageFormat.Jpeg);
-			public static readonly CompressFormat Png = new CompressFormat(SKEncodedImageFormat.Png);
 
 			private CompressFormat(SKEncodedImageFormat format)
 			{
@@ -289,11 +272,6 @@ namespace Android.Graphics
 
 		public Canvas()
 		{
-		}
-
-		public Canvas(Bitmap bitmap)
-		{
-			_bitmap = bitmap;
 		}
 
 		public int Width => _bitmap?.Width ?? 0;

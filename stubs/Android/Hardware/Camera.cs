@@ -69,7 +69,6 @@ namespace Android.Hardware
 		/// </summary>
 		public static Camera Open() => _open = new Camera();
 
-		internal ISurfaceHolder PreviewDisplay { get; private set; }
 		internal IPreviewCallback PreviewCallback { get; private set; }
 		internal bool Previewing { get; private set; }
 
@@ -80,7 +79,10 @@ namespace Android.Hardware
 
 		public void SetParameters(Parameters @params) => Live()._parameters = @params.Copy();
 
-		public void SetPreviewDisplay(ISurfaceHolder holder) => Live().PreviewDisplay = holder;
+		/// <summary>
+		/// Nothing is drawn: the preview shows on no surface.
+		/// </summary>
+		public void SetPreviewDisplay(ISurfaceHolder holder) => Live();
 
 		public void SetPreviewCallback(IPreviewCallback cb) => Live().PreviewCallback = cb;
 

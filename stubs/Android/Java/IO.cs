@@ -15,18 +15,12 @@ namespace Java.IO
 		{
 		}
 
-		public File(string parent, string child) : this(parent == null ? child : System.IO.Path.Combine(parent, child))
-		{
-		}
-
 		/// <summary>
 		/// The path as given, without a trailing separator.
 		/// </summary>
 		public string Path { get; }
 		public string AbsolutePath => System.IO.Path.GetFullPath(Path);
 		public string Name => System.IO.Path.GetFileName(Path);
-		public string Parent => System.IO.Path.GetDirectoryName(Path);
-		public File ParentFile => Parent == null ? null : new File(Parent);
 		public bool IsFile => System.IO.File.Exists(Path);
 		public bool IsDirectory => Directory.Exists(Path);
 
@@ -81,8 +75,6 @@ namespace Java.IO
 				return 0;
 			return new System.DateTimeOffset(System.IO.File.GetLastWriteTimeUtc(Path)).ToUnixTimeMilliseconds();
 		}
-
-		public long Length() => IsFile ? new FileInfo(Path).Length : 0;
 
 		/// <summary>
 		/// The files and folders in this folder, or null when this is not a folder.

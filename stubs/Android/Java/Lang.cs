@@ -83,16 +83,10 @@ namespace Java.Lang
 
 	public class Error : Throwable
 	{
-		public Error(string message) : base(message)
-		{
-		}
 	}
 
 	public class UnsatisfiedLinkError : Error
 	{
-		public UnsatisfiedLinkError(string message) : base(message)
-		{
-		}
 	}
 }
 
@@ -100,7 +94,6 @@ namespace Java.Util
 {
 	public interface IIterator : Android.Runtime.IJavaObject
 	{
-		bool HasNext { get; }
 		Java.Lang.Object Next();
 	}
 

@@ -12,10 +12,6 @@ namespace Java.Lang
 		{
 		}
 
-		public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
-		{
-		}
-
 		/// <summary>
 		/// Wraps a plain value, as the binding does for a boxed Java value.
 		/// </summary>
@@ -23,8 +19,6 @@ namespace Java.Lang
 		{
 			_value = value;
 		}
-
-		public IntPtr Handle => IntPtr.Zero;
 
 		public static implicit operator Object(int value) => new Object(value);
 

@@ -10,9 +10,6 @@ namespace Android.Locations
 {
 	public enum Availability
 	{
-		OutOfService = 0,
-		TemporarilyUnavailable = 1,
-		Available = 2
 	}
 
 	public interface ILocationListener : IJavaObject
@@ -61,7 +58,6 @@ namespace Android.Locations
 		internal static readonly LocationManager Instance = new LocationManager();
 
 		private readonly List<(string Provider, ILocationListener Listener)> _listeners = new List<(string, ILocationListener)>();
-		private Location _lastFix;
 
 		/// <summary>
 		/// Registers the listener for the provider's fixes, in place of an earlier registration
@@ -82,12 +78,6 @@ namespace Android.Locations
 				_listeners.RemoveAll(l => l.Listener == listener);
 		}
 
-		public Location GetLastKnownLocation(string provider)
-		{
-			lock (_listeners)
-				return provider == GpsProvider && _lastFix != null ? new Location(_lastFix) : null;
-		}
-
 		/// <summary>
 		/// A fix from the GPS, for each listener of the GPS provider.
 		/// </summary>
@@ -95,10 +85,7 @@ namespace Android.Locations
 		{
 			ILocationListener[] listeners;
 			lock (_listeners)
-			{
-				_lastFix = fix;
 				listeners = _listeners.Where(l => l.Provider == GpsProvider).Select(l => l.Listener).ToArray();
-			}
 			foreach (ILocationListener listener in listeners)
 				UiThread.Post(() => listener.OnLocationChanged(new Location(fix)));
 		}

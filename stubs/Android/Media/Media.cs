@@ -52,8 +52,6 @@ namespace Android.Media
 			});
 		}
 
-		public void Stop() => IsPlaying = false;
-
 		public void Release()
 		{
 			_released = true;

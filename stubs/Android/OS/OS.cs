@@ -1,5 +1,5 @@
 // Stand-in for Android.OS: Bundle, Handler (posting to the UI thread), the window token, the
-// native heap figures, the build and the external storage folders.
+// native heap figures and the external storage folders.
 using System;
 using System.Collections.Generic;
 using Android.StandIn;
@@ -35,16 +35,12 @@ namespace Android.OS
 			_values = new Dictionary<string, object>(b._values);
 		}
 
-		public ICollection<string> KeySet() => _values.Keys;
 		public bool ContainsKey(string key) => _values.ContainsKey(key);
-		public void Remove(string key) => _values.Remove(key);
 
 		public string GetString(string key) => Get(key, (string)null);
-		public string GetString(string key, string defaultValue) => Get(key, defaultValue);
 		public int GetInt(string key) => Get(key, 0);
 		public int GetInt(string key, int defaultValue) => Get(key, defaultValue);
 		public long GetLong(string key) => Get(key, 0L);
-		public long GetLong(string key, long defaultValue) => Get(key, defaultValue);
 		public bool GetBoolean(string key) => Get(key, false);
 		public bool GetBoolean(string key, bool defaultValue) => Get(key, defaultValue);
 		public int[] GetIntArray(string key) => Get(key, (int[])null);
@@ -70,22 +66,18 @@ namespace Android.OS
 	public class Handler : Java.Lang.Object
 	{
 		public bool Post(Action action) => PostDelayed(action, 0);
-		public bool Post(Java.Lang.IRunnable r) => PostDelayed(r, 0);
 
 		public bool PostDelayed(Action action, long delayMillis)
 		{
-			UiThread.Post(action, delayMillis, this, action);
+			UiThread.Post(action, delayMillis);
 			return true;
 		}
 
 		public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis)
 		{
-			UiThread.Post(r.Run, delayMillis, this, r);
+			UiThread.Post(r.Run, delayMillis);
 			return true;
 		}
-
-		public void RemoveCallbacks(Action action) => UiThread.Remove(this, action);
-		public void RemoveCallbacks(Java.Lang.IRunnable r) => UiThread.Remove(this, r);
 	}
 
 	/// <summary>
@@ -95,25 +87,6 @@ namespace Android.OS
 	{
 		public static long NativeHeapSize => GC.GetGCMemoryInfo().HeapSizeBytes;
 		public static long NativeHeapAllocatedSize => GC.GetTotalMemory(false);
-	}
-
-	public enum BuildVersionCodes
-	{
-		Lollipop = 21,
-		M = 23,
-		N = 24,
-		O = 26,
-		P = 28,
-		Q = 29,
-		R = 30
-	}
-
-	public static class Build
-	{
-		public static class VERSION
-		{
-			public static BuildVersionCodes SdkInt => BuildVersionCodes.P;
-		}
 	}
 
 	/// <summary>

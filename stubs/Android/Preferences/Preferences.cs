@@ -135,10 +135,8 @@ namespace Android.Preferences
 	{
 		public Preference(Context context)
 		{
-			Context = context;
 		}
 
-		public Context Context { get; }
 		public string Key { get; set; }
 		public string Title { get; set; }
 		public string Summary { get; set; }

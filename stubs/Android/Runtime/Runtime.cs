@@ -6,14 +6,10 @@ namespace Android.Runtime
 {
 	public enum JniHandleOwnership
 	{
-		DoNotTransfer = 0,
-		TransferLocalRef = 1,
-		TransferGlobalRef = 2
 	}
 
 	public interface IJavaObject : IDisposable
 	{
-		IntPtr Handle { get; }
 	}
 
 	public static class Extensions

@@ -167,8 +167,6 @@ namespace Android.StandIn
 		/// </summary>
 		public static string VersionName => (string)Manifest.Attribute(AndroidNs + "versionName") ?? Designer.Assembly.GetName().Version.ToString();
 
-		public static int VersionCode => (int?)Manifest.Attribute(AndroidNs + "versionCode") ?? 1;
-
 		/// <summary>
 		/// A type by its full name in any loaded assembly, ignoring case; null when none has it.
 		/// </summary>

@@ -231,20 +231,6 @@ namespace Android.StandIn
 		}
 
 		/// <summary>
-		/// Presses a button of an alert dialog by Android's code: -1 positive, -2 negative,
-		/// -3 neutral.
-		/// </summary>
-		public static void PressDialogButton(Dialog dialog, int which)
-		{
-			RunOnUi(() =>
-			{
-				if (!(dialog is AlertDialog alert))
-					throw new InvalidOperationException("A " + dialog.GetType().Name + " has no buttons of its own");
-				alert.PressButton(which);
-			});
-		}
-
-		/// <summary>
 		/// Presses the button of the top alert dialog that shows the text.
 		/// </summary>
 		public static void PressDialogButton(string text)
@@ -278,7 +264,7 @@ namespace Android.StandIn
 
 		/// <summary>
 		/// A finger drawn through the points (in the view's own coordinates): down at the first,
-		/// a move to each next one, up at the last, 100 ms apart.
+		/// a move to each next one, 100 ms apart, and up where it stopped, at the last.
 		/// </summary>
 		public static void Draw(View view, IList<(float X, float Y)> points)
 		{
@@ -287,10 +273,9 @@ namespace Android.StandIn
 				CheckUsable(view);
 				long downTime = SystemClock.UptimeMillis();
 				for (int i = 0; i < points.Count; i++)
-				{
-					MotionEventActions action = i == 0 ? MotionEventActions.Down : i == points.Count - 1 ? MotionEventActions.Up : MotionEventActions.Move;
-					view.DispatchTouchEvent(MotionEvent.Obtain(downTime, downTime + 100 * i, action, points[i].X, points[i].Y, MetaKeyStates.None));
-				}
+					view.DispatchTouchEvent(MotionEvent.Obtain(downTime, downTime + 100 * i, i == 0 ? MotionEventActions.Down : MotionEventActions.Move, points[i].X, points[i].Y, MetaKeyStates.None));
+				int last = points.Count - 1;
+				view.DispatchTouchEvent(MotionEvent.Obtain(downTime, downTime + 100 * last, MotionEventActions.Up, points[last].X, points[last].Y, MetaKeyStates.None));
 			});
 		}
 

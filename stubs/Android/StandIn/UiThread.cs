@@ -14,8 +14,6 @@ namespace Android.StandIn
 		{
 			public long Due;
 			public Action Run;
-			public object Owner;
-			public object Key;
 		}
 
 		private static readonly object _gate = new object();
@@ -27,10 +25,9 @@ namespace Android.StandIn
 		public static bool IsCurrent => Thread.CurrentThread == _thread;
 
 		/// <summary>
-		/// Queues work to run on the UI thread after the given delay. Owner and key let a Handler
-		/// remove what it posted.
+		/// Queues work to run on the UI thread after the given delay.
 		/// </summary>
-		public static void Post(Action run, long delayMillis = 0, object owner = null, object key = null)
+		public static void Post(Action run, long delayMillis = 0)
 		{
 			lock (_gate)
 			{
@@ -40,20 +37,11 @@ namespace Android.StandIn
 					_thread.Start();
 				}
 
-				Message message = new Message { Due = SystemClock.UptimeMillis() + Math.Max(0, delayMillis), Run = run, Owner = owner, Key = key };
+				Message message = new Message { Due = SystemClock.UptimeMillis() + Math.Max(0, delayMillis), Run = run };
 				int index = _queue.FindIndex(queued => queued.Due > message.Due);
 				_queue.Insert(index < 0 ? _queue.Count : index, message);
 				Monitor.PulseAll(_gate);
 			}
-		}
-
-		/// <summary>
-		/// Removes the queued work of an owner: all of it, or only that posted under the key.
-		/// </summary>
-		public static void Remove(object owner, object key)
-		{
-			lock (_gate)
-				_queue.RemoveAll(message => message.Owner == owner && (key == null || Equals(message.Key, key)));
 		}
 
 		/// <summary>

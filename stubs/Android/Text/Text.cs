@@ -9,11 +9,8 @@ namespace Android.Text
 	{
 		Null = 0,
 		ClassText = 1,
-		ClassNumber = 2,
 		ClassPhone = 3,
-		ClassDatetime = 4,
 		MaskClass = 15,
-		TextVariationPassword = 128,
 		TextFlagMultiLine = 131072
 	}
 }
@@ -25,12 +22,10 @@ namespace Android.Text.Method
 	/// </summary>
 	public interface IKeyListener : Android.Runtime.IJavaObject
 	{
-		InputTypes InputType { get; }
 	}
 
 	public class TextKeyListener : Java.Lang.Object, IKeyListener
 	{
-		public InputTypes InputType => InputTypes.ClassText;
 	}
 
 	/// <summary>
@@ -38,7 +33,6 @@ namespace Android.Text.Method
 	/// </summary>
 	public class DialerKeyListener : Java.Lang.Object, IKeyListener
 	{
-		public InputTypes InputType => InputTypes.ClassPhone;
 	}
 }
 

@@ -65,10 +65,6 @@ namespace Android.Util
 
 	public class AndroidRuntimeException : Java.Lang.RuntimeException
 	{
-		public AndroidRuntimeException()
-		{
-		}
-
 		public AndroidRuntimeException(string message) : base(message)
 		{
 		}

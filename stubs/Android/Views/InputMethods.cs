@@ -6,15 +6,12 @@ namespace Android.Views.InputMethods
 {
 	public enum HideSoftInputFlags
 	{
-		None = 0,
-		ImplicitOnly = 1,
-		NotAlways = 2
+		None = 0
 	}
 
 	public enum ShowFlags
 	{
-		Implicit = 1,
-		Forced = 2
+		Implicit = 1
 	}
 
 	public class InputMethodManager : Java.Lang.Object

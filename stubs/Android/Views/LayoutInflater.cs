@@ -15,16 +15,11 @@ namespace Android.Views
 	public class LayoutInflater : Java.Lang.Object
 	{
 		/// <summary>
-		/// The attributes of one layout element, given to the view's constructor.
+		/// The attribute set given to a view's constructor; the inflater applies the layout
+		/// element's attributes itself.
 		/// </summary>
 		private sealed class XmlAttributeSet : IAttributeSet
 		{
-			public XmlAttributeSet(XElement element)
-			{
-				Element = element;
-			}
-
-			public XElement Element { get; }
 		}
 
 		private static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
@@ -78,7 +73,7 @@ namespace Android.Views
 			View view;
 			try
 			{
-				view = (View)constructor.Invoke(new object[] { Context, new XmlAttributeSet(element) });
+				view = (View)constructor.Invoke(new object[] { Context, new XmlAttributeSet() });
 			}
 			catch (TargetInvocationException ex)
 			{

@@ -1,6 +1,6 @@
-// Stand-in for Android.Views.MotionEvent: one touch event of a gesture, with its pointers and
-// the batched history of earlier positions.
-using System.Collections.Generic;
+// Stand-in for Android.Views.MotionEvent: one touch event of a gesture, with its one pointer and
+// no batched history of earlier positions.
+using System;
 
 namespace Android.Views
 {
@@ -10,9 +10,6 @@ namespace Android.Views
 		Up = 1,
 		Move = 2,
 		Cancel = 3,
-		Outside = 4,
-		PointerDown = 5,
-		PointerUp = 6,
 		Mask = 255
 	}
 
@@ -23,7 +20,6 @@ namespace Android.Views
 
 	public class MotionEvent : Java.Lang.Object
 	{
-		private readonly List<(long time, float x, float y)> _history = new List<(long, float, float)>();
 		private float _x, _y;
 
 		private MotionEvent()
@@ -32,30 +28,18 @@ namespace Android.Views
 
 		public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, MetaKeyStates metaState)
 		{
-			return new MotionEvent { DownTime = downTime, EventTime = eventTime, Action = action, _x = x, _y = y };
-		}
-
-		/// <summary>Moves the current position into the history and makes the given one current.</summary>
-		public void AddBatch(long eventTime, float x, float y, float pressure, float size, MetaKeyStates metaState)
-		{
-			_history.Add((EventTime, _x, _y));
-			EventTime = eventTime;
-			_x = x;
-			_y = y;
+			return new MotionEvent { EventTime = eventTime, Action = action, _x = x, _y = y };
 		}
 
 		public MotionEventActions Action { get; private set; }
 		public MotionEventActions ActionMasked => Action & MotionEventActions.Mask;
-		public long DownTime { get; private set; }
 		public long EventTime { get; private set; }
 		public int PointerCount => 1;
-		public int HistorySize => _history.Count;
+		public int HistorySize => 0;
 
-		public float GetX() => _x;
-		public float GetY() => _y;
 		public float GetX(int pointerIndex) => _x;
 		public float GetY(int pointerIndex) => _y;
-		public float GetHistoricalX(int pointerIndex, int pos) => _history[pos].x;
-		public float GetHistoricalY(int pointerIndex, int pos) => _history[pos].y;
+		public float GetHistoricalX(int pointerIndex, int pos) => throw new ArgumentOutOfRangeException(nameof(pos));
+		public float GetHistoricalY(int pointerIndex, int pos) => throw new ArgumentOutOfRangeException(nameof(pos));
 	}
 }

@@ -9,7 +9,6 @@ namespace Android.Views
 {
 	public enum SurfaceType
 	{
-		Normal = 0,
 		PushBuffers = 3
 	}
 
@@ -28,7 +27,6 @@ namespace Android.Views
 	{
 		Surface Surface { get; }
 		void AddCallback(ISurfaceHolderCallback callback);
-		void RemoveCallback(ISurfaceHolderCallback callback);
 		void SetType(SurfaceType type);
 	}
 
@@ -40,7 +38,6 @@ namespace Android.Views
 
 			public Surface Surface { get; set; }
 			public void AddCallback(ISurfaceHolderCallback callback) => Callbacks.Add(callback);
-			public void RemoveCallback(ISurfaceHolderCallback callback) => Callbacks.Remove(callback);
 
 			public void SetType(SurfaceType type)
 			{

@@ -21,7 +21,6 @@ namespace Android.Views
 
 	public enum MeasureSpecMode
 	{
-		Unspecified = 0,
 		Exactly = 1073741824,
 		AtMost = -2147483648
 	}
@@ -36,23 +35,11 @@ namespace Android.Views
 	[Flags]
 	public enum GravityFlags
 	{
-		NoGravity = 0,
-		CenterHorizontal = 1,
-		Left = 3,
-		Right = 5,
-		CenterVertical = 16,
-		Center = 17,
-		Top = 48,
-		Bottom = 80
+		Center = 17
 	}
 
 	public enum FocusSearchDirection
 	{
-		Backward = 1,
-		Forward = 2,
-		Left = 17,
-		Up = 33,
-		Right = 66,
 		Down = 130
 	}
 
@@ -168,7 +155,6 @@ namespace Android.Views
 		/// The background colour set last, if any.
 		/// </summary>
 		internal Color? BackgroundColor { get; private set; }
-		public Drawable Background { get; private set; }
 
 		/// <summary>
 		/// Adding a handler makes the view clickable, as setting a click listener does.
@@ -211,12 +197,10 @@ namespace Android.Views
 		public void SetBackgroundColor(Color color)
 		{
 			BackgroundColor = color;
-			Background = null;
 		}
 
 		public void SetBackgroundDrawable(Drawable d)
 		{
-			Background = d;
 			BackgroundColor = null;
 		}
 
@@ -284,12 +268,6 @@ namespace Android.Views
 		public bool Post(Action action)
 		{
 			UiThread.Post(action);
-			return true;
-		}
-
-		public bool PostDelayed(Action action, long delayMillis)
-		{
-			UiThread.Post(action, delayMillis);
 			return true;
 		}
 
@@ -488,7 +466,6 @@ namespace Android.Views
 
 		public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener victim) => _globalLayoutListeners.Add(victim);
 		public void RemoveGlobalOnLayoutListener(IOnGlobalLayoutListener victim) => _globalLayoutListeners.Remove(victim);
-		public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener victim) => _globalLayoutListeners.Remove(victim);
 
 		internal void DispatchOnGlobalLayout()
 		{

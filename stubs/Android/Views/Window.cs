@@ -18,21 +18,14 @@ namespace Android.Views
 	[Flags]
 	public enum WindowManagerFlags
 	{
-		KeepScreenOn = 128,
 		Fullscreen = 1024
 	}
 
 	[Flags]
 	public enum SoftInput
 	{
-		StateUnspecified = 0,
-		StateUnchanged = 1,
 		StateHidden = 2,
-		StateAlwaysHidden = 3,
-		StateVisible = 4,
-		StateAlwaysVisible = 5,
-		AdjustResize = 16,
-		AdjustPan = 32
+		AdjustResize = 16
 	}
 
 	public class Window : Java.Lang.Object
@@ -50,8 +43,6 @@ namespace Android.Views
 		public Context Context { get; }
 		public WindowFeatures Features { get; private set; }
 		public WindowManagerFlags Flags { get; private set; }
-		public SoftInput SoftInputMode { get; private set; }
-		public View DecorView => Decor;
 
 		/// <summary>
 		/// The view that holds the content, with the focus and the token of this window.
@@ -83,8 +74,6 @@ namespace Android.Views
 		}
 
 		public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
-		public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
-		public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
 
 		internal void SetContentView(int layoutResID)
 		{

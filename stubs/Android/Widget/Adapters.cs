@@ -13,7 +13,6 @@ namespace Android.Widget
 	public interface IAdapter : IJavaObject
 	{
 		int Count { get; }
-		Java.Lang.Object GetItem(int position);
 		long GetItemId(int position);
 		View GetView(int position, View convertView, ViewGroup parent);
 	}
@@ -24,7 +23,6 @@ namespace Android.Widget
 
 	public interface ISpinnerAdapter : IAdapter
 	{
-		View GetDropDownView(int position, View convertView, ViewGroup parent);
 	}
 
 	public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
@@ -39,11 +37,7 @@ namespace Android.Widget
 		public abstract long GetItemId(int position);
 		public abstract View GetView(int position, View convertView, ViewGroup parent);
 
-		public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
-
 		public virtual void NotifyDataSetChanged() => DataSetChanged?.Invoke();
-
-		public virtual void NotifyDataSetInvalidated() => DataSetChanged?.Invoke();
 	}
 
 	/// <summary>
@@ -64,13 +58,16 @@ namespace Android.Widget
 			_objects = objects;
 		}
 
-		public int DropDownViewResource { get; private set; }
-
 		public override int Count => _objects.Count;
 		public override Java.Lang.Object GetItem(int position) => new Java.Lang.Object(_objects[position]);
 		public override long GetItemId(int position) => position;
 
-		public void SetDropDownViewResource(int resource) => DropDownViewResource = resource;
+		/// <summary>
+		/// No list drops down: the rows are the spinner's own.
+		/// </summary>
+		public void SetDropDownViewResource(int resource)
+		{
+		}
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
@@ -87,16 +84,10 @@ namespace Android.Widget
 		{
 			public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
 			{
-				Parent = parent;
-				View = view;
 				Position = position;
-				Id = id;
 			}
 
-			public AdapterView Parent { get; }
-			public View View { get; }
 			public int Position { get; }
-			public long Id { get; }
 		}
 
 		private IAdapter _adapter;
@@ -217,10 +208,6 @@ namespace Android.Widget
 
 	public class ListView : AbsListView
 	{
-		public ListView(Context context) : this(context, null)
-		{
-		}
-
 		public ListView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -228,10 +215,6 @@ namespace Android.Widget
 
 	public class GridView : AbsListView
 	{
-		public GridView(Context context) : this(context, null)
-		{
-		}
-
 		public GridView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -239,10 +222,6 @@ namespace Android.Widget
 
 	public class Spinner : AdapterView<ISpinnerAdapter>
 	{
-		public Spinner(Context context) : this(context, null)
-		{
-		}
-
 		public Spinner(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -250,8 +229,7 @@ namespace Android.Widget
 
 	public enum ToastLength
 	{
-		Short = 0,
-		Long = 1
+		Short = 0
 	}
 
 	/// <summary>
@@ -259,21 +237,21 @@ namespace Android.Widget
 	/// </summary>
 	public class Toast : Java.Lang.Object
 	{
-		private Toast(Context context, string text, ToastLength duration)
+		private Toast(string text)
 		{
 			Text = text;
-			Duration = duration;
 		}
 
 		internal string Text { get; }
-		internal ToastLength Duration { get; }
-		internal GravityFlags Gravity { get; private set; }
 
-		public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context, text, duration);
+		public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
 
-		public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context, context.Resources.GetString(resId), duration);
-
-		public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) => Gravity = gravity;
+		/// <summary>
+		/// A toast is listed by its text alone, wherever it would show.
+		/// </summary>
+		public void SetGravity(GravityFlags gravity, int xOffset, int yOffset)
+		{
+		}
 
 		public void Show() => Android.StandIn.Phone.AddToast(this);
 	}

@@ -16,21 +16,13 @@ namespace Android.Widget
 		public sealed class BufferType
 		{
 			public static readonly BufferType Normal = new BufferType();
-			public static readonly BufferType Spannable = new BufferType();
-			public static readonly BufferType Editable = new BufferType();
 		}
 
 		private string _text = "";
 		private InputTypes _inputType;
-		private float _textSize;
-
-		public TextView(Context context) : this(context, null)
-		{
-		}
 
 		public TextView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
-			_textSize = TypedValue.ApplyDimension(ComplexUnitType.Sp, 14, Resources.DisplayMetrics);
 		}
 
 		public virtual string Text
@@ -40,18 +32,6 @@ namespace Android.Widget
 		}
 
 		public string Hint { get; set; }
-
-		/// <summary>
-		/// The text size: read in pixels, set in scaled pixels (sp).
-		/// </summary>
-		public float TextSize
-		{
-			get { return _textSize; }
-			set { SetTextSize(ComplexUnitType.Sp, value); }
-		}
-
-		public bool SingleLine { get; private set; }
-		public bool CursorVisible { get; private set; } = true;
 
 		/// <summary>
 		/// What typing into the view may give; null means it cannot be typed into.
@@ -76,40 +56,29 @@ namespace Android.Widget
 
 		public void SetText(string text, BufferType type) => Text = text;
 
-		public void SetTextSize(ComplexUnitType unit, float size) => _textSize = TypedValue.ApplyDimension(unit, size, Resources.DisplayMetrics);
+		/// <summary>
+		/// Nothing is drawn: the size, the lines and the cursor are not kept.
+		/// </summary>
+		public void SetTextSize(ComplexUnitType unit, float size)
+		{
+		}
 
-		public void SetSingleLine(bool singleLine) => SingleLine = singleLine;
+		public void SetSingleLine(bool singleLine)
+		{
+		}
 
-		public void SetCursorVisible(bool visible) => CursorVisible = visible;
+		public void SetCursorVisible(bool visible)
+		{
+		}
 	}
 
 	public class EditText : TextView
 	{
-		public EditText(Context context) : this(context, null)
-		{
-		}
-
 		public EditText(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 			InputType = InputTypes.ClassText;
 			Focusable = true;
 			Clickable = true;
-		}
-
-		public int SelectionStart { get; private set; }
-		public int SelectionEnd { get; private set; }
-
-		/// <summary>
-		/// Setting the text puts the cursor at its start.
-		/// </summary>
-		public override string Text
-		{
-			get { return base.Text; }
-			set
-			{
-				base.Text = value;
-				SelectionStart = SelectionEnd = 0;
-			}
 		}
 
 		public void SetSelection(int index) => SetSelection(index, index);
@@ -121,8 +90,6 @@ namespace Android.Widget
 		{
 			if (start < 0 || stop < 0 || start > Text.Length || stop > Text.Length)
 				throw new Java.Lang.IndexOutOfBoundsException("setSelection(" + start + ", " + stop + ") out of range");
-			SelectionStart = start;
-			SelectionEnd = stop;
 		}
 
 		/// <summary>
@@ -138,10 +105,6 @@ namespace Android.Widget
 
 	public class Button : TextView
 	{
-		public Button(Context context) : this(context, null)
-		{
-		}
-
 		public Button(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 			Clickable = true;
@@ -198,10 +161,6 @@ namespace Android.Widget
 
 	public class CheckBox : CompoundButton
 	{
-		public CheckBox(Context context) : this(context, null)
-		{
-		}
-
 		public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -209,10 +168,6 @@ namespace Android.Widget
 
 	public class ImageView : View
 	{
-		public ImageView(Context context) : this(context, null)
-		{
-		}
-
 		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 		}
@@ -222,26 +177,20 @@ namespace Android.Widget
 		/// </summary>
 		internal int ImageResource { get; private set; }
 		internal Bitmap ImageBitmap { get; private set; }
-		internal Drawable ImageDrawable { get; private set; }
 
-		public void SetImageResource(int resId) => SetImage(resId, null, null);
-		public void SetImageBitmap(Bitmap bm) => SetImage(0, bm, null);
-		public void SetImageDrawable(Drawable drawable) => SetImage(drawable?.ResourceId ?? 0, null, drawable);
+		public void SetImageResource(int resId) => SetImage(resId, null);
+		public void SetImageBitmap(Bitmap bm) => SetImage(0, bm);
+		public void SetImageDrawable(Drawable drawable) => SetImage(drawable?.ResourceId ?? 0, null);
 
-		private void SetImage(int resId, Bitmap bitmap, Drawable drawable)
+		private void SetImage(int resId, Bitmap bitmap)
 		{
 			ImageResource = resId;
 			ImageBitmap = bitmap;
-			ImageDrawable = drawable;
 		}
 	}
 
 	public class ImageButton : ImageView
 	{
-		public ImageButton(Context context) : this(context, null)
-		{
-		}
-
 		public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 			Clickable = true;

@@ -18,10 +18,6 @@ namespace Android.Content.Res
 	{
 		public class NotFoundException : Android.Util.AndroidRuntimeException
 		{
-			public NotFoundException()
-			{
-			}
-
 			public NotFoundException(string name) : base(name)
 			{
 			}
@@ -49,14 +45,6 @@ namespace Android.Content.Res
 		/// A blank drawable that keeps its id; nothing is decoded.
 		/// </summary>
 		public Drawable GetDrawable(int id) => new Drawable(id, AppPackage.GetName(id, "drawable"));
-
-		public string GetResourceEntryName(int resid)
-		{
-			string kind, name;
-			if (!AppPackage.TryGetName(resid, out kind, out name))
-				throw new NotFoundException("Unable to find resource ID #0x" + resid.ToString("x"));
-			return name;
-		}
 
 		/// <summary>
 		/// The text of a literal or of a "@string/x" reference, as layouts and preference files
