@@ -90,13 +90,11 @@ namespace Origin.GenLib
                 if (Encoding.UTF8.GetString(buffer, 0, buffer.Length) == "\r\n")
                 {
                     sr.BaseStream.Position = 0;
+                    // The whole text is read as characters, so the trailing CRLF is removed by
+                    // character count.
+                    string text = sr.ReadToEnd();
                     StreamWriter sw = new StreamWriter(FullFileName + ".tmp");
-                    // This length counts bytes but is used as a character count. It holds only for
-                    // single-byte content; multi-byte UTF-8 text would read fewer characters.
-                    long length = sr.BaseStream.Length - 2;
-                    Char[] buffer2 = new Char[length];
-                    sr.ReadBlock(buffer2, 0, (int)length);
-                    sw.Write(buffer2);
+                    sw.Write(text.Substring(0, text.Length - 2));
                     sw.Flush();
                     sw.Close();
                     sr.Close();
@@ -443,10 +441,15 @@ namespace Origin.GenLib
                     }
                     else if (nextByte[0] == '\r')
                     {
-                        // A CR inside a quoted field reaches the default error rather than being
-                        // kept, so quoted fields cannot hold CRLF line breaks.
+                        // A CR inside a quoted field is kept, so quoted fields can hold CRLF line
+                        // breaks.
                         switch (readState)
                         {
+                            case RFFSState.RFFSReadTextQualified:
+                                {
+                                    outputField += nextByte[0];
+                                    break;
+                                }
                             // A CR only marks a pending line end. The field is not returned until
                             // the LF arrives.
                             case RFFSState.RFFSReadField:
@@ -479,6 +482,11 @@ namespace Origin.GenLib
                     {
                         switch (readState)
                         {
+                            case RFFSState.RFFSReadTextQualified:
+                                {
+                                    outputField += nextByte[0];
+                                    continue;
+                                }
                             case RFFSState.RFFSStartRead:
                             // A blank line, or a line ending right after a comma, gives a null
                             // field with endOfRecord set.
@@ -618,9 +626,9 @@ namespace Origin.GenLib
                                     fieldValue = "\"" + fieldValue + "\"";
                                     escapedComma = true;
                                 }
-                                if (!escapedComma && fieldValue.IndexOf(',') != -1)
+                                if (!escapedComma && (fieldValue.IndexOf(',') != -1 || fieldValue.IndexOf('\n') != -1 || fieldValue.IndexOf('\r') != -1))
                                 {
-                                    // Fields that contain newlines are not quoted in this mode.
+                                    // Fields that contain commas or line breaks are quoted.
                                     fieldValue = "\"" + fieldValue + "\"";
                                 }
                             }
