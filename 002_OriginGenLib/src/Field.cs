@@ -253,7 +253,7 @@ namespace Origin.GenLib
 		{
 			object functionRetVal = null;
 			OriginFunction.FunctionData fData = new OriginFunction.FunctionData();
-			if((DefaultFValue != null) && OriginFunction.GetFunctionData((string) DefaultFValue, ref fData))
+			if((DefaultFValue is string) && OriginFunction.GetFunctionData((string) DefaultFValue, ref fData))
 			{
 				if (fData.functionType == OriginFunction.FunctionType.eOriginDateTime)
 				{
@@ -708,7 +708,7 @@ namespace Origin.GenLib
 					}
 					if(NewField.FType != FieldType.B &&   NewField.GetFieldValue().ToString() == "")
 					{
-						FValue = "";
+						FValue = (FType == FieldType.S) ? (object) "" : null;
 						result = true;
 						return true;
 					}					
