@@ -29,7 +29,7 @@ namespace Origin.GenLib
 		{
 			try
 			{
-				return Array.BinarySearch(SearchIndex, FieldID);
+				return Array.IndexOf(SearchIndex, FieldID);
 			}
 			catch
 			{
