@@ -157,8 +157,9 @@ namespace Origin.GenLib
 
         public void DrawBorder(Canvas canvas, int width, int height)
         {
-            // Uses whatever colour and style the Paint last had. After DrawBackground that is the
-            // fill style and the background colour, so call order decides the result.
+            // Draws an outline in the sketch points colour, whatever style the Paint last had.
+            _paint.SetStyle(Paint.Style.Stroke);
+            _paint.Color = _sketchPointsColour;
             canvas.DrawRect(0, 0, width, height, _paint);
         }
 
