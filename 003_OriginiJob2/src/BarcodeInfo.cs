@@ -60,8 +60,7 @@ namespace Origin.iJob2
 		{
 			get 
 			{
-				// The pattern is unanchored and allows zero characters, so it matches at position
-				// 0 of any string.
+				// The pattern is unanchored; IsDefaultBarcodeValid makes it match the whole barcode.
 				return "[A-Za-z0-9\\.\\-\\/\\:\\ ]*";
 			}
 		}
@@ -107,9 +106,9 @@ namespace Origin.iJob2
 		}
 		public static bool IsDefaultBarcodeValid(string barcode)
 		{
-			// Because the expression can match empty, this returns true for every non-null string;
-			// a null barcode makes Regex.Match throw.
-			Match m = Regex.Match(barcode, DefaultBarcodeValidityExpression);
+			// The expression is anchored here so the whole string must match; a null barcode makes
+			// Regex.Match throw.
+			Match m = Regex.Match(barcode, "\\A(?:" + DefaultBarcodeValidityExpression + ")\\z");
 			return m.Success;
 		} // IsDefaultBarcodeValid()
 
