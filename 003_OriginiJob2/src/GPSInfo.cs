@@ -40,12 +40,12 @@ namespace Origin.iJob2
 			// fields throw IndexOutOfRangeException.
 			splitString = newData.Split(new Char[] { ',' });
 
-			// Parses with the current culture, while GetDataAsString writes en-GB, so a device
-			// whose decimal separator is a comma can read values wrongly or throw.
-			latitude = Double.Parse(splitString[0]);
-			longitude = Double.Parse(splitString[1]);
+			// Parses with en-GB, as GetDataAsString writes it, whatever the device culture.
+			CultureInfo cultInfo = new CultureInfo("en-GB");
+			latitude = Double.Parse(splitString[0], cultInfo);
+			longitude = Double.Parse(splitString[1], cultInfo);
 			noOfSatellites = Int32.Parse(splitString[2]);
-			precision = Double.Parse(splitString[3]);
+			precision = Double.Parse(splitString[3], cultInfo);
 			userConfirmedNoFix = Boolean.Parse(splitString[4]);
 			readingAccepted = Boolean.Parse(splitString[5]);
 		} // GPSInfo(String data)
