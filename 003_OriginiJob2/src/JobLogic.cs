@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Origin.GenLib;
 
@@ -189,12 +190,12 @@ namespace Origin.iJob2
                 {
                     strParentCode = MiscFunc.ByteArrayToString(job.GetJobDetail(detailIndexSequence[i]).GetFieldValueAsByteArray());
 
-                    // An empty code cannot be looked up, so it counts as a failure rather than "no
-                    // value".
+                    // An empty code means the guardian has not been answered yet, so there is no
+                    // sublist value.
                     if (strParentCode == null || strParentCode == "")
                     {
-                        SetLastError("GetListIDFromSublistJobDetail(): ", "Null detailValue for detail[" + detailIndexSequence[i].ToString() + "].  ListID is " + tempSubListID.ToString());
-                        return false;
+                        noSublistValue = true;
+                        return true;
                     }
 
                     int sublistID = 0;
@@ -737,15 +738,15 @@ namespace Origin.iJob2
                         string[]    tempStringList;
 
                         tempStringList = functionValue.functionArgument.Split(',');
-                        compareValue = decimal.Parse(tempStringList[0]);
-                        compareValue2 = decimal.Parse(tempStringList[1]);
+                        compareValue = decimal.Parse(tempStringList[0], CultureInfo.InvariantCulture);
+                        compareValue2 = decimal.Parse(tempStringList[1], CultureInfo.InvariantCulture);
                     }
                     else
                     {
-                        compareValue = decimal.Parse(functionValue.functionArgument);
+                        compareValue = decimal.Parse(functionValue.functionArgument, CultureInfo.InvariantCulture);
                     }
 
-                    detailValue = decimal.Parse(strDetailValue);
+                    detailValue = decimal.Parse(strDetailValue, CultureInfo.InvariantCulture);
                 }
                 catch
                 {
