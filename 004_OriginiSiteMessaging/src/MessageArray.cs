@@ -49,9 +49,10 @@ namespace Origin.iSite.Messaging
             // Before CreateBinarySearch the index is null and the throw is reported as -1.
             try
             {
-                // A miss gives a negative number; if two messages share a template id, either
+                // A miss gives -1; if two messages share a template id, either
                 // position may be returned.
-                return Array.BinarySearch(MessageTemplateIDSearch, MessageTemplateID);
+                int found = Array.BinarySearch(MessageTemplateIDSearch, MessageTemplateID);
+                return found < 0 ? -1 : found;
             }
             catch
             {
