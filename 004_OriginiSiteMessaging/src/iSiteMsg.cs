@@ -411,7 +411,7 @@ namespace Origin.iSite.Messaging
                         break;
                     case FieldType.N:
                         if (!field.IsNull())
-                            BinWriter.Write(encoding.GetBytes(((decimal)field.GetFieldValue()).ToString()));
+                            BinWriter.Write(encoding.GetBytes(((decimal)field.GetFieldValue()).ToString(System.Globalization.CultureInfo.InvariantCulture)));
                         break;
                     case FieldType.S:
                         if (!field.IsNull())
@@ -430,7 +430,7 @@ namespace Origin.iSite.Messaging
                                 tmpText = '"' + tmpText + '"';
                                 ReplacedQuote = true;
                             }
-                            if ((!ReplacedQuote) && (tmpText.IndexOf(',') != -1))
+                            if ((!ReplacedQuote) && ((tmpText.IndexOf(',') != -1) || (tmpText.IndexOf('\n') != -1) || (tmpText.IndexOf('\r') != -1)))
                                 tmpText = '"' + tmpText + '"';
 
                             BinWriter.Write(encoding.GetBytes(tmpText));
@@ -438,11 +438,11 @@ namespace Origin.iSite.Messaging
                         break;
                     case FieldType.D:
                         if (!field.IsNull())
-                            BinWriter.Write(encoding.GetBytes(((DateTime)field.GetFieldValue()).ToString("dd/MM/yyyy")));
+                            BinWriter.Write(encoding.GetBytes(((DateTime)field.GetFieldValue()).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)));
                         break;
                     case FieldType.T:
                         if (!field.IsNull())
-                            BinWriter.Write(encoding.GetBytes(((DateTime)field.GetFieldValue()).ToString("dd/MM/yyyy HH:mm:ss")));
+                            BinWriter.Write(encoding.GetBytes(((DateTime)field.GetFieldValue()).ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
                         break;
                     case FieldType.B:
                         // A null binary field writes an empty length then a separator, so the
