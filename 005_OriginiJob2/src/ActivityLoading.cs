@@ -52,12 +52,15 @@ namespace Origin.iJob2
 
         /// <summary>
         /// Finish can be called from a thread-pool thread through InitialiseiJob, so these views
-        /// may be disposed off the UI thread.
+        /// are disposed on the UI thread after any status update already queued there.
         /// </summary>
         public override void Finish()
         {
-            if (_tvLoadingStatus != null) _tvLoadingStatus.Dispose();
-            if (_ivSplash != null) _ivSplash.Dispose();
+            this.RunOnUiThread(() =>
+            {
+                if (_tvLoadingStatus != null) _tvLoadingStatus.Dispose();
+                if (_ivSplash != null) _ivSplash.Dispose();
+            });
 
             base.Finish();
         }
