@@ -1941,7 +1941,13 @@ namespace Origin.iJob2.Model
 					return Failure("InsertJobAction", GetLastError());
 
 				if (!_blda.InsertJobAction(ref jobAction))
-					return Failure("InsertJobAction", _blda.GetLastError());
+				{
+					string error = _blda.GetLastError();
+					if (!_blda.TransactionRollback("InsertJobAction"))
+						error = error + ", then failed to rollback with error: " + _blda.GetLastError();
+
+					return Failure("InsertJobAction", error);
+				}
 
 				//Increment the autonumber in the database
 				iJob2Settings.jobActionRefSettings.nextNum++;
@@ -2628,7 +2634,13 @@ namespace Origin.iJob2.Model
 				//a light memory footprint at this moment - new jobs are not reloaded and resynchronised)
 				newJobID = 0;
 				if (!_blda.GetJobIDFromCode(newJobCode, ref newJobID))
-					return Failure("InsertJobFromTemplate", GetLastError());
+				{
+					string error = _blda.GetLastError();
+					if (!_blda.TransactionRollback("InsertJobFromTemplate"))
+						error = error + ", then failed to rollback with error: " + _blda.GetLastError();
+
+					return Failure("InsertJobFromTemplate", error);
+				}
 
 				newJob.GetJobHeader().SetID(newJobID);
 
