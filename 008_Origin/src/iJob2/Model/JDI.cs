@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 using Origin.GenLib;
@@ -2376,13 +2377,13 @@ namespace Origin.iJob2.Model
 				{
 					if (string.IsNullOrEmpty(_jdTextDetailInfo.TextValue) == false)
 					{
-						// Decimal.TryParse uses the current culture. Parsing and re-formatting
+						// Decimal.TryParse uses the invariant culture. Parsing and re-formatting
 						// normalises the text, for example "1." becomes "1", and this rewrites
 						// TextValue before it is saved.
-						if (decimal.TryParse(_jdTextDetailInfo.TextValue, out decValue) == false)
+						if (decimal.TryParse(_jdTextDetailInfo.TextValue, NumberStyles.Number, CultureInfo.InvariantCulture, out decValue) == false)
 							return Failure("GetTextEntryValueAsByteArray", "'" + _jdTextDetailInfo.TextValue + "' is not a valid decimal");
 
-						_jdTextDetailInfo.TextValue = decValue.ToString();
+						_jdTextDetailInfo.TextValue = decValue.ToString(CultureInfo.InvariantCulture);
 					}
 				}
 				else if (_commonInfo.jobItemType == JobItem.ItemType.Integer)
@@ -2489,7 +2490,7 @@ namespace Origin.iJob2.Model
 				//Force the dd/MM/yyyy HH:mm format so that it's locale independant
 				//i.e dd/MM/yyyy and MM/dd/yyyy dates don't display properly
 				//in the iJob2 server and stff like Automation app.
-				byteArrValue = MiscFunc.StringToByteArray(_jdDateDetailInfo.DateTimeValue.ToString("dd/MM/yyyy HH:mm"));
+				byteArrValue = MiscFunc.StringToByteArray(_jdDateDetailInfo.DateTimeValue.ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture));
 				return true;
 			}
 			catch (Exception ex)
