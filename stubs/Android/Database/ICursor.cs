@@ -39,5 +39,22 @@ namespace Android.Database
 		byte[] GetBlob(int columnIndex);
 
 		bool IsNull(int columnIndex);
+
+		/// <summary>
+		/// How the value in the current row is stored.
+		/// </summary>
+		FieldType GetType(int columnIndex);
+	}
+
+	/// <summary>
+	/// Stand-in for Android.Database.FieldType: SQLite's storage classes.
+	/// </summary>
+	public enum FieldType
+	{
+		Null = 0,
+		Integer = 1,
+		Float = 2,
+		String = 3,
+		Blob = 4
 	}
 }

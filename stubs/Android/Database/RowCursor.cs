@@ -97,6 +97,18 @@ namespace Android.Database
 
 		public bool IsNull(int columnIndex) => Value(columnIndex) == null;
 
+		public FieldType GetType(int columnIndex)
+		{
+			switch (Value(columnIndex))
+			{
+				case null: return FieldType.Null;
+				case long _: return FieldType.Integer;
+				case double _: return FieldType.Float;
+				case byte[] _: return FieldType.Blob;
+				default: return FieldType.String;
+			}
+		}
+
 		protected override void Dispose(bool disposing) => Close();
 
 		private object Value(int columnIndex)

@@ -6426,7 +6426,7 @@ namespace Origin.iJob2.ModelAndroid
             // Construct new JobDetailToView object
             convertedJobDetailView = new JobDetailToView(
                                             RetrieveIntValue(rowCursor, "ID"),
-                                            RetrieveStringValue(rowCursor, "ItemValue"),
+                                            rowCursor.GetType(rowCursor.GetColumnIndexOrThrow("ItemValue")) == Android.Database.FieldType.String ? RetrieveStringValue(rowCursor, "ItemValue") : null,
                                             RetrieveBlobValue(rowCursor, "ItemValue")
                                            );
 
