@@ -1164,11 +1164,11 @@ namespace Origin.iSite.Messaging
                                         quoteTrigger = true;
                                     }
 
-                                    // In mode 1, a value that contains a comma but no quote is
-                                    // wrapped without escaping. For example, a,b becomes "a,b".
-                                    // quoteTrigger stops a value that is already quoted from being
-                                    // wrapped a second time.
-                                    if (!quoteTrigger && fieldvalue.IndexOf(',', 0) != -1)
+                                    // In mode 1, a value that contains a comma or a line break but
+                                    // no quote is wrapped without escaping. For example, a,b becomes
+                                    // "a,b". quoteTrigger stops a value that is already quoted from
+                                    // being wrapped a second time.
+                                    if (!quoteTrigger && (fieldvalue.IndexOf(',', 0) != -1 || fieldvalue.IndexOf('\n') != -1 || fieldvalue.IndexOf('\r') != -1))
                                     {                                        
                                         fieldvalue = "\"" + fieldvalue + "\"";
                                     }                                
