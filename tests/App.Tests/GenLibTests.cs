@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
@@ -41,6 +42,16 @@ namespace App.Tests
 			Assert.Equal("13/04/2024", dateBack.GetFieldValueAsString());
 			Assert.Equal(12.5m, (decimal)numberBack.GetFieldValue());
 			Assert.Equal("left gate, shut", textBack.GetFieldValueAsString());
+		}
+
+		[Fact]
+		public void TrailingLineEndIsRemovedFromAFileWithAccentedText()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			File.WriteAllText(path, "Caf\u00e9,1\r\n");
+			Assert.True(new CSV(CSVTextType.SemiTextQualified).RemoveTrailingNewLine(path));
+			Assert.Equal(Encoding.UTF8.GetBytes("Caf\u00e9,1"), File.ReadAllBytes(path));
+			File.Delete(path);
 		}
 
 		[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Origin.GenLib;
 using Origin.iJob2;
 using Xunit;
@@ -68,6 +69,24 @@ namespace App.Tests
 			Assert.False(met);
 			Assert.True(jobLogic.DependantCriteriaMet(job, 2, ref met));
 			Assert.True(met);
+		}
+
+		[Fact]
+		public void GpsAnswerReadsBackOnADeviceWithADecimalComma()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+			try
+			{
+				GPSInfo read = new GPSInfo(new GPSInfo(51.501, -0.142, 0, 5.5, false, true).GetDataAsString());
+				Assert.Equal(51.501, read.latitude);
+				Assert.Equal(-0.142, read.longitude);
+				Assert.Equal(5.5, read.precision);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 }

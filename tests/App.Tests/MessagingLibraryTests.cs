@@ -42,8 +42,10 @@ namespace App.Tests
 			return client;
 		}
 
-		[Fact]
-		public void MessageWrittenToThePortalReadsBackIntoEqualFields()
+		[Theory]
+		[InlineData("Side gate, \"blue\"")]
+		[InlineData("Side gate\r\nblue")]
+		public void MessageWrittenToThePortalReadsBackIntoEqualFields(string note)
 		{
 			using (PhoneFolder folder = new PhoneFolder())
 			{
@@ -58,7 +60,7 @@ namespace App.Tests
 				Assert.True(message.GetRecord(1).SetFieldValueFromString(0, "D"));
 				Assert.True(message.GetRecord(1).SetFieldValueFromString(1, "13/04/2024"));
 				Assert.True(message.GetRecord(1).SetFieldValueFromString(2, "1234.5"));
-				Assert.True(message.GetRecord(1).SetFieldValueFromString(3, "Side gate, \"blue\""));
+				Assert.True(message.GetRecord(1).SetFieldValueFromString(3, note));
 				Assert.True(message.GetRecord(1).GetField(4).SetFieldValueFromByte(photo));
 				message.SetUserName("DEMO");
 				Assert.True(outbound.AddInboundMessage(message));
@@ -75,7 +77,7 @@ namespace App.Tests
 				Record visit = inbound.GetOutboundMessage(0).GetRecord(1);
 				Assert.Equal("13/04/2024", visit.GetField(1).GetFieldValueAsString());
 				Assert.Equal(1234.5m, (decimal)visit.GetField(2).GetFieldValue());
-				Assert.Equal("Side gate, \"blue\"", visit.GetField(3).GetFieldValueAsString());
+				Assert.Equal(note, visit.GetField(3).GetFieldValueAsString());
 				Assert.Equal(photo, visit.GetField(4).GetFieldValueAsByteArray());
 
 				Assert.True(inbound.CommitPortalSourceItems(), inbound.GetLastError());
