@@ -1423,7 +1423,6 @@ namespace Origin.iJob2
                 return Failure("BitmapFromBuffer", ex);
             }
         }
-        // 3.13.0 Issue 3001
         public bool SetThumbnailImageFromBytes(byte[] photoBytes, ImageView ivPhoto, TextView tvPhoto, ref bool imageAttached)
         {
             // A null photoBytes clears the preview and reports no image attached. Any non-null
@@ -1457,7 +1456,7 @@ namespace Origin.iJob2
 
                     // Set before the thumbnail is shown. If SetThumbnailImage fails, the method
                     // returns early and imageAttached keeps the caller's previous value.
-                    imageWasAttached            = true;     // 3.13.0 Issue 3001
+                    imageWasAttached            = true;
 
                     // Clears thumbnail preview if thumbnail bitmap == null, which happens
                     // commonly, if photoThumbnailHeight == 0

@@ -127,7 +127,7 @@ namespace Origin.iJob2.Model
         // Configure Screens settings
         public const bool ConfigureAutoNumbers = false;
         // Settings only available as Database INIs
-        public const bool OnlyShowTodaysClosedJobs = false; // Default to false/0 to show all closed jobs - bug#4124
+        public const bool OnlyShowTodaysClosedJobs = false; // Default to false/0 to show all closed jobs
     }
 
     public enum PhotoDialogState
