@@ -209,7 +209,7 @@ namespace Origin.iJob2
 					// Because the Camera object is a shared resource, it's very
 					// important to release it when the activity is paused.
 					//
-					mPreview.SetCamera(null);
+					if (mPreview != null) mPreview.SetCamera(null);
                     mCamera.CancelAutoFocus();
                     mCamera.SetPreviewCallback(null);
                     mCamera.StopPreview();
@@ -675,12 +675,10 @@ namespace Origin.iJob2
 				// reach this method.
 				if (scanResult != 0)
 				{
-					StopCamera();
-
 					SymbolSet syms = mZBarScanner.Results;
 					Symbol sym;
 					global::Java.Util.IIterator iter = syms.Iterator();
-					Java.Lang.Object next = iter.Next();
+					Java.Lang.Object next = iter.HasNext ? iter.Next() : null;
 					while (next != null)
 					{
 						sym = Android.Runtime.Extensions.JavaCast<Symbol>(next);
@@ -688,13 +686,14 @@ namespace Origin.iJob2
 						// The first symbol with non-empty data wins and the loop stops there.
 						if (!string.IsNullOrEmpty(result)) 
 						{
+							StopCamera();
 							Intent dataIntent = new Intent();
 							dataIntent.PutExtra(ScanResult, result);
 							SetResult(Result.Ok, dataIntent);
 							Finish();
 							break;
 						}
-						next = iter.Next();
+						next = iter.HasNext ? iter.Next() : null;
 					}
 				}
 				else

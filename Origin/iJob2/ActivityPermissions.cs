@@ -24,16 +24,16 @@ namespace Origin.iJob2
             {
                 AppLog.Module = "Permissions";
 
-                // Read before base.OnCreate; if it is missing the activity finishes without
-                // showing anything, and that is logged.
+                base.OnCreate(bundle);
+
+                // If it is missing the activity finishes without showing anything, and that is
+                // logged.
                 if (GetDeviceConnectStatus(ref _deviceConnectStatus) == false)
                 {
                     AppLog.LogMessage(AppLog.LogMT.Error, "OnCreate", GetLastError());
                     Finish();
                     return;
                 }
-
-                base.OnCreate(bundle);
 
                 if (SetupScreen() == false)
                 {

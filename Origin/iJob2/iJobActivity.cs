@@ -2137,17 +2137,17 @@ namespace Origin.iJob2
             }
             if(precision < 2)
             {
-                return Resources.GetString(Resource.String.location_accuracy_medium);
+                return Resources.GetString(Resource.String.location_accuracy_high);
             }
             if(precision < 4)
             {
-                return Resources.GetString(Resource.String.location_accuracy_low);
+                return Resources.GetString(Resource.String.location_accuracy_medium);
             }
             if(precision < 6)
             {
-                return Resources.GetString(Resource.String.location_accuracy_poor);
+                return Resources.GetString(Resource.String.location_accuracy_low);
             }
-            return Resources.GetString(Resource.String.location_accuracy_high);
+            return Resources.GetString(Resource.String.location_accuracy_poor);
         }
         
         //

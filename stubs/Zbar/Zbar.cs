@@ -72,6 +72,8 @@ namespace Net.Sourceforge.Zbar
 				_hasNext = _symbols.MoveNext();
 			}
 
+			public bool HasNext => _hasNext;
+
 			/// <summary>
 			/// Throws NoSuchElementException past the last symbol, as a Java iterator does.
 			/// </summary>

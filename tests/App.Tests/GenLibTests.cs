@@ -96,6 +96,10 @@ namespace App.Tests
 			Assert.Equal(osf, shown.SketchData.GetDataAsOSF());
 
 			Assert.False(new Sketch(2, osf).SetDataFromOSF(osf));
+
+			SketchView notLaidOut = new SketchView(context, restored);
+			notLaidOut.Clear();
+			Assert.Equal(0, notLaidOut.SketchData.NoOfPoints);
 		}
 	}
 }

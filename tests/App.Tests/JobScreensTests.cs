@@ -302,6 +302,7 @@ namespace App.Tests
 				Phone.GiveGpsFix(51.501, -0.142, 3);
 				Assert.True(Phone.WaitFor(() => ((TextView)Phone.FindView("detailTVGPSLatitude")).Text == "51.501000000000", 10000), Phone.Describe());
 				Assert.Equal("-0.142000000000", app.Text("detailTVGPSLongitude"));
+				Assert.Equal("Medium accuracy    3.0", app.Text("detailTVGPSAccuracy"));
 				app.Tap("Accept");
 				Assert.Equal("Position accepted.", app.Text("detailTVGPSStatus"));
 				app.Tap("NextArrow");

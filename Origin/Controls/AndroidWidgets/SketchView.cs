@@ -188,9 +188,9 @@ namespace Origin.Controls.AndroidWidgets
 		//--------------------------------------------------
 		public void Clear()
 		{
+			_sketchDrawing.SketchData.ClearSketchPoints();
             if (_canvas != null)
             {
-				_sketchDrawing.SketchData.ClearSketchPoints();
 				// Only the background is repainted, because there are no points left to draw.
 				DrawBackground(_canvas);
 				Invalidate();

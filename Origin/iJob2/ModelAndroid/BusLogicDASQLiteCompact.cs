@@ -3363,9 +3363,10 @@ namespace Origin.iJob2.ModelAndroid
                     return Failure("UpdateJob", "Failed to update job header with ID " + jobID.ToString() + " with error: " + GetLastError());
                 }
 
-                // The existing links, actions and details are removed and then re-inserted from
-                // the job. After an update, the rows match the supplied job exactly, and the
-                // detail IDs are new.
+                // The existing links, actions and details are removed, and the details and links
+                // are re-inserted from the job. The job carries no actions, and the old ones hang
+                // on the removed detail rows. After an update, the rows match the supplied job
+                // exactly, and the detail IDs are new.
                 if (!DeleteJobDocumentLinks(jobID))
                 {
                     return Failure("UpdateJob", "Failed to delete existing job document links when updating job with ID " + jobID.ToString() + " with error: " + GetLastError());

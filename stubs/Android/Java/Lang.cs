@@ -94,6 +94,7 @@ namespace Java.Util
 {
 	public interface IIterator : Android.Runtime.IJavaObject
 	{
+		bool HasNext { get; }
 		Java.Lang.Object Next();
 	}
 
