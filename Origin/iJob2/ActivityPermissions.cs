@@ -26,8 +26,8 @@ namespace Origin.iJob2
 
                 base.OnCreate(bundle);
 
-                // If it is missing the activity finishes without showing anything, and that is
-                // logged.
+                // If the connect status is missing the activity finishes without showing
+                // anything, and that is logged.
                 if (GetDeviceConnectStatus(ref _deviceConnectStatus) == false)
                 {
                     AppLog.LogMessage(AppLog.LogMT.Error, "OnCreate", GetLastError());
